@@ -1,0 +1,17 @@
+using DorlaTo.Model.TeachModel;
+using Newtonsoft.Json;
+using DorlaTo.Common.FileHelper;
+using DorlaTo.DataAccess.Access;
+using DorlaTo.Common;
+using DorlaTo.Model.ResModel;
+
+namespace DorlaTo.ModelService.TeachAction.ObjectAction
+{
+    public class ExamquestionObjectAction : ObjectBaseAction
+    {
+        public ExamquestionObjectAction()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using UCBook.Model.TeachModel;
+using UCBook.Model.TeachModel.Object;
+using UCBook.Model.CommidityModel;
+
+namespace DorlaTo.ModelService.TeachAction.ObjectAction
+{
+    public class ShapeObjectAction : ObjectBaseAction
+    {
+        public ShapeObjectAction()
+        {
+        }
+
+        /// <summary>
+        /// Stores the command id as the shape's InitID; the cast is unchecked, so any object that
+        /// is not a ShapeObject fails here with a null reference.
+        /// </summary>
+        public void CreateObject(TeachObjectBase teachobj, UInt32 cmdid)
+        {
+            ShapeObject obj = teachobj as ShapeObject;
+            obj.InitID = cmdid;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UCBook.ICore.Dao;
+using UCBook.Model.TeachModel;
+using UCBook.Platform.Core.App;
+using UCBook.Platform.Core.Service;
+
+namespace DorlaTo.ModelService.TeachAction.ObjectAction
+{
+    //教学对象数据操作
+    public class SymbolObjectAction : ObjectBaseAction
+    {
+        /// <summary>
+        /// Uses the base class behaviour for save, load, delete and clone without change.
+        /// </summary>
+        public SymbolObjectAction()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SchoolbagControl.Model.Data
+{
+    public class ExeXml
+    {
+        public string path { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+using Adapter;
+using SchoolbagControl.Common;
+using SchoolbagControl.Control;
+using SchoolbagControl.Model;
+using SchoolbagControl.Model.Impl;
+using SchoolbagControl.Model.Interface;
+using SchoolbagControl.Model.ServiceData;
+using SchoolbagControl.ViewModel;
+using SchoolbagControl.View;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace SchoolbagControl.View
+{
+    public partial class HomeworkListView : UserControl
+    {
+        public HomeworkListView()
+        {
+            InitializeComponent();
+            this.DataContext = new HomeworkListViewModel();
+        }
+    }
+}
