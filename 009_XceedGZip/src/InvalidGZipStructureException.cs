@@ -1,5 +1,4 @@
 using Xceed.FileSystem;
-using Xceed.Compression;
 
 namespace Xceed.GZip
 {

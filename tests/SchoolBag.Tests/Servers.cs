@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace SchoolBag.Tests
+{
+    /// <summary>Starts the servers the tests talk to, each on a free loopback port, once per run.</summary>
+    public static class Servers
+    {
+        static readonly object sync = new object();
+        static int motoPort;
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>Starts a process and waits until it accepts connections on the port.</summary>
+        public static Process Start(string file, string args, int port)
+        {
+            var p = Process.Start(new ProcessStartInfo(file, args)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            });
+            p.OutputDataReceived += (s, e) => { };
+            p.ErrorDataReceived += (s, e) => { };
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { p.Kill(); } catch { } };
+            for (int i = 0; i < 300; i++)
+            {
+                try { using (new TcpClient("127.0.0.1", port)) return p; }
+                catch (SocketException) { Thread.Sleep(100); }
+            }
+            throw new Exception(file + " did not start on port " + port);
+        }
+
+        /// <summary>moto_server (S3 storage) on a free port; returns its endpoint.</summary>
+        public static string Moto
+        {
+            get
+            {
+                lock (sync)
+                {
+                    if (motoPort == 0)
+                    {
+                        int port = FreePort();
+                        Start("moto_server", "-H 127.0.0.1 -p " + port, port);
+                        motoPort = port;
+                    }
+                    return "http://127.0.0.1:" + motoPort;
+                }
+            }
+        }
+
+        public static string TempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "sbtest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+    }
+}
