@@ -12,6 +12,7 @@ namespace SchoolBag.Tests
     {
         static readonly object sync = new object();
         static int motoPort;
+        static int schoolPort;
 
         public static int FreePort()
         {
@@ -58,6 +59,25 @@ namespace SchoolBag.Tests
                         motoPort = port;
                     }
                     return "http://127.0.0.1:" + motoPort;
+                }
+            }
+        }
+
+        /// <summary>The server replacement (stubs/SchoolBagServer) on a free port; returns its base URL ending in "/".</summary>
+        public static string School
+        {
+            get
+            {
+                lock (sync)
+                {
+                    if (schoolPort == 0)
+                    {
+                        int port = FreePort();
+                        string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SchoolBagServer.exe");
+                        Start("mono", "\"" + exe + "\" " + port, port);
+                        schoolPort = port;
+                    }
+                    return "http://127.0.0.1:" + schoolPort + "/";
                 }
             }
         }
