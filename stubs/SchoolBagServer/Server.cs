@@ -1,6 +1,6 @@
 // Server replacement: a small HTTP server that stands in for the school platform's services,
 // which can't be had here. It listens on 127.0.0.1 at the port given on its command line,
-// loads its catalogue (organisations, spaces, apps, classes) from catalog.json beside it and
+// loads its catalogue (organisations, spaces, apps, classes) from catalog*.json beside it and
 // keeps everything else as state built from the calls it gets.
 //
 // Each area of the platform is a file of this partial class; a handler is a static method
@@ -72,8 +72,9 @@ namespace SchoolBagServer
         public static void Start(int port)
         {
             Port = port;
-            string catalog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog.json");
-            if (File.Exists(catalog)) Catalog = JObject.Parse(File.ReadAllText(catalog, Encoding.UTF8));
+            // catalog.json, then each area's catalog.<area>.json, merged into one catalogue.
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "catalog*.json").OrderBy(f => f.Length).ThenBy(f => f))
+                Catalog.Merge(JObject.Parse(File.ReadAllText(file, Encoding.UTF8)));
             foreach (MethodInfo m in typeof(Server).GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 foreach (RouteAttribute a in m.GetCustomAttributes(typeof(RouteAttribute), false))
                 {
