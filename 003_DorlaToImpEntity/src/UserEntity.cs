@@ -102,6 +102,16 @@ namespace DorlaTo.ImpEntity {
         /// <summary>
         /// 在线
         /// </summary>
-        Online = 3
+        Online = 3,
+
+        /// <summary>
+        /// 已连接平台通行证（在线）
+        /// </summary>
+        Connected_Passport = Online,
+
+        /// <summary>
+        /// 未连接平台（离线）
+        /// </summary>
+        Disconnected_Platform = Offline
     }
 }

@@ -14,17 +14,13 @@ using DorlaTo.Platform.Core.Service;
 using DorlaTo.Common.FileHelper;
 using System.IO;
 using System.Net;
-using DorlaTo.Platform.Core.Service.MessageServices.Message;
 using DorlaTo.ICore.ITransfer;
-using DorlaTo.Model.API;
 using DorlaTo.Model.Database;
 using DorlaTo.Common.Global;
 using Ionic.Zip;
-using DorlaTo.ModelService.ServiceExtension;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Diagnostics;
 using log4net;
-using DorlaTo.Platform.Core.Communication;
 using System.Threading;
 
 namespace DorlaTo.ModelService

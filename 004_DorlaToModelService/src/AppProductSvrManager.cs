@@ -1,6 +1,6 @@
 namespace DorlaTo.ModelService
 {
-    using Microsoft.Practices.Unity;
+    using Unity;
     using RestSharp;
     using DorlaTo.Model;
     using DorlaTo.Model.ServerModel;

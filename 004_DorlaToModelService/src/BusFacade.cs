@@ -1,12 +1,12 @@
-using UCBook.ICore;
-using UCBook.ICore.Bus;
-using UCBook.Common.Extension;
-using UCBook.ICore.IUserAtionRec;
-using UCBook.ICore.ITransfer;
+using DorlaTo.ICore;
+using DorlaTo.ICore.Bus;
+using DorlaTo.Common.Extension;
+using DorlaTo.ICore.IUserAtionRec;
+using DorlaTo.ICore.ITransfer;
 using DorlaTo.ModelService.Service;
-using UCBook.Platform.ICore;
-using UCBook.Platform.Core.App;
-using Microsoft.Practices.Unity;
+using DorlaTo.Platform.ICore;
+using DorlaTo.Platform.Core.App;
+using Unity;
 namespace DorlaTo.ModelService
 {
     /// <summary>

@@ -1,17 +1,17 @@
 using RestSharp;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using UCBook.Common.Global;
-using UCBook.DataAccess;
-using UCBook.Model.Database;
-using UCBook.Model.ServerModel;
-using UCBook.Platform.Core;
-using UCBook.Platform.Core.App;
+using DorlaTo.Common.Global;
+using DorlaTo.DataAccess;
+using DorlaTo.Model.Database;
+using DorlaTo.Model.ServerModel;
+using DorlaTo.Platform.Core;
+using DorlaTo.Platform.Core.App;
 
 namespace DorlaTo.ModelService
 {
@@ -51,7 +51,7 @@ namespace DorlaTo.ModelService
         //获取用户类型
         public string GetUserType(long usertype)
         {
-            IsysDicDao sysdao = DaoFactory.CreateSysdicDao(UCBook.DataAccess.RepositoryType.RawSql);
+            IsysDicDao sysdao = DaoFactory.CreateSysdicDao(DorlaTo.DataAccess.RepositoryType.RawSql);
             // Returns the dic_name of the dictionary entry with this id, or an empty string when
             // none exists.
             sys_dic sys = sysdao.GetSysdicsByCriteria(us => us.id == usertype).FirstOrDefault();

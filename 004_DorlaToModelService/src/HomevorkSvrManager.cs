@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace DorlaTo.ModelService
 {
-    using Microsoft.Practices.Unity;
+    using Unity;
     using RestSharp;
     using DorlaTo.Model.ServerModel;
     using DorlaTo.Platform.Core.App;

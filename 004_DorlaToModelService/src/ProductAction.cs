@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using UCBook.Common.Global;
-using UCBook.Model.Database;
+using DorlaTo.Common.Global;
+using DorlaTo.Model.Database;
 
 namespace DorlaTo.ModelService
 {

@@ -6,23 +6,21 @@ using System.Collections;
 using System.Linq.Expressions;
 using System.Security.Cryptography ;
 
-using UCBook.ICore.Dao;
-using UCBook.Model.Account;
-using UCBook.Common.Extension;
+using DorlaTo.ICore.Dao;
+using DorlaTo.Common.Extension;
 
 using Newtonsoft.Json;
 
 using EmitMapper;
 using EmitMapper.MappingConfiguration;
 
-using UCBook.Exceptions.UserLogin;
-using UCBook.Model.Database;
+using DorlaTo.Model.Database;
 using RestSharp;
-using Microsoft.Practices.Unity;
-using UCBook.Platform.Core.App;
-using UCBook.Common;
-using UCBook.Common.Global;
-using UCBook.DataAccess.AdoDotNet;
+using Unity;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Common;
+using DorlaTo.Common.Global;
+using DorlaTo.DataAccess.AdoDotNet;
 namespace DorlaTo.ModelService
 {
     /// <summary>

@@ -1,5 +1,5 @@
-using UCBook.Common.Global;
-using UCBook.Model.Common;
+using DorlaTo.Common.Global;
+using DorlaTo.Model.Common;
 using DorlaTo.ModelService.TeachAction;
 
 namespace DorlaTo.ModelService.BaseAction

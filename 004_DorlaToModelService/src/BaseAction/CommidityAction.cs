@@ -1,21 +1,21 @@
 using System;
 using System.IO;
 using log4net;
-using UCBook.BookPack.Do;
-using UCBook.Common.Crypto;
-using UCBook.Common.FileHelper;
-using UCBook.Common.Global;
-using UCBook.Common.ICore;
-using UCBook.ICore.Dao;
-using UCBook.Model;
-using UCBook.Model.CommidityModel;
-using UCBook.Model.Database;
+using DorlaTo.BookPack.Do;
+using DorlaTo.Common.Crypto;
+using DorlaTo.Common.FileHelper;
+using DorlaTo.Common.Global;
+using DorlaTo.Common.ICore;
+using DorlaTo.ICore.Dao;
+using DorlaTo.Model;
+using DorlaTo.Model.CommidityModel;
+using DorlaTo.Model.Database;
 using DorlaTo.ModelService.ResAction;
 using DorlaTo.ModelService.ServerDataService;
-using UCBook.Platform.Core.App;
-using UCBook.Platform.Core.Service;
-using UCBook.Platform.Util;
-using UCBook.DataAccess;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Platform.Core.Service;
+using DorlaTo.Platform.Util;
+using DorlaTo.DataAccess;
 
 
 
@@ -173,7 +173,7 @@ namespace DorlaTo.ModelService.BaseAction
             com.MakePid();
             com.com_name = com_name;
             com.com_type = model.com_type;
-            com.com_type_name = UCBook.Common.SysDicHelper.SysDicHelper.MapId2Name((int)model.com_type);
+            com.com_type_name = DorlaTo.Common.SysDicHelper.SysDicHelper.MapId2Name((int)model.com_type);
             com.price = 0.0;
             com.book_in_time = DateTime.Now.ToString("s");
             com.modified_time = DateTime.Now.ToString("s");
@@ -249,7 +249,7 @@ namespace DorlaTo.ModelService.BaseAction
                     // Each page gets its own random resource id in its sign info.
                     info.ResPlatformID = Guid.NewGuid().ToString();
                     info.ResVersion = "0";
-                    info.CryptoVersion = UCBook.Common.ICore.CryptoVersion.AES;
+                    info.CryptoVersion = DorlaTo.Common.ICore.CryptoVersion.AES;
                     info.UserAccount = GlobalVariant.Instance.User.account;
                     info.UserPlatformID = GlobalVariant.Instance.User.id;
                     info.Tag = "http://vendor.example/";

@@ -1,15 +1,15 @@
 using System;
-using UCBook.Common.Crypto;
-using UCBook.Model.CommidityModel;
-using UCBook.Common.ICore;
-using UCBook.Common.Global;
+using DorlaTo.Common.Crypto;
+using DorlaTo.Model.CommidityModel;
+using DorlaTo.Common.ICore;
+using DorlaTo.Common.Global;
 using System.IO;
 using System.ComponentModel;
-using UCBook.Platform.Util;
+using DorlaTo.Platform.Util;
 using System.Configuration;
-using UCBook.Platform.Core.App;
+using DorlaTo.Platform.Core.App;
 using System.Windows.Forms;
-using UCBook.Common.File.Decompress;
+using DorlaTo.Common.File.Decompress;
 using System.Security.Cryptography;
 
 namespace DorlaTo.ModelService.CommidityCrypt

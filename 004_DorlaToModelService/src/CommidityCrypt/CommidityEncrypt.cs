@@ -1,7 +1,7 @@
 using System;
-using UCBook.Common.Crypto;
-using UCBook.Common.Global;
-using UCBook.Platform.Util;
+using DorlaTo.Common.Crypto;
+using DorlaTo.Common.Global;
+using DorlaTo.Platform.Util;
 using System.IO;
 
 namespace DorlaTo.ModelService.CommidityCrypt

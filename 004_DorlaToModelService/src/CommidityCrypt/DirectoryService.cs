@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Configuration;
 using System.Windows.Forms;
-using UCBook.Model.CommidityModel;
-using UCBook.Common.FileHelper ;
+using DorlaTo.Model.CommidityModel;
+using DorlaTo.Common.FileHelper ;
 
 namespace DorlaTo.ModelService.CommidityCrypt
 {

@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UCBook.Model.CommidityModel;
-using UCBook.Model.Database;
-using UCBook.Model.LocalCache;
-using UCBook.Platform.Core.App;
-using UCBook.Common.Global;
-using UCBook.Common.Util;
-using UCBook.Model.Http;
+using DorlaTo.Model.CommidityModel;
+using DorlaTo.Model.Database;
+using DorlaTo.Model.LocalCache;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Common.Global;
+using DorlaTo.Common.Util;
+using DorlaTo.Model.Http;
 using DorlaTo.ModelService.HttpSimpleDo;
 using DorlaTo.ModelService.Service;
-using UCBook.Platform.Core.Http;
-using UCBook.Model.MainSpace;
-using UCBook.Model.TeachModel;
+using DorlaTo.Platform.Core.Http;
+using DorlaTo.Model.MainSpace;
+using DorlaTo.Model.TeachModel;
 
 namespace DorlaTo.ModelService.CommidityQueueImp
 {

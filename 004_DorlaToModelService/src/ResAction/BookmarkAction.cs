@@ -1,10 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using UCBook.ICore.Dao;
-using UCBook.Model.Database;
-using UCBook.Platform.Core.Service;
-using UCBook.DataAccess;
+using DorlaTo.ICore.Dao;
+using DorlaTo.Model.Database;
+using DorlaTo.Platform.Core.Service;
+using DorlaTo.DataAccess;
 
 namespace DorlaTo.ModelService.ResAction
 {

@@ -4,31 +4,31 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
-using UCBook.Common.DBHelper;
-using UCBook.Common.FileHelper;
-using UCBook.Common.Global;
-using UCBook.DataAccess;
-using UCBook.ICore;
-using UCBook.ICore.Dao;
-using UCBook.Model.ClassRoom;
-using UCBook.Model.CommidityModel;
-using UCBook.Model.Database;
-using UCBook.Model.ResModel;
-using UCBook.Model.ResModel.Vo;
-using UCBook.Platform.Core.App;
-using UCBook.Platform.Core.Service;
-using UCBook.Platform.Core.Service.UserBehavior;
-using UCBook.Platform.Core.Service.UserBehavior.Behavior;
-using UCBook.Platform.Util;
-using UCBook.DataAccess.RawSql;
+using DorlaTo.Common.DBHelper;
+using DorlaTo.Common.FileHelper;
+using DorlaTo.Common.Global;
+using DorlaTo.DataAccess;
+using DorlaTo.ICore;
+using DorlaTo.ICore.Dao;
+using DorlaTo.Model.ClassRoom;
+using DorlaTo.Model.CommidityModel;
+using DorlaTo.Model.Database;
+using DorlaTo.Model.ResModel;
+using DorlaTo.Model.ResModel.Vo;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Platform.Core.Service;
+using DorlaTo.Platform.Core.Service.UserBehavior;
+using DorlaTo.Platform.Core.Service.UserBehavior.Behavior;
+using DorlaTo.Platform.Util;
+using DorlaTo.DataAccess.RawSql;
 using Factory = DorlaTo.ModelService.TeachAction.DaoAction.TeachActionFactory;
 using System.Diagnostics;
 using DorlaTo.ModelService.ServiceEventArgs;
 using System.Reflection;
 using log4net;
-using UCBook.Common.SysDicHelper;
-using UCBook.BookPack.Service.CustmRead;
-using UCBook.DataAccess.AdoDotNet;
+using DorlaTo.Common.SysDicHelper;
+using DorlaTo.BookPack.Service.CustmRead;
+using DorlaTo.DataAccess.AdoDotNet;
 
 namespace DorlaTo.ModelService.ResAction
 {
@@ -194,7 +194,7 @@ namespace DorlaTo.ModelService.ResAction
         /// </summary>
         public void DeleteResource(ResourceBase resModel)
         {
-            var dao = DaoFactory.CreateResourceDao(UCBook.DataAccess.RepositoryType.RawSql);
+            var dao = DaoFactory.CreateResourceDao(DorlaTo.DataAccess.RepositoryType.RawSql);
             dao.DeleteResource(resModel.res);
 
             string fileName = resModel.GetFullFileName();
@@ -209,7 +209,7 @@ namespace DorlaTo.ModelService.ResAction
         {
             IList<ResourceBase> list = new ReadResourceCore().ReadResource(bookModel, tempUnpackRootDir);
 
-            IResourceDao dao = DaoFactory.CreateResourceDao(UCBook.DataAccess.RepositoryType.RawSql);
+            IResourceDao dao = DaoFactory.CreateResourceDao(DorlaTo.DataAccess.RepositoryType.RawSql);
             IEnumerable<resource> reses = list.Select<ResourceBase, resource>(item => item.res);
             dao.AddResources(reses.ToList());
 
@@ -225,7 +225,7 @@ namespace DorlaTo.ModelService.ResAction
             int tick = System.Environment.TickCount;
             int num = 100;
             string[] resIds = MyApp.ServiceLocator.GetInstance<IDataBaseTools>("DBTools").GetPids(typeof(resource).Name, num);
-            IResourceDao dao = DaoFactory.CreateResourceDao(UCBook.DataAccess.RepositoryType.RawSql);
+            IResourceDao dao = DaoFactory.CreateResourceDao(DorlaTo.DataAccess.RepositoryType.RawSql);
             resource[] resArr = new resource[num];
             for (int i = 0; i < num; i++)
             {
@@ -240,7 +240,7 @@ namespace DorlaTo.ModelService.ResAction
             tick = System.Environment.TickCount;
             num = 100;
             resIds = MyApp.ServiceLocator.GetInstance<IDataBaseTools>("DBTools").GetPids(typeof(resource).Name, num);
-            dao = DaoFactory.CreateResourceDao(UCBook.DataAccess.RepositoryType.RawSql);
+            dao = DaoFactory.CreateResourceDao(DorlaTo.DataAccess.RepositoryType.RawSql);
             string sql = string.Empty;
             ResourceAdoRepositoryHelper helper = new ResourceAdoRepositoryHelper();
             for (int i = 0; i < num; i++)

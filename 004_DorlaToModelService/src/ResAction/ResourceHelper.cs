@@ -15,8 +15,7 @@ using DorlaTo.Common.Controls;
 using System.IO;
 using log4net;
 using DorlaTo.Platform.Core.App;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
+using Unity;
 using DorlaTo.Platform.Core.Unity;
 using DorlaTo.Platform.Core.Service;
 namespace DorlaTo.ModelService.ResAction

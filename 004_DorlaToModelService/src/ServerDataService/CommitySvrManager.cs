@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RestSharp;
-using UCBook.Model.ServerModel;
-using Microsoft.Practices.Unity;
-using UCBook.Model.Database;
-using UCBook.Platform.Core.App;
+using DorlaTo.Model.ServerModel;
+using Unity;
+using DorlaTo.Model.Database;
+using DorlaTo.Platform.Core.App;
 
 namespace DorlaTo.ModelService.ServerDataService
 {
@@ -15,7 +15,7 @@ namespace DorlaTo.ModelService.ServerDataService
         /// Returns null when the server has no record for the id; otherwise maps the first server
         /// record to a local record.
         /// </summary>
-        public UCBook.Model.Database.commidity GetcommiditySvr(string platform_id)
+        public DorlaTo.Model.Database.commidity GetcommiditySvr(string platform_id)
         {
             commitySvr comsvr = GetServerCommity(platform_id);
             try
@@ -113,9 +113,9 @@ namespace DorlaTo.ModelService.ServerDataService
             // The web client is resolved from the Unity container on every call rather than
             // cached.
             webClient = UnityContainerExtensions.Resolve<Platform.Core.App.WebClient>(MyApp.ServiceLocator.GetInstance<IUnityContainer>());
-            UCBook.Platform.Core.App.WebRequest request = Platform.Core.App.WebRequest.Create("sh_GetCommidityBookList", "appRequest", Method.POST);
+            DorlaTo.Platform.Core.App.WebRequest request = Platform.Core.App.WebRequest.Create("sh_GetCommidityBookList", "appRequest", Method.POST);
             request.AddWebParam("_APP_BOOK_IDS", strBooKIds);
-            UCBook.Platform.Core.App.WebResponse<List<commitySvr>> responseSvr = webClient.Execute<List<commitySvr>>(request);
+            DorlaTo.Platform.Core.App.WebResponse<List<commitySvr>> responseSvr = webClient.Execute<List<commitySvr>>(request);
             if (responseSvr.AccessSccuessed)
             {
                 var comlist = responseSvr.Entity;
@@ -135,9 +135,9 @@ namespace DorlaTo.ModelService.ServerDataService
         {
             Platform.Core.App.WebClient webClient = null;
             webClient = UnityContainerExtensions.Resolve<Platform.Core.App.WebClient>(MyApp.ServiceLocator.GetInstance<IUnityContainer>());
-            UCBook.Platform.Core.App.WebRequest request = Platform.Core.App.WebRequest.Create("book_BookInfoISBN", "appRequest", Method.POST);
+            DorlaTo.Platform.Core.App.WebRequest request = Platform.Core.App.WebRequest.Create("book_BookInfoISBN", "appRequest", Method.POST);
             request.AddWebParam("isbn", isbn);
-            UCBook.Platform.Core.App.WebResponse<commityExMsg> responseSvr = webClient.Execute<commityExMsg>(request);
+            DorlaTo.Platform.Core.App.WebResponse<commityExMsg> responseSvr = webClient.Execute<commityExMsg>(request);
             if (responseSvr.AccessSccuessed)
             {
                 commityExMsg resultmsg = responseSvr.Entity;

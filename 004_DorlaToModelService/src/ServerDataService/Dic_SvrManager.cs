@@ -1,12 +1,12 @@
 using System.Collections.Generic;
-using UCBook.Common.SysDicHelper;
-using UCBook.DataAccess;
-using UCBook.ICore.Dao;
-using UCBook.Model.Database;
-using UCBook.Model.ServerModel;
-using UCBook.Platform.Core.App;
-using File = UCBook.Common.FileHelper.FileHelper;
-using Microsoft.Practices.Unity;
+using DorlaTo.Common.SysDicHelper;
+using DorlaTo.DataAccess;
+using DorlaTo.ICore.Dao;
+using DorlaTo.Model.Database;
+using DorlaTo.Model.ServerModel;
+using DorlaTo.Platform.Core.App;
+using File = DorlaTo.Common.FileHelper.FileHelper;
+using Unity;
 using log4net;
 using System;
 
@@ -26,7 +26,7 @@ namespace DorlaTo.ModelService.ServerDataService
         {
             WebClient webclient = null;
             webclient = MyApp.ServiceLocator.GetInstance<IUnityContainer>().Resolve<WebClient>();
-            WebRequest request = UCBook.Platform.Core.App.WebRequest.Create("sync_ClientMetaData", "appRequest", RestSharp.Method.POST);
+            WebRequest request = DorlaTo.Platform.Core.App.WebRequest.Create("sync_ClientMetaData", "appRequest", RestSharp.Method.POST);
             var reponse = webclient.Execute<Dic_SvrList>(request);
             if(reponse.AccessSccuessed)
             {

@@ -4,29 +4,28 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 
-using UCBook.BookPack.Dao;
-using UCBook.BookPack.Do;
-using UCBook.BookPack.Factory;
-using UCBook.BookPack.Interface;
-using UCBook.BookPack.Service;
-using UCBook.Common.FileHelper;
-using UCBook.Common.Global;
-using UCBook.DataAccess;
-using UCBook.ICore;
-using UCBook.ICore.Bus;
-using UCBook.ICore.Dao;
-using UCBook.ICore.IBookPack;
-using UCBook.Model.CommidityModel;
-using UCBook.Model.Database;
-using UCBook.Model.TeachModel;
-using UCBook.Platform.Core.App;
-using UCBook.Platform.Core.Service;
+using DorlaTo.BookPack.Dao;
+using DorlaTo.BookPack.Do;
+using DorlaTo.BookPack.Factory;
+using DorlaTo.BookPack.Interface;
+using DorlaTo.BookPack.Service;
+using DorlaTo.Common.FileHelper;
+using DorlaTo.Common.Global;
+using DorlaTo.DataAccess;
+using DorlaTo.ICore;
+using DorlaTo.ICore.Bus;
+using DorlaTo.ICore.Dao;
+using DorlaTo.ICore.IBookPack;
+using DorlaTo.Model.CommidityModel;
+using DorlaTo.Model.Database;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Platform.Core.Service;
 
 using log4net;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
-using UCBook.Common.Crypto;
-using UCBook.Common.ICore;
+using Unity;
+using DorlaTo.Common.Crypto;
+using DorlaTo.Common.ICore;
 using DorlaTo.ModelService;
 using DorlaTo.ModelService.BaseAction;
 using DorlaTo.ModelService.ServerDataService;
@@ -340,7 +339,7 @@ namespace DorlaTo.ModelService.Service
             SignInfo si = new SignInfo();
             cs.ReadSignInfo(epubFileName, si);
 
-            string commidityid = UCBook.Model.Database.commidity.MakeId(GlobalVariant.Instance.User.id, si.ObvoRaID);
+            string commidityid = DorlaTo.Model.Database.commidity.MakeId(GlobalVariant.Instance.User.id, si.ObvoRaID);
             var ss = this.FindCommityByid(commidityid);
             if (ss != null)
             {

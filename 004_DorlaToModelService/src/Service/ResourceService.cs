@@ -6,29 +6,29 @@ using System.Linq.Expressions;
 using Ionic.Zip;
 
 
-using UCBook.Common;
-using UCBook.Common.Res;
-using UCBook.Common.Extension;
-using UCBook.Common.FileHelper;
+using DorlaTo.Common;
+using DorlaTo.Common.Res;
+using DorlaTo.Common.Extension;
+using DorlaTo.Common.FileHelper;
 
-using UCBook.ICore.Res;
-using UCBook.ICore.Bus;
+using DorlaTo.ICore.Res;
+using DorlaTo.ICore.Bus;
 using DorlaTo.ModelService.ResAction;
 using DorlaTo.ModelService.ResAction.Import;
 using DorlaTo.ModelService.ServiceEventArgs;
-using UCBook.Model.ResModel.Param;
+using DorlaTo.Model.ResModel.Param;
 
-using UCBook.Model.ResModel;
-using UCBook.Model.ResModel.Entity;
-using UCBook.Model.TeachModel.Object;
-using UCBook.Model.TeachModel;
-using UCBook.BookPackage;
-using UCBook.Platform.Core;
-using UCBook.Platform.Core.App;
-using UCBook.Exceptions.FileCopy;
-using UCBook.Exceptions;
+using DorlaTo.Model.ResModel;
+using DorlaTo.Model.ResModel.Entity;
+using DorlaTo.Model.TeachModel.Object;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.BookPackage;
+using DorlaTo.Platform.Core;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Exceptions.FileCopy;
+using DorlaTo.Exceptions;
 using DorlaTo.ModelService.ResPackage;
-using UCBook.Model.ActionModel.Common;
+using DorlaTo.Model.ActionModel.Common;
 
 
 namespace DorlaTo.ModelService.Service

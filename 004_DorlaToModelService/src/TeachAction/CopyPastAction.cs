@@ -1,8 +1,8 @@
-using UCBook.ICore.Bus;
-using UCBook.ICore.ITeach;
-using UCBook.Model.TeachModel;
-using UCBook.Platform.Core.App;
-using UCBook.Platform.Core;
+using DorlaTo.ICore.Bus;
+using DorlaTo.ICore.ITeach;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Platform.Core;
 
 namespace DorlaTo.ModelService.TeachAction
 {

@@ -1,10 +1,10 @@
 using DorlaTo.ModelService.ResAction;
-using UCBook.ICore.Dao;
-using UCBook.ICore.ITeach;
-using UCBook.Model.Database;
-using UCBook.Model.TeachModel;
-using UCBook.Platform.Core.App;
-using UCBook.Platform.Core.Service;
+using DorlaTo.ICore.Dao;
+using DorlaTo.ICore.ITeach;
+using DorlaTo.Model.Database;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Platform.Core.Service;
 
 namespace DorlaTo.ModelService.TeachAction
 {
@@ -63,13 +63,13 @@ namespace DorlaTo.ModelService.TeachAction
             //得到一个新对象
             //生成新对象主键
             var objPid =
-                MyApp.ServiceLocator.GetInstance<UCBook.ICore.IDataBaseTools>("DBTools").
-                    GetPid(typeof(UCBook.Model.Database.resource).Name);
+                MyApp.ServiceLocator.GetInstance<DorlaTo.ICore.IDataBaseTools>("DBTools").
+                    GetPid(typeof(DorlaTo.Model.Database.resource).Name);
             //生成新对象(拷贝资源时包括生成新主键)
             //生成新资源主键:资源
             var resPid =
-                  MyApp.ServiceLocator.GetInstance<UCBook.ICore.IDataBaseTools>("DBTools").
-                      GetPid(typeof(UCBook.Model.Database.resource).Name);
+                  MyApp.ServiceLocator.GetInstance<DorlaTo.ICore.IDataBaseTools>("DBTools").
+                      GetPid(typeof(DorlaTo.Model.Database.resource).Name);
             // The source object is not changed; only the copy gets the new keys and the target
             // page.
             var newObj =  obj.Clone(objPid,  resPid );

@@ -1,10 +1,10 @@
 using System;
 using System.IO;
-using UCBook.Model.CommidityModel;
-using UCBook.Model.TeachModel;
-using UCBook.Common.Global;
-using UCBook.Common.SysDicHelper;
-using UCBook.Common.FileHelper;
+using DorlaTo.Model.CommidityModel;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Common.Global;
+using DorlaTo.Common.SysDicHelper;
+using DorlaTo.Common.FileHelper;
 
 namespace DorlaTo.ModelService.TeachAction
 {

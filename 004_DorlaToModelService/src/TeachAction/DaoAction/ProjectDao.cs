@@ -1,10 +1,10 @@
 using log4net;
-using UCBook.Common.FileHelper;
-using UCBook.ICore.Dao;
-using UCBook.Model.Database;
-using UCBook.Model.TeachModel;
-using UCBook.Platform.Core.App;
-using UCBook.Platform.Core.Service;
+using DorlaTo.Common.FileHelper;
+using DorlaTo.ICore.Dao;
+using DorlaTo.Model.Database;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Platform.Core.Service;
 using WeifenLuo.WinFormsUI.Controls.ProgressBar;
 
 namespace DorlaTo.ModelService.TeachAction.DaoAction

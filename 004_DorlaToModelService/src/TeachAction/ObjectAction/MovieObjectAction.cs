@@ -1,20 +1,20 @@
-using UCBook.Common.Crypto;
+using DorlaTo.Common.Crypto;
 using System.Security.Cryptography;
 using System.IO.Compression;
-using UCBook.Platform.Util.Xml;
+using DorlaTo.Platform.Util.Xml;
 using System.Windows.Forms;
-using UCBook.Platform.Util.Path;
-using UCBook.Common.Global;
+using DorlaTo.Platform.Util.Path;
+using DorlaTo.Common.Global;
 using DorlaTo.ModelService.ImpExtension.TxZip;
 using DorlaTo.ModelService.Expend.FFMpeg;
-using UCBook.Model.CommidityModel;
-using UCBook.Platform.Util.Strings;
-using UCBook.Platform.Util;
-using UCBook.Common.File.Diretory;
-using UCBook.Platform.Core.App;
-using UCBook.Common.ICore;
-using Microsoft.Practices.Unity;
-using UCBook.Platform.Core.Tipmessage;
+using DorlaTo.Model.CommidityModel;
+using DorlaTo.Platform.Util.Strings;
+using DorlaTo.Platform.Util;
+using DorlaTo.Common.File.Diretory;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Common.ICore;
+using Unity;
+using DorlaTo.Platform.Core.Tipmessage;
 
 namespace DorlaTo.ModelService.TeachAction.ObjectAction
 {

@@ -1,7 +1,7 @@
 using System;
-using UCBook.Model.TeachModel;
-using UCBook.Model.TeachModel.Object;
-using UCBook.Model.CommidityModel;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Model.TeachModel.Object;
+using DorlaTo.Model.CommidityModel;
 
 namespace DorlaTo.ModelService.TeachAction.ObjectAction
 {

@@ -1,7 +1,7 @@
-using UCBook.ICore.Dao;
-using UCBook.Model.TeachModel;
-using UCBook.Platform.Core.App;
-using UCBook.Platform.Core.Service;
+using DorlaTo.ICore.Dao;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Platform.Core.Service;
 
 namespace DorlaTo.ModelService.TeachAction.ObjectAction
 {

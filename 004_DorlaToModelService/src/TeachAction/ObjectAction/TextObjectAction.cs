@@ -1,7 +1,7 @@
 using System.Windows.Forms;
-using UCBook.Model.TeachModel.Object;
-using UCBook.Model.TeachModel;
-using UCBook.Common.FileHelper;
+using DorlaTo.Model.TeachModel.Object;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Common.FileHelper;
 
 namespace DorlaTo.ModelService.TeachAction.ObjectAction
 {

@@ -1,15 +1,15 @@
-using UCBook.Model.ResModel;
-using UCBook.Platform.Core;
-using UCBook.Model.TeachModel;
-using UCBook.Model.TeachModel.Object;
-using UCBook.Common;
-using UCBook.ICore.Bus;
-using UCBook.ICore.ITeach;
-using UCBook.ICore.Res;
+using DorlaTo.Model.ResModel;
+using DorlaTo.Platform.Core;
+using DorlaTo.Model.TeachModel;
+using DorlaTo.Model.TeachModel.Object;
+using DorlaTo.Common;
+using DorlaTo.ICore.Bus;
+using DorlaTo.ICore.ITeach;
+using DorlaTo.ICore.Res;
 using log4net;
-using UCBook.Common.Action;
-using UCBook.Platform.Core.App;
-using UCBook.Common.Convert;
+using DorlaTo.Common.Action;
+using DorlaTo.Platform.Core.App;
+using DorlaTo.Common.Convert;
 
 namespace DorlaTo.ModelService.TeachAction.ObjectAction
 {
