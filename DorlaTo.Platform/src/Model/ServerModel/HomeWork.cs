@@ -98,7 +98,9 @@ namespace DorlaTo.Model.ServerModel
         public string userId { get; set; }
         public string userName { get; set; }
         public string classId { get; set; }
+        public string distributeId { get; set; }
         public string completeId { get; set; }
+        public string completeStatus { get; set; }
         public string markStatus { get; set; }
     }
 
