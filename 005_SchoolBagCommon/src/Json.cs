@@ -5,6 +5,14 @@ namespace SchoolBag.Common
 {
     public class Json
     {
+        /// <summary>Key names IpLookup reads.</summary>
+        public class Param
+        {
+            public readonly string Key;
+            Param(string key) { Key = key; }
+            public static readonly Param Data = new Param("data"), IP = new Param("ip"), Isp = new Param("isp"), Ip = new Param("ip"), From = new Param("from");
+        }
+
         NameArray objJosnMessage;
         public Json(string str)
         {
@@ -20,9 +28,9 @@ namespace SchoolBag.Common
         public object GetValue(string path)
         {
             path = path.Trim();
-            // A path without "/root" is prefixed with it; one that starts with an index gets no
-            // slash, so "[2]/name" becomes "/root[2]/name".
-            if (path.IndexOf("/root") < 0)
+            // A path without "/root" (or a leading "root") is prefixed with it; one that starts
+            // with an index gets no slash, so "[2]/name" becomes "/root[2]/name".
+            if (("/" + path).IndexOf("/root") < 0)
             {
                 // An empty or all-blank path throws here, because path[0] is read after trimming.
                 if (path[0] == '[')

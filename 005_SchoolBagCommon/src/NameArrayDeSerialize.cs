@@ -54,9 +54,9 @@ namespace SchoolBag.Common
             // Both parsers read and check their opening token themselves, so Forward is relied on
             // to let Next return it again.
             reader.Forward();
-            // Anything other than "[" goes to the brace parser, which throws unless the token is
-            // "{", so input must open with one of the two.
-            if (curstr != "[")
+            // Anything other than "{" goes to the array parser, which throws unless the token is
+            // "[", so input must open with one of the two.
+            if (curstr != "{")
                 return _DeSerializeSubArray();
             NameArray nameArray = _DeSerializeNameArray();
             return nameArray;
@@ -76,7 +76,7 @@ namespace SchoolBag.Common
             ArrayList valueArray = new ArrayList();
             //读取下一个节点判断是否为对象的开始
             string curstr = reader.Next();
-            if (curstr != "[")
+            if (curstr != "{")
                 throw new Exception("无效的Json格式,对象开始位置不是以\""+@"{" + "\"开始");
             //读取下一个节点
             curstr = reader.Next();
@@ -85,7 +85,7 @@ namespace SchoolBag.Common
             //存放插入值集合的object变量
             Object value = null;
             //循环读取Json文件
-            while (curstr != "]" && curstr != null)
+            while (curstr != "}" && curstr != null)
             {
                 //插入存放对象中的键key的内容
                 keyString = this.KeyToString(curstr, ":").ToString().Trim();
@@ -96,22 +96,20 @@ namespace SchoolBag.Common
                 {
                     curstr = reader.Next();
                 }
-                // A nested "[" becomes a NameArray and "{" a plain ArrayList; Forward lets the
+                // A nested "{" becomes a NameArray and "[" a plain ArrayList; Forward lets the
                 // callee read its own opening token.
-                if (curstr == "[")
+                if (curstr == "{")
                 {
                     reader.Forward();
                     value = _DeSerializeNameArray();
                 }
-                else if (curstr == "{")
+                else if (curstr == "[")
                 {
                     reader.Forward();
                     value = _DeSerializeSubArray();
                 }
                 else
                 {
-                    // A bare value is the current token joined with what the reader returns for
-                    // terminator "]".
                     value = CommonKeyForNameArrayToString(curstr, "]");
                 }
                 //插入存放对象值的内容
@@ -140,27 +138,26 @@ namespace SchoolBag.Common
         private ArrayList _DeSerializeSubArray()
         {
             string curstr = reader.Next();
-            if (curstr != "{")
-                throw new Exception("无效的Json格式,对象开始位置不是以\""+@"{" + "\"开始");
+            if (curstr != "[")
+                throw new Exception("无效的Json格式,对象开始位置不是以\""+@"[" + "\"开始");
             ArrayList valueArray = new ArrayList();
             //读取下一个节点
             curstr = reader.Next();
-            // As with "]", a null token ends the list without error.
-            while (curstr != "}" && curstr != null)
+            // As with "}", a null token ends the list without error.
+            while (curstr != "]" && curstr != null)
             {
-                if (curstr == "[")
+                if (curstr == "{")
                 {
                     reader.Forward();
                     valueArray.Add(_DeSerializeNameArray());
                 }
-                else if (curstr == "{")
+                else if (curstr == "[")
                 {
                     reader.Forward();
                     valueArray.Add(_DeSerializeSubArray());
                 }
                 else
                 {
-                    // Bare items inside braces use "," as the terminator, not "]".
                     valueArray.Add(CommonKeyForNameArrayToString(curstr, ","));
                 }
                 curstr = reader.Next();
@@ -193,9 +190,12 @@ namespace SchoolBag.Common
                     tempObject = (Object)reader.GetValue("'");
                     break;
                 default:
-                    // Only the remainder is trimmed before joining, so token "a" and remainder "
-                    // bc " give "abc".
-                    tempObject = curstr + (Object)reader.GetValue(KeyString).Trim();
+                    // A bare value (true, false, null or a number) is read by the reader up to,
+                    // not including, the "," "}" or "]" after it.
+                    if (curstr == "t" || curstr == "f" || curstr == "n")
+                        tempObject = reader.GetCurValue(curstr == "t" ? "true" : curstr == "f" ? "false" : "null");
+                    else
+                        tempObject = reader.GetIntValue();
                     break;
             }
             return tempObject;
