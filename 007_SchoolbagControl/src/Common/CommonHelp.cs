@@ -22,8 +22,6 @@ using System.Windows.Media;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Data.SQLite;
 using System.Data;
-using SchoolbagControl.Model.ImpEntity;
-using SchoolbagModel;
 using System.Windows.Threading;
 using log4net;
 using SchoolbagControl.Model.Impl;

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Windows.Controls;
-using SchoolbagControl.LocalDBService;
 using SchoolbagControl.Model.Data;
 using SchoolbagControl.Model.LocalDBData;
 using SchoolbagControl.SBService;
 using SchoolbagControl.View;
 using SchoolbagControl.View.UpDownManageView;
 using SchoolbagControl.ViewModel;
-using UC.Card.DataEntity;
 using System.Configuration;
 
 namespace SchoolbagControl.Common
@@ -243,7 +241,7 @@ namespace SchoolbagControl.Common
         //黑板中相关的数据
         public static List<Msg_Message> OldMessage = null;
         public static string IsFirst = "true";
-        public static BlackboardList bblist;
+        public static SBService.BlackboardList bblist;
 
 
         public static string state;

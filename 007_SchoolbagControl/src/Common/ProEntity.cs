@@ -1,6 +1,4 @@
 using System.Collections.ObjectModel;
-using DownAndUpload.操作进度;
-using SchoolbagControl.生命周期;
 
 namespace SchoolbagControl.Common
 {

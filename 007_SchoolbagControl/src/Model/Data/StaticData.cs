@@ -1,8 +1,4 @@
-using SchoolBag.Common.Http;
-using SchoolBag.Common.Http.Helper;
-using SchoolbagControl.Model.Defaults;
 using SchoolbagControl.Model.ServiceData;
-using SchoolbagControl.Service.Http.UCBook;
 using SchoolbagControl.ViewModel;
 using System;
 using System.Collections.Generic;

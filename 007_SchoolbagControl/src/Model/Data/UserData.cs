@@ -1,6 +1,5 @@
 using SchoolbagControl.Common;
 using SchoolbagControl.Model.LocalDBData;
-using SchoolbagControl.Model.ComparerImpl;
 
 namespace SchoolbagControl.Model.Data
 {

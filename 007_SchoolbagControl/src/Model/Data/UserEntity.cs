@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SchoolbagControl.ViewModel;
 
 namespace SchoolbagControl.Model.Data
 {

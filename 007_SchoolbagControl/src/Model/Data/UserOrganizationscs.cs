@@ -1,6 +1,5 @@
 namespace SchoolbagControl.Model.Data
 {
-    using ResPlatform.UCBook.ImpEntity.Organization;
     using System.Collections.Generic;
 
     /// <summary>

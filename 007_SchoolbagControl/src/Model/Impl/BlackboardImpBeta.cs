@@ -6,7 +6,6 @@ using System.IO;
 using SchoolbagControl.Model.Interface;
 using SchoolbagControl.Model.Data;
 using SchoolbagControl.Model.MessageData;
-using SchoolbagControl.Model.Ext;
 using System.Web.Script.Serialization;
 
 namespace SchoolbagControl.Model.Impl

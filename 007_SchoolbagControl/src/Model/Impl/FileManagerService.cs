@@ -1,14 +1,10 @@
 using SchoolbagControl.Model.Data;
 using SchoolbagControl.Model.Interface;
-using Xceed.Zip;
 using SchoolbagControl.Common;
-using Xceed.FileSystem;
 using System.Data.Common;
 using System.Data.SQLite;
 using SchoolBag.Common;
 using ICSharpCode.SharpZipLib.Zip;
-using ResPlatform.UCBook.ImpEntity;
-using SchoolbagControl.Control;
 using SchoolbagControl.Model.LocalDBData;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using System.Data.SQLite;
 using SchoolbagControl.Model.Data;
 using SchoolbagControl.Common;
 using SchoolbagControl.Model.ServiceData;
-using SchoolbagControl.Control;
 using System.Windows;
 using SchoolbagControl.Model.ServiceData.Base;
 

@@ -1,0 +1,14 @@
+using System;
+using SchoolbagControl.Model.Data;
+
+namespace SchoolbagControl.Model.Interface
+{
+    /// <summary>
+    /// 课程表 (ScheduleServiceBeta).
+    /// </summary>
+    public interface ISchedule
+    {
+        event EventHandler<CompleteEventArgs> GetDataCompletedEvent;
+        event EventHandler<CompleteEventArgs> SetDataCompletedEvent;
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
+using SchoolbagControl.Common;
+using SchoolbagControl.Common.Exc;
+using Xunit;
+
+namespace SchoolBag.Tests.SchoolbagControlTests
+{
+    /// <summary>The unzip helpers of 007 (ZipUnHelper, ZipFloClass).</summary>
+    public class ZipTests
+    {
+        static string MakeZip(string dir, string password, params string[] names)
+        {
+            string zip = Path.Combine(dir, "in.zip");
+            using (var zs = new ZipOutputStream(File.Create(zip)))
+            {
+                if (password != null) zs.Password = password;
+                foreach (string name in names)
+                {
+                    zs.PutNextEntry(new ZipEntry(name));
+                    byte[] data = System.Text.Encoding.UTF8.GetBytes("data of " + name);
+                    zs.Write(data, 0, data.Length);
+                }
+            }
+            return zip;
+        }
+
+        [Fact]
+        public void ZipUnHelper_UnZipsFoldersAndRefusesEntriesOutsideTarget()
+        {
+            string dir = Servers.TempDir();
+            string outDir = Path.Combine(dir, "out") + Path.DirectorySeparatorChar;
+            new ZipUnHelper().UnZip(MakeZip(dir, null, "a.txt", "sub/b.txt"), outDir);
+            Assert.Equal("data of a.txt", File.ReadAllText(Path.Combine(outDir, "a.txt")));
+            Assert.Equal("data of sub/b.txt", File.ReadAllText(Path.Combine(outDir, "sub", "b.txt")));
+
+            string evil = MakeZip(dir, null, "../evil.txt");
+            Assert.Throws<IOException>(() => new ZipUnHelper().UnZip(evil, outDir));
+            Assert.False(File.Exists(Path.Combine(dir, "evil.txt")));
+        }
+
+        [Fact]
+        public void ZipFloClass_UnZip_UsesPasswordAndSkipsEntriesOutsideTarget()
+        {
+            string dir = Servers.TempDir();
+            string outDir = Path.Combine(dir, "out");
+            string zip = MakeZip(dir, "pw", "a.txt", "../evil.txt");
+            Assert.True(ZipFloClass.UnZip(zip, outDir, "pw"));
+            Assert.Equal("data of a.txt", File.ReadAllText(Path.Combine(outDir, "a.txt")));
+            Assert.False(File.Exists(Path.Combine(dir, "evil.txt")));
+
+            Assert.False(ZipFloClass.UnZip(zip, Path.Combine(dir, "out2"), "wrong"));
+            Assert.False(ZipFloClass.UnZip(Path.Combine(dir, "missing.zip"), outDir, null));
+        }
+    }
+}
