@@ -7,7 +7,7 @@ using SchoolbagControl.Model.Data;
 using SchoolbagControl.Model.LocalDBData;
 using SchoolbagControl.SBService;
 using SchoolbagControl.View;
-using SchoolbagControl.View.UpDownManageView;
+using static SchoolbagControl.View.UpDownManageView;
 using SchoolbagControl.ViewModel;
 using System.Configuration;
 

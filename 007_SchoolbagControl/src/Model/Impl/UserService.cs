@@ -181,7 +181,7 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
-                Pwd = CommonHelp.Encrypt(Pwd, "CHANGEME");
+                Pwd = CommonHelp.Encrypt(Pwd, "KEY_HERE");
                 List<UserInfoLocal> UserInfoList = LocalDB.Select<UserInfoLocal>( new LocalDB.Params { Field = "UserName", Value = LoginName },new LocalDB.Params { Field = "Password", Value = Pwd });
                 if (UserInfoList == null || UserInfoList.Count == 0)
                 {
