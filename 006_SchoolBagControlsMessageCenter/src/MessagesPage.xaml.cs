@@ -9,28 +9,15 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using SchoolBag.Common;
-using agsXMPP.protocol.iq.disco;
-using agsXMPP.protocol.client;
 using System.Windows.Input;
 using System.Windows.Threading;
-using BrimeNo.VoiceChat;
-using BrimeNo.Messages;
-using agsXMPP.protocol.iq.roster;
-using agsXMPP.protocol.iq.agent;
-using agsXMPP.protocol.iq.vcard;
 using System.Windows.Documents;
-using agsXMPP.protocol.iq.disco.Items;
-using agsXMPP.protocol.iq.version;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using BrimeNo.Messages.FileSend;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;
 using System.Windows.Media.Effects;
-using agsXMPP;
-using SchoolBag.Common.Controls;
 using Microsoft.VisualBasic;
-using agsXMPP.protocol.x.muc;
 
 #endregion
 

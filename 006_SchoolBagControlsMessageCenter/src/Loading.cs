@@ -1,0 +1,42 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace SchoolBag.Controls
+{
+    /// <summary>
+    /// 加载遮罩：半透明底色上显示一行提示文字，Show 显示，Hide 隐藏
+    /// </summary>
+    public class Loading : UserControl
+    {
+        private TextBlock textTb = new TextBlock() { Text = "加载中...", FontSize = 16, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center };
+
+        public Loading()
+        {
+            Background = new SolidColorBrush(Color.FromArgb(0x80, 0, 0, 0));
+            Foreground = Brushes.White;
+            Content = textTb;
+            // Panel.ZIndex 置顶，遮住同一容器里的其它内容
+            Panel.SetZIndex(this, 1000);
+        }
+
+        /// <summary>
+        /// 提示文字
+        /// </summary>
+        public string Text
+        {
+            get { return textTb.Text; }
+            set { textTb.Text = value; }
+        }
+
+        public void Show()
+        {
+            Visibility = Visibility.Visible;
+        }
+
+        public void Hide()
+        {
+            Visibility = Visibility.Collapsed;
+        }
+    }
+}
