@@ -132,7 +132,9 @@ namespace SchoolBagServer
             var req = new Request
             {
                 Method = r.HttpMethod,
-                Path = r.Url.AbsolutePath,
+                // "//" counts as "/", as on the platform's web servers: callers join base URLs
+                // ending in "/" with paths starting with "/".
+                Path = System.Text.RegularExpressions.Regex.Replace(r.Url.AbsolutePath, "/{2,}", "/"),
                 Query = HttpUtility.ParseQueryString(r.Url.Query, Encoding.UTF8),
                 Headers = r.Headers,
             };

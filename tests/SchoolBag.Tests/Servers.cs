@@ -74,7 +74,8 @@ namespace SchoolBag.Tests
                     {
                         int port = FreePort();
                         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SchoolBagServer.exe");
-                        Start("mono", "\"" + exe + "\" " + port, port);
+                        // The second argument is the S3 storage behind the server's file service.
+                        Start("mono", "\"" + exe + "\" " + port + " " + Moto, port);
                         schoolPort = port;
                     }
                     return "http://127.0.0.1:" + schoolPort + "/";
