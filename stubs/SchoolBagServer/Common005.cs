@@ -45,7 +45,9 @@ namespace SchoolBagServer
         /// <summary>Marks the IM lists of these users as changed now (for handlers that change them).</summary>
         public static void ImTouch(params string[] userIDs)
         {
-            foreach (string id in userIDs) ImChanged[id] = Seconds();
+            // Strictly later than the last change, so a second change within the same second is seen too.
+            long last;
+            foreach (string id in userIDs) ImChanged[id] = Math.Max(Seconds(), ImChanged.TryGetValue(id, out last) ? last + 1 : started + 1);
         }
 
         /// <summary>The catalogue's classes that name the user as teacher or student.</summary>
@@ -65,7 +67,7 @@ namespace SchoolBagServer
                     ["GroupID"] = c["id"],
                     ["GroupName"] = c["name"],
                     ["Friends"] = new JArray(c["teachers"].Concat(c["students"]).Where(u => (string)u["uid"] != userID)
-                        .Select(u => new JObject { ["UserID"] = u["uid"], ["UserName"] = u["name"], ["NickName"] = "", ["RemarkName"] = "" })),
+                        .Select(u => new JObject { ["UserID"] = u["uid"], ["UserName"] = u["name"], ["NickName"] = "", ["RemarkName"] = "", ["GroupID"] = c["id"] })),
                 }));
                 ImFriends[userID] = groups;
             }
@@ -100,7 +102,7 @@ namespace SchoolBagServer
         static object ImUserGroupsData(Request r)
         {
             string user = r["userID"] ?? "";
-            return ImAnswer(r, new JArray(ImGroups.Where(g => g["Person"].Any(p => (string)p["UserID"] == user))));
+            return ImAnswer(r, new JArray(ImGroups.Where(g => g["Person"].Any(p => (string)p["UserID"] == user)).Select(g => TeamFor((JObject)g, user))));
         }
 
         static JObject CatalogApp(string appid)
