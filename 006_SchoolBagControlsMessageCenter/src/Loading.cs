@@ -16,6 +16,8 @@ namespace SchoolBag.Controls
             Background = new SolidColorBrush(Color.FromArgb(0x80, 0, 0, 0));
             Foreground = Brushes.White;
             Content = textTb;
+            // 默认不显示，需要时 Show
+            Visibility = Visibility.Collapsed;
             // Panel.ZIndex 置顶，遮住同一容器里的其它内容
             Panel.SetZIndex(this, 1000);
         }

@@ -396,13 +396,14 @@ namespace SchoolBag.Controls.MessageCenter
                                             // friendsSp alternates header DockPanel and friend
                                             // StackPanel, so the group at index k has its friends
                                             // at index k + 1.
-                                            for (int k = 0; k < friendsSp.Children.Count; k++)
+                                            for (int k = 0; k < friendsSp.Children.Count; k += 2)
                                             {
                                                 if ((groupsArray["GroupID"].ToString() != (friendsSp.Children[k] as DockPanel).DataContext.ToString()))
                                                 {
                                                     MenuItem temp = new MenuItem();
-                                                    temp.Header = ((((friendsSp.Children[k + 1] as StackPanel).Children[0]) as DockPanel).DataContext as NameArray)["GroupName"] + "";
-                                                    temp.DataContext = ((((friendsSp.Children[k + 1] as StackPanel).Children[0]) as DockPanel).DataContext as NameArray)["GroupID"];
+                                                    // The name and id come from the group's header row, which an empty group has too.
+                                                    temp.Header = ((friendsSp.Children[k] as DockPanel).Children[1] as TextBlock).Text;
+                                                    temp.DataContext = (friendsSp.Children[k] as DockPanel).DataContext;
                                                     temp.Click += new RoutedEventHandler(moveMenuItemSub_Click);
                                                     temp.Background = Brushes.White;
                                                     temp.Icon = new Image() { Source = new BitmapImage(new Uri(@"/SchoolBag.Resource;component/Img/MessageCenter/shifang.png", UriKind.RelativeOrAbsolute)), Width = 12, Height = 12 };
@@ -410,7 +411,9 @@ namespace SchoolBag.Controls.MessageCenter
                                                     ctm.Items.Add(temp);
                                                 }
                                             }
-                                            for (int k = 0; k < (friendsSp.Children[k] as StackPanel).Children.Count; k += 2)
+                                            // Written for groups held as StackPanels; here friendsSp starts with a header
+                                            // DockPanel, so the loop does not run (its condition used to throw).
+                                            for (int k = 0; friendsSp.Children[k] is StackPanel && k < (friendsSp.Children[k] as StackPanel).Children.Count; k += 2)
                                             {
                                                 if (((((friendsSp.Children[k] as StackPanel).Children[0] as DockPanel).DataContext as NameArray)["GroupID"].ToString() != (ne)["GroupID"].ToString()) && ((friendsSp.Children[k] as StackPanel).Children[k + 1] as DockPanel).Background == Brushes.White && ((friendsSp.Children[k] as StackPanel).Children[k + 1] as DockPanel).Visibility == Visibility.Visible)
                                                 {
