@@ -26,12 +26,16 @@ namespace SchoolBag.Tests
         /// <summary>Starts a process and waits until it accepts connections on the port.</summary>
         public static Process Start(string file, string args, int port)
         {
-            var p = Process.Start(new ProcessStartInfo(file, args)
+            // A watcher ends the server when this test process is gone, however it ends.
+            var psi = new ProcessStartInfo("bash", "-c 'eval \"exec $CMD\" & c=$!; while kill -0 $PARENT 2>/dev/null && kill -0 $c 2>/dev/null; do sleep 1; done; kill $c 2>/dev/null'")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
-            });
+            };
+            psi.EnvironmentVariables["CMD"] = file + " " + args;
+            psi.EnvironmentVariables["PARENT"] = Process.GetCurrentProcess().Id.ToString();
+            var p = Process.Start(psi);
             p.OutputDataReceived += (s, e) => { };
             p.ErrorDataReceived += (s, e) => { };
             p.BeginOutputReadLine();
