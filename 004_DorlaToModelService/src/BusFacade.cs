@@ -4,7 +4,6 @@ using DorlaTo.Common.Extension;
 using DorlaTo.ICore.IUserAtionRec;
 using DorlaTo.ICore.ITransfer;
 using DorlaTo.ModelService.Service;
-using DorlaTo.Platform.ICore;
 using DorlaTo.Platform.Core.App;
 using Unity;
 namespace DorlaTo.ModelService

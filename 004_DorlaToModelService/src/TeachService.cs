@@ -1,19 +1,14 @@
 using System;
 using DorlaTo.Platform.Core.App;
 using System.Windows.Forms;
-using ObvoRa.DorlaTo.Common.TrackProgressMsg;
 using DorlaTo.ICore.Bus;
 using DorlaTo.Model.TeachModel;
-using DorlaTo.ModelService.CompileControl.CompileControlCore;
 using WeifenLuo.WinFormsUI.Controls.ProgressBar;
 using DorlaTo.Platform.Core.Service;
 using DorlaTo.ICore.UI;
 using DorlaTo.ICore.ITeach;
 using DorlaTo.Model.Database;
-using DorlaTo.ICore.ITeach.ITeachEditor;
 using DorlaTo.Model.ResModel;
-using ObvoRa.DorlaTo.Control.TWControl;
-using DorlaTo.ModelService.CompileControl.FormEditor;
 
 namespace DorlaTo.ModelService
 {

@@ -56,7 +56,7 @@ namespace SchoolBagServer
         {
             string id = r["serviceId"];
             UbookService service;
-            if (id == null || !ubookServices.TryGetValue(id, out service))
+            if (id == null || !(ubookServices.TryGetValue(id, out service) || commityServices.TryGetValue(id, out service)))
                 return Response.Text(404, "no such service id: " + id);
             JObject param = string.IsNullOrEmpty(r["param"]) ? new JObject() : JObject.Parse(r["param"]);
             JObject p = param.SelectToken("headers.paramters") as JObject ?? new JObject();

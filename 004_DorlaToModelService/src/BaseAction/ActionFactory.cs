@@ -1,5 +1,4 @@
 using DorlaTo.Common.Global;
-using DorlaTo.Model.Common;
 using DorlaTo.ModelService.TeachAction;
 
 namespace DorlaTo.ModelService.BaseAction

@@ -4,21 +4,15 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using DorlaTo.Common.FileHelper;
-using DorlaTo.Common.ImgFlashHelper;
-using DorlaTo.Common.SelfHelper;
 using DorlaTo.DataAccess;
 using DorlaTo.ICore.Dao;
 using DorlaTo.Model;
 using DorlaTo.Model.CommidityModel;
 using DorlaTo.Model.Database;
-using DorlaTo.Model.Database.Preparelessons;
-using DorlaTo.Model.Enum;
 using DorlaTo.ModelService.CommidityCrypt;
 using DorlaTo.ModelService.CommidityQueueImp;
-using DorlaTo.ModelService.PreparelessonsService.PlayListLoader;
 using DorlaTo.Platform.Core.App;
 using WeifenLuo.WinFormsUI.AudioVideoCtl;
-using DorlaTo.Common.ServerHelper;
 using RestSharp;
 
 namespace DorlaTo.ModelService.BaseAction

@@ -27,8 +27,6 @@ using DorlaTo.DataAccess.AdoDotNet;
 using DorlaTo.BookPack.Service.Crypt;
 using DorlaTo.Common.Extension;
 using DorlaTo.Common.Global;
-using DorlaTo.Model.TeachModel.Dao;
-using DorlaTo.Model.TeachModel.Utils;
 
 namespace DorlaTo.ModelService.BaseAction
 {

@@ -4,16 +4,13 @@ using System.Linq;
 using DorlaTo.Model.CommidityModel;
 using DorlaTo.Common;
 using DorlaTo.Common.Global;
-using ObvoRa.DorlaTo.Common;
 using DorlaTo.Model.Database;
 using DorlaTo.Common.FileHelper;
 using DorlaTo.Common.SysDicHelper;
 using DorlaTo.DataAccess;
 using DorlaTo.BookPack.Do;
-using ConvertQueue = DorlaTo.ModelService.ConvertQueueImp.ConvertQueue;
-using DataQueue = DorlaTo.ModelService.DataQueueImp.DataQueue;
-using ExportQueue = DorlaTo.ModelService.ExportQueueImp.ExportQueue;
 using CommidityQueue = DorlaTo.ModelService.CommidityQueueImp.CommidityQueue;
+using CommidityModel = DorlaTo.Model.CommidityModel;
 using DorlaTo.ModelService.CommidityQueueImp;
 
 namespace DorlaTo.ModelService.BaseAction
@@ -177,13 +174,18 @@ namespace DorlaTo.ModelService.BaseAction
             currentCommidity.TeachMatlModel = null;
         }
 
+        public override CommidityModel.BookModel CreateInstance(string com_name)
+        {
+            throw new NotImplementedException();
+        }
+
         public override void ImportFromPath(PubRVariant rVariant)
         {
             // Order matters: server data is fetched, pages are decrypted, then the book is written
             // to the database and only afterwards added to the in-memory queue.
             GetSvrCommidity(rVariant.BookModel);
             CommidityCrypt.CommidityDecrypt commidityDecrypt = new CommidityCrypt.CommidityDecrypt();
-            commidityDecrypt.DecryptBookPages(rVariant.BookModel, true);
+            commidityDecrypt.DecryptBookPages(rVariant.BookModel, true, null, null);
             AddDB(rVariant.BookModel);
             ImportData(rVariant.BookModel);
         }

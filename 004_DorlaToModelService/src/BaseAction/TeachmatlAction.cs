@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using DorlaTo.Common.FileHelper;
 using DorlaTo.Common.Global;
-using DorlaTo.Common.MessageEvent;
-using DorlaTo.Common.SelfHelper;
 using DorlaTo.Common.SysDicHelper;
 using DorlaTo.ICore.Dao;
-using DorlaTo.ICore.MessageService;
 using DorlaTo.Model.CommidityModel;
 using DorlaTo.Model.Database;
 using DorlaTo.Model.TeachModel;
@@ -16,7 +13,6 @@ using DorlaTo.ModelService.CommidityQueueImp;
 using DorlaTo.ModelService.TeachAction;
 using DorlaTo.Platform.Core.App;
 using DorlaTo.Platform.Core.Service;
-using DorlaTo.Common.ServerHelper;
 using RestSharp;
 
 namespace DorlaTo.ModelService.BaseAction

@@ -9,7 +9,6 @@ using DorlaTo.Platform.Util;
 using System.Configuration;
 using DorlaTo.Platform.Core.App;
 using System.Windows.Forms;
-using DorlaTo.Common.File.Decompress;
 using System.Security.Cryptography;
 
 namespace DorlaTo.ModelService.CommidityCrypt

@@ -20,7 +20,7 @@ namespace DorlaTo.ModelService.CommidityCrypt
             //得到Windows目录
             string dir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.System);
             //得到盘符
-            string drive = Path.GetDirectoryName(dir);
+            string drive = dir.Length > 0 ? Path.GetDirectoryName(dir) : dir; // Linux 上的 Mono 没有系统目录（空串）
             //替换$(SystemDir)
             comidityTempPathRoot = comidityTempPathRoot.Replace("$(SystemDir)", drive);
 
@@ -48,7 +48,7 @@ namespace DorlaTo.ModelService.CommidityCrypt
             //得到Windows目录
             string dir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.System);
             //得到盘符
-            string drive = Path.GetDirectoryName(dir);
+            string drive = dir.Length > 0 ? Path.GetDirectoryName(dir) : dir; // Linux 上的 Mono 没有系统目录（空串）
             //替换$(SystemDir)
             comidityTempPathRoot = comidityTempPathRoot.Replace("$(SystemDir)", drive);
 

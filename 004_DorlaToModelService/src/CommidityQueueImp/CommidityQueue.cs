@@ -6,12 +6,7 @@ using DorlaTo.Model.Database;
 using DorlaTo.Model.LocalCache;
 using DorlaTo.Platform.Core.App;
 using DorlaTo.Common.Global;
-using DorlaTo.Common.Util;
-using DorlaTo.Model.Http;
-using DorlaTo.ModelService.HttpSimpleDo;
 using DorlaTo.ModelService.Service;
-using DorlaTo.Platform.Core.Http;
-using DorlaTo.Model.MainSpace;
 using DorlaTo.Model.TeachModel;
 
 namespace DorlaTo.ModelService.CommidityQueueImp

@@ -16,7 +16,6 @@ using System.IO;
 using log4net;
 using DorlaTo.Platform.Core.App;
 using Unity;
-using DorlaTo.Platform.Core.Unity;
 using DorlaTo.Platform.Core.Service;
 namespace DorlaTo.ModelService.ResAction
 {

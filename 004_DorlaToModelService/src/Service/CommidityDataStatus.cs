@@ -1,6 +1,5 @@
 using DorlaTo.Model.Database;
 using DorlaTo.DataAccess;
-using DorlaTo.Define;
 
 
 namespace DorlaTo.ModelService.Service

@@ -11,24 +11,17 @@ using DorlaTo.Common.Res;
 using DorlaTo.Common.Extension;
 using DorlaTo.Common.FileHelper;
 
-using DorlaTo.ICore.Res;
 using DorlaTo.ICore.Bus;
 using DorlaTo.ModelService.ResAction;
-using DorlaTo.ModelService.ResAction.Import;
 using DorlaTo.ModelService.ServiceEventArgs;
-using DorlaTo.Model.ResModel.Param;
 
 using DorlaTo.Model.ResModel;
-using DorlaTo.Model.ResModel.Entity;
 using DorlaTo.Model.TeachModel.Object;
 using DorlaTo.Model.TeachModel;
-using DorlaTo.BookPackage;
 using DorlaTo.Platform.Core;
 using DorlaTo.Platform.Core.App;
 using DorlaTo.Exceptions.FileCopy;
 using DorlaTo.Exceptions;
-using DorlaTo.ModelService.ResPackage;
-using DorlaTo.Model.ActionModel.Common;
 
 
 namespace DorlaTo.ModelService.Service

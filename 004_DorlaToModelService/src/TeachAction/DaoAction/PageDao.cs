@@ -1,16 +1,12 @@
 using System;
 using System.Linq;
-using DorlaTo.ICore.ModelAction;
 using DorlaTo.Model.TeachModel;
 using DorlaTo.Model.Database;
 using DorlaTo.ICore.ITeach;
 using DorlaTo.Model.CommidityModel;
-using DorlaTo.DataAccess.Access;
-using DorlaTo.DataAccess.Service;
 using DorlaTo.Model;
 using System.IO;
 using log4net;
-using DorlaTo.Platform.Core.Datas;
 using DorlaTo.Platform.Core.Service;
 using System.Reflection;
 namespace DorlaTo.ModelService.TeachAction.DaoAction

@@ -13,12 +13,8 @@ using DorlaTo.Common.Global;
 using DorlaTo.ICore.ITransfer;
 using DorlaTo.Model.ResModel.Vo;
 using log4net;
-using DorlaTo.ICore.ICore;
-using DorlaTo.ICore.ICore.BaseMgrAction;
 using DorlaTo.Common.Controls;
-using DorlaTo.Platform.Core.Unity;
 using System.Linq.Expressions;
-using DorlaTo.Platform.Core.Service.DataAccess;
 using DorlaTo.Common.Extension;
 namespace DorlaTo.ModelService.TeachAction.DaoAction
 {

@@ -1,7 +1,6 @@
 using DorlaTo.Model.TeachModel;
 using Newtonsoft.Json;
 using DorlaTo.Common.FileHelper;
-using DorlaTo.DataAccess.Access;
 using DorlaTo.Common;
 using DorlaTo.Model.ResModel;
 

@@ -1,20 +1,14 @@
 using DorlaTo.Common.Crypto;
 using System.Security.Cryptography;
 using System.IO.Compression;
-using DorlaTo.Platform.Util.Xml;
 using System.Windows.Forms;
-using DorlaTo.Platform.Util.Path;
 using DorlaTo.Common.Global;
-using DorlaTo.ModelService.ImpExtension.TxZip;
-using DorlaTo.ModelService.Expend.FFMpeg;
 using DorlaTo.Model.CommidityModel;
-using DorlaTo.Platform.Util.Strings;
 using DorlaTo.Platform.Util;
-using DorlaTo.Common.File.Diretory;
 using DorlaTo.Platform.Core.App;
 using DorlaTo.Common.ICore;
 using Unity;
-using DorlaTo.Platform.Core.Tipmessage;
+using Unity.Resolution;
 
 namespace DorlaTo.ModelService.TeachAction.ObjectAction
 {

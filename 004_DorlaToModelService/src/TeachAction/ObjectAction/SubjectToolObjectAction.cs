@@ -7,21 +7,17 @@ using DorlaTo.Model.TeachModel.Object;
 using DorlaTo.Common;
 using DorlaTo.ICore.Bus;
 using DorlaTo.ICore.ITeach;
-using DorlaTo.ICore.Res;
 using log4net;
 using System.IO;
 using System.Reflection;
 using System.Xml.Linq;
-using DorlaTo.Common.Action;
 using DorlaTo.Platform.Core.App;
 using System.Windows.Forms;
 using DorlaTo.Common.FileHelper;
-using DorlaTo.Common.Convert;
 using DorlaTo.Model.ServerModel;
 using System.Drawing;
 using Newtonsoft.Json;
 using System.Runtime.Remoting.Messaging;
-using DorlaTo.ModelService.JavaScript;
 namespace DorlaTo.ModelService.TeachAction.ObjectAction
 {
     /// <summary>

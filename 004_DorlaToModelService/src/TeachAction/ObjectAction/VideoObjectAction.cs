@@ -5,11 +5,8 @@ using DorlaTo.Model.TeachModel.Object;
 using DorlaTo.Common;
 using DorlaTo.ICore.Bus;
 using DorlaTo.ICore.ITeach;
-using DorlaTo.ICore.Res;
 using log4net;
-using DorlaTo.Common.Action;
 using DorlaTo.Platform.Core.App;
-using DorlaTo.Common.Convert;
 
 namespace DorlaTo.ModelService.TeachAction.ObjectAction
 {

@@ -71,17 +71,21 @@ namespace DorlaTo.Common.FileHelper
             return File.ReadAllText(file, Encoding.UTF8);
         }
 
-        /// <summary>移动文件，目标已有时覆盖</summary>
+        /// <summary>移动文件，目标已有时覆盖；源文件不存在时不做什么</summary>
         public static void MoveFile(string source, string dest)
         {
+            if (!File.Exists(source))
+                return;
             CreateDirectoy(Path.GetDirectoryName(Path.GetFullPath(dest)));
             DeleteFile(dest);
             File.Move(source, dest);
         }
 
-        /// <summary>把目录复制到目标（合并、覆盖）后删除源目录，可跨卷</summary>
+        /// <summary>把目录复制到目标（合并、覆盖）后删除源目录，可跨卷；源目录不存在时不做什么</summary>
         public static void MovePath_copy_delete(string source, string dest)
         {
+            if (!Directory.Exists(source))
+                return;
             CreateDirectoy(dest);
             foreach (string file in Directory.GetFiles(source))
                 File.Copy(file, Path.Combine(dest, Path.GetFileName(file)), true);

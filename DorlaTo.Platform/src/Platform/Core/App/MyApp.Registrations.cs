@@ -15,6 +15,7 @@ namespace DorlaTo.Platform.Core.App
             container.RegisterFactory<WebClient>(c => new WebClient(MyApp.HostUri.OriginalString));
             container.RegisterFactory<WebClient>("PlatformWebClient", c => new WebClient((WebClient.ResPlatformUri ?? MyApp.HostUri).OriginalString));
             container.RegisterInstance<IResourceFileManager>("ResourceTaskManager", new ResourceFileManager());
+            RegisterModelService(container);
         }
     }
 }

@@ -41,6 +41,7 @@ namespace DorlaTo.Platform.Core.Transfer
             var task = NewTask(remoteFile, localFile, title, param);
             Start(task, () =>
             {
+                MakeDirectories(ftp, remoteFile);
                 FtpWebRequest request = Ftp(ftp, remoteFile);
                 request.Method = resume ? WebRequestMethods.Ftp.AppendFile : WebRequestMethods.Ftp.UploadFile;
                 using (Stream source = File.OpenRead(localFile))
@@ -57,6 +58,26 @@ namespace DorlaTo.Platform.Core.Transfer
         static ResourceFileTaskInf NewTask(string remote, string local, string title, object param)
         {
             return new ResourceFileTaskInf { RemoteFile = remote, LocalFile = local, Title = title, Param = param, Resource = param };
+        }
+
+        /// <summary>建立远程文件所在的各级目录（已有的目录不受影响）</summary>
+        static void MakeDirectories(FtpServerInf ftp, string remoteFile)
+        {
+            string[] parts = remoteFile.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            string dir = "";
+            for (int i = 0; i < parts.Length - 1; i++)
+            {
+                dir += "/" + parts[i];
+                FtpWebRequest request = Ftp(ftp, dir);
+                request.Method = WebRequestMethods.Ftp.MakeDirectory;
+                try
+                {
+                    using (request.GetResponse()) { }
+                }
+                catch (WebException)
+                {
+                }
+            }
         }
 
         static FtpWebRequest Ftp(FtpServerInf ftp, string remoteFile)

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using DorlaTo.Model.Database;
+
+namespace DorlaTo.ICore.Dao
+{
+    /// <summary>commidity_book 表</summary>
+    public interface ICommidityBookDao
+    {
+        IEnumerable<commidity_book> GetCommidityBooksByCriteria(Expression<Func<commidity_book, bool>> predicate);
+        bool TryGetCommidityBook(Expression<Func<commidity_book, bool>> predicate, out commidity_book entity);
+        void AddCommidityBook(commidity_book entity);
+        void UpdateCommidityBook(commidity_book entity);
+        void DeleteCommidityBook(commidity_book entity);
+    }
+}
