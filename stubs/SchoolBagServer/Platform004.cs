@@ -182,9 +182,12 @@ namespace SchoolBagServer
             }
             return UbookOk(new JObject
             {
-                ["spaceData"] = spaceData,
-                ["spaceOrgData"] = spaceOrgData,
-                ["picDevice"] = new JObject { ["httpURL"] = UbookBase(r) + "pic/" },
+                ["result"] = new JObject
+                {
+                    ["spaceData"] = spaceData,
+                    ["spaceOrgData"] = spaceOrgData,
+                    ["picDevice"] = new JObject { ["httpURL"] = UbookBase(r) + "pic/" },
+                }
             });
         }
 
@@ -192,7 +195,7 @@ namespace SchoolBagServer
         {
             JObject product = UbookList("products").FirstOrDefault(x => (string)x["Pro_id"] == P(p, "proId"));
             if (product == null) return UbookFail("1");
-            return UbookOk(new JObject { ["data"] = product.DeepClone() });
+            return UbookOk(new JObject { ["result"] = new JObject { ["data"] = product.DeepClone() } });
         }
 
         static IEnumerable<JObject> UbookClassesOf(string userId) =>

@@ -20,26 +20,26 @@ namespace SchoolBag.Tests.ModelService
         {
             var login = new UbookUserLogin();
             string msg;
-            Assert.True(login.AuthenticationUser("teacher1", Platform.Pwd("pass1"), out msg), msg);
+            Assert.True(login.AuthenticationUser("student2", Platform.Pwd("pass3"), out msg), msg);
 
-            Assert.Equal("9001", GlobalVariant.Instance.User.id);
-            Assert.Equal("王老师", GlobalVariant.Instance.User.name);
-            var stored = new UbookUserAdoRespository().GetUsersByCriteria(u => u.id == "9001").Single();
-            Assert.Equal("teacher1", stored.org_account);
-            Assert.Equal(login.EncropyPassword("pass1"), stored.password);
+            Assert.Equal("9102", GlobalVariant.Instance.User.id);
+            Assert.Equal("张同学", GlobalVariant.Instance.User.name);
+            var stored = new UbookUserAdoRespository().GetUsersByCriteria(u => u.id == "9102").Single();
+            Assert.Equal("student2", stored.org_account);
+            Assert.Equal(login.EncropyPassword("pass3"), stored.password);
             Assert.Equal(1L, stored.auto_login);
             Assert.StartsWith(Platform.Base, WebClient.CasUri.OriginalString);
             Assert.StartsWith("TGT-", WebClient.GetCasCook(WebClient.CasUri, "CASTGC"));
-            Assert.True(login.Authentication("teacher1"));
-            Assert.Equal(1, Platform.Logined("teacher1"));
+            Assert.True(login.Authentication("student2"));
+            Assert.Equal(1, Platform.Logined("student2"));
 
             login.SendLogoOut();
             Assert.Null(GlobalVariant.Instance.User);
-            Assert.Equal(0, Platform.Logined("teacher1"));
+            Assert.Equal(0, Platform.Logined("student2"));
 
             // A second login of the stored user updates its row.
-            Assert.True(login.AuthenticationUser("teacher1", Platform.Pwd("pass1"), out msg), msg);
-            Assert.Single(new UbookUserAdoRespository().GetUsersByCriteria(u => u.id == "9001"));
+            Assert.True(login.AuthenticationUser("student2", Platform.Pwd("pass3"), out msg), msg);
+            Assert.Single(new UbookUserAdoRespository().GetUsersByCriteria(u => u.id == "9102"));
         }
 
         [Fact]
@@ -47,7 +47,7 @@ namespace SchoolBag.Tests.ModelService
         {
             var login = new UbookUserLogin();
             string msg;
-            Assert.False(login.AuthenticationUser("teacher1", Platform.Pwd("wrong"), out msg));
+            Assert.False(login.AuthenticationUser("student2", Platform.Pwd("wrong"), out msg));
             Assert.Equal("密码错误，请重新输入", msg);
             Assert.False(login.AuthenticationUser("nobody", Platform.Pwd("x"), out msg));
             Assert.Equal("账号不存在", msg);
