@@ -39,6 +39,7 @@ namespace SchoolBag.Tests.ModelService
 
             // A second login of the stored user updates its row.
             Assert.True(login.AuthenticationUser("student2", Platform.Pwd("pass3"), out msg), msg);
+            Assert.Equal("登陆成功", msg);
             Assert.Single(new UbookUserAdoRespository().GetUsersByCriteria(u => u.id == "9102"));
         }
 

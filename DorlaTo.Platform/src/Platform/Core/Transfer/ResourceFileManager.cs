@@ -104,12 +104,21 @@ namespace DorlaTo.Platform.Core.Transfer
             if (!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
             string tmp = task.LocalFile + ".part";
-            using (WebResponse response = request.GetResponse())
-            using (Stream source = response.GetResponseStream())
+            try
             {
-                task.FileTransferInf.TotalBytes = response.ContentLength;
-                using (Stream target = File.Create(tmp))
-                    Copy(source, target, task);
+                using (WebResponse response = request.GetResponse())
+                using (Stream source = response.GetResponseStream())
+                {
+                    task.FileTransferInf.TotalBytes = response.ContentLength;
+                    using (Stream target = File.Create(tmp))
+                        Copy(source, target, task);
+                }
+            }
+            catch
+            {
+                if (File.Exists(tmp))
+                    File.Delete(tmp);
+                throw;
             }
             if (File.Exists(task.LocalFile))
                 File.Delete(task.LocalFile);
