@@ -551,15 +551,15 @@ namespace DorlaTo.ModelService
                 entity.NetworkStatFlag = DorlaTo.ImpEntity.UserNetworkStatFlag.Disconnected_Platform;
             }
 
-            // Same user-type rule as GetLocalSpace: 26 counts as teacher, everything else as
-            // student.
+            // Same user-type rule as GetLocalSpace: 26 counts as student, everything else as
+            // teacher.
             if (GlobalVariant.Instance.ResPlatformUser.user_type == 26)
             {
-                entity.UserType = ImpEntity.UserType.Teacher;
+                entity.UserType = ImpEntity.UserType.Student;
             }
             else
             {
-                entity.UserType = ImpEntity.UserType.Student;
+                entity.UserType = ImpEntity.UserType.Teacher;
             }
             return entity;
         }

@@ -117,6 +117,8 @@ namespace SchoolBag.Tests.ModelService
 
             Assert.Equal("9001", user.id);
             Assert.Equal("teacher1", user.account);
+            // 27 is a teacher (26, a student, picks user_type_s in the space list).
+            Assert.Equal(UserType.Teacher, user.UserType);
             Assert.Equal(WebClient.GetCasCook(WebClient.ResPlatformUri, "JSESSIONID"), user.UserTicket);
             Assert.NotNull(user.UserTicket);
             Assert.Equal(UserNetworkStatFlag.Connected_Passport, user.NetworkStatFlag);
