@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using BrimeNo.Services;
-using BrimeNo.model;
 using System.Data;
 
 namespace BrimeNo.Services

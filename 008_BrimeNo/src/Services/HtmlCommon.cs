@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Specialized;
 using Newtonsoft.Json;
 using BrimeNo.Services;
-using BrimeNo.model;
 using System.Data;
 
 namespace BrimeNo.Services
