@@ -16,25 +16,25 @@ namespace SchoolBagServer
 {
     public static partial class Server
     {
-        static readonly Dictionary<string, XmppClientConnection> imConnections = new Dictionary<string, XmppClientConnection>();
-        static List<JObject> imGroups;
+        static readonly Dictionary<string, XmppClientConnection> bnConnections = new Dictionary<string, XmppClientConnection>();
+        static List<JObject> bnGroups;
 
-        static JObject ImSettings => (JObject)Catalog["brimeno"]["xmpp"];
+        static JObject BnSettings => (JObject)Catalog["brimeno"]["xmpp"];
 
-        static JObject ImReply(string code, string msg) => new JObject { ["code"] = code, ["msg"] = msg };
+        static JObject BnReply(string code, string msg) => new JObject { ["code"] = code, ["msg"] = msg };
 
         /// <summary>A logged-in connection of the account, made on first use; null if the login fails.</summary>
-        static XmppClientConnection ImConnection(JToken account)
+        static XmppClientConnection BnConnection(JToken account)
         {
             string user = (string)account["user"];
             XmppClientConnection con;
-            if (imConnections.TryGetValue(user, out con) && con.XmppConnectionState == XmppConnectionState.SessionStarted)
+            if (bnConnections.TryGetValue(user, out con) && con.XmppConnectionState == XmppConnectionState.SessionStarted)
                 return con;
             string port = Environment.GetEnvironmentVariable("SCHOOLBAG_IM_PORT");
             con = new XmppClientConnection
             {
-                Server = (string)ImSettings["server"],
-                Port = string.IsNullOrEmpty(port) ? (int)ImSettings["port"] : int.Parse(port),
+                Server = (string)BnSettings["server"],
+                Port = string.IsNullOrEmpty(port) ? (int)BnSettings["port"] : int.Parse(port),
                 Username = user,
                 Password = (string)account["password"],
                 Resource = "server",
@@ -51,48 +51,48 @@ namespace SchoolBagServer
                 con.Close();
                 return null;
             }
-            imConnections[user] = con;
+            bnConnections[user] = con;
             return con;
         }
 
         /// <summary>Sends the body as a chat message to each uid; false if the account can't log in.</summary>
-        static bool ImDeliver(JToken account, IEnumerable<string> uids, JObject body)
+        static bool BnDeliver(JToken account, IEnumerable<string> uids, JObject body)
         {
-            XmppClientConnection con = ImConnection(account);
+            XmppClientConnection con = BnConnection(account);
             if (con == null) return false;
             string text = body.ToString(Newtonsoft.Json.Formatting.None);
             foreach (string uid in uids.Distinct())
-                con.Send(new Message(new Jid(uid, (string)ImSettings["server"], null), MessageType.chat, text));
+                con.Send(new Message(new Jid(uid, (string)BnSettings["server"], null), MessageType.chat, text));
             return true;
         }
 
-        static List<JObject> ImGroups
+        static List<JObject> BnGroups
         {
             get
             {
-                if (imGroups == null)
-                    imGroups = ((JArray)Catalog["brimeno"]["groups"]).Select(g => (JObject)g.DeepClone()).ToList();
-                return imGroups;
+                if (bnGroups == null)
+                    bnGroups = ((JArray)Catalog["brimeno"]["groups"]).Select(g => (JObject)g.DeepClone()).ToList();
+                return bnGroups;
             }
         }
 
-        static JObject ImGroup(string id) => ImGroups.FirstOrDefault(g => (string)g["id"] == id);
+        static JObject BnGroup(string id) => BnGroups.FirstOrDefault(g => (string)g["id"] == id);
 
-        static IEnumerable<string> ImMembers(JObject group) => group["members"].Select(m => (string)m["uid"]);
+        static IEnumerable<string> BnMembers(JObject group) => group["members"].Select(m => (string)m["uid"]);
 
         /// <summary>The caller, from the cookie "uid=..."; the platform knows no one without it.</summary>
-        static string ImCaller(Request r)
+        static string BnCaller(Request r)
         {
             string cookie = r.Headers["Cookie"] ?? "";
             return cookie.Split(';').Select(c => c.Trim()).Where(c => c.StartsWith("uid=")).Select(c => c.Substring(4)).FirstOrDefault();
         }
 
         [Route("/im/message/send")]
-        public static object ImSendMessage(Request r)
+        public static object BnSendMessage(Request r)
         {
             string from = r["fromid"], to = r["toid"], typechat = r["typechat"];
-            if (string.IsNullOrEmpty(from)) return ImReply("1", "发送者不能为空");
-            if (string.IsNullOrEmpty(to)) return ImReply("1", "接收者不能为空");
+            if (string.IsNullOrEmpty(from)) return BnReply("1", "发送者不能为空");
+            if (string.IsNullOrEmpty(to)) return BnReply("1", "接收者不能为空");
             var body = new JObject();
             foreach (string key in new[] { "fromid", "fromnick", "fromname", "fromhead", "toid", "tonick", "tohead", "typechat", "typefile", "content", "image", "voice", "voicetime" })
                 body[key] = r[key] ?? "";
@@ -101,79 +101,79 @@ namespace SchoolBagServer
             IEnumerable<string> receivers = new[] { to };
             if (typechat == "200")
             {
-                JObject group = ImGroup(to);
-                if (group == null) return ImReply("1", "群不存在");
-                if (!ImMembers(group).Contains(from)) return ImReply("1", "不是群成员");
-                receivers = ImMembers(group).Where(u => u != from);
+                JObject group = BnGroup(to);
+                if (group == null) return BnReply("1", "群不存在");
+                if (!BnMembers(group).Contains(from)) return BnReply("1", "不是群成员");
+                receivers = BnMembers(group).Where(u => u != from);
             }
-            if (!ImDeliver(Catalog["brimeno"]["relay"], receivers, body)) return ImReply("1", "消息服务器连接失败");
-            return ImReply("0", "发送成功");
+            if (!BnDeliver(Catalog["brimeno"]["relay"], receivers, body)) return BnReply("1", "消息服务器连接失败");
+            return BnReply("0", "发送成功");
         }
 
         [Route("/im/notify/send")]
-        public static object ImSendNotify(Request r)
+        public static object BnSendNotify(Request r)
         {
             string from = r["fromid"], to = r["toid"], groupid = r["groupid"];
             var receivers = new List<string>();
             if (r["typechat"] == "200")
             {
-                JObject group = ImGroup(groupid);
-                if (group == null) return ImReply("1", "群不存在");
-                receivers.AddRange(ImMembers(group).Where(u => u != from));
+                JObject group = BnGroup(groupid);
+                if (group == null) return BnReply("1", "群不存在");
+                receivers.AddRange(BnMembers(group).Where(u => u != from));
             }
             else if (!string.IsNullOrEmpty(to)) receivers.Add(to);
             // noticeself "0": the sender gets the notification too.
             if (r["noticeself"] == "0" && !string.IsNullOrEmpty(from)) receivers.Add(from);
-            if (receivers.Count == 0) return ImReply("1", "接收者不能为空");
+            if (receivers.Count == 0) return BnReply("1", "接收者不能为空");
             var body = new JObject();
             foreach (string key in new[] { "fromid", "toid", "groupid", "notify", "type", "typechat" })
                 body[key] = r[key] ?? "";
-            if (!ImDeliver(Catalog["brimeno"]["notifysender"], receivers, body)) return ImReply("1", "消息服务器连接失败");
-            return ImReply("0", "发送成功");
+            if (!BnDeliver(Catalog["brimeno"]["notifysender"], receivers, body)) return BnReply("1", "消息服务器连接失败");
+            return BnReply("0", "发送成功");
         }
 
         /// <summary>The group's data as GroupDataModel binds it.</summary>
-        static JObject ImGroupData(JObject g, string caller)
+        static JObject BnGroupData(JObject g, string caller)
         {
             var data = new JObject();
             foreach (string key in new[] { "id", "uid", "creator", "name", "logosmall", "logolarge", "description", "createtime" })
                 data[key] = g[key] ?? "";
-            data["count"] = ImMembers(g).Count().ToString();
-            data["isjoin"] = caller != null && ImMembers(g).Contains(caller) ? 1 : 0;
+            data["count"] = BnMembers(g).Count().ToString();
+            data["isjoin"] = caller != null && BnMembers(g).Contains(caller) ? 1 : 0;
             data["role"] = caller != null && caller == (string)g["uid"] ? "owner" : "member";
             var getmsg = g["getmsg"] as JObject;
             data["getmsg"] = caller != null && getmsg != null && getmsg[caller] != null ? (string)getmsg[caller] : "1";
             return data;
         }
 
-        static JObject ImUsers(JObject g, IEnumerable<JToken> users)
+        static JObject BnUsers(JObject g, IEnumerable<JToken> users)
         {
-            JObject reply = ImReply("0", "");
+            JObject reply = BnReply("0", "");
             reply["list"] = new JArray(users.Select(u => u.DeepClone()));
             reply["uids"] = string.Join(",", users.Select(u => (string)u["uid"]));
             return reply;
         }
 
         /// <summary>Runs the action on the group named by "groupid", or refuses if there is none.</summary>
-        static object ImOnGroup(Request r, Func<JObject, object> action)
+        static object BnOnGroup(Request r, Func<JObject, object> action)
         {
-            JObject g = ImGroup(r["groupid"]);
-            return g == null ? ImReply("1", "群不存在") : action(g);
+            JObject g = BnGroup(r["groupid"]);
+            return g == null ? BnReply("1", "群不存在") : action(g);
         }
 
-        /// <summary>As ImOnGroup, for what only a known caller can do.</summary>
-        static object ImOnGroupAsCaller(Request r, Func<JObject, string, object> action)
+        /// <summary>As BnOnGroup, for what only a known caller can do.</summary>
+        static object BnOnGroupAsCaller(Request r, Func<JObject, string, object> action)
         {
-            string caller = ImCaller(r);
-            if (caller == null) return ImReply("1", "未登录");
-            return ImOnGroup(r, g => action(g, caller));
+            string caller = BnCaller(r);
+            if (caller == null) return BnReply("1", "未登录");
+            return BnOnGroup(r, g => action(g, caller));
         }
 
-        static JArray ImList(JObject g, string name) => (JArray)(g[name] ?? (g[name] = new JArray()));
+        static JArray BnList(JObject g, string name) => (JArray)(g[name] ?? (g[name] = new JArray()));
 
-        static JObject ImUser(string uid) => new JObject { ["uid"] = uid, ["name"] = uid, ["head"] = "", ["extend"] = "" };
+        static JObject BnUser(string uid) => new JObject { ["uid"] = uid, ["name"] = uid, ["head"] = "", ["extend"] = "" };
 
-        static bool ImRemove(JArray list, string uid)
+        static bool BnRemove(JArray list, string uid)
         {
             JToken t = list.FirstOrDefault(u => (u is JObject ? (string)u["uid"] : (string)u) == uid);
             if (t == null) return false;
@@ -182,138 +182,138 @@ namespace SchoolBagServer
         }
 
         [Route("/im/group/create")]
-        public static object ImGroupCreate(Request r)
+        public static object BnGroupCreate(Request r)
         {
-            if (string.IsNullOrEmpty(r["name"])) return ImReply("1", "群名不能为空");
-            string caller = ImCaller(r) ?? "";
-            int n = ImGroups.Count + 1;
-            while (ImGroup("g" + n) != null) n++;
+            if (string.IsNullOrEmpty(r["name"])) return BnReply("1", "群名不能为空");
+            string caller = BnCaller(r) ?? "";
+            int n = BnGroups.Count + 1;
+            while (BnGroup("g" + n) != null) n++;
             var g = new JObject
             {
                 ["id"] = "g" + n, ["uid"] = caller, ["creator"] = caller, ["name"] = r["name"],
                 ["logosmall"] = r["pic"] ?? "", ["logolarge"] = r["pic"] ?? "", ["description"] = r["description"] ?? "",
                 ["createtime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                ["members"] = caller == "" ? new JArray() : new JArray(ImUser(caller)),
+                ["members"] = caller == "" ? new JArray() : new JArray(BnUser(caller)),
             };
-            ImGroups.Add(g);
-            JObject reply = ImUsers(g, g["members"]);
-            reply["data"] = ImGroupData(g, caller);
+            BnGroups.Add(g);
+            JObject reply = BnUsers(g, g["members"]);
+            reply["data"] = BnGroupData(g, caller);
             reply["state"] = new JObject { ["code"] = "0", ["msg"] = "" };
             return reply;
         }
 
         [Route("/im/group/detail")]
-        public static object ImGroupDetail(Request r) => ImOnGroup(r, g =>
+        public static object BnGroupDetail(Request r) => BnOnGroup(r, g =>
         {
-            JObject reply = ImReply("0", "");
-            reply["data"] = ImGroupData(g, ImCaller(r));
+            JObject reply = BnReply("0", "");
+            reply["data"] = BnGroupData(g, BnCaller(r));
             return reply;
         });
 
         [Route("/im/group/search")]
-        public static object ImGroupSearch(Request r)
+        public static object BnGroupSearch(Request r)
         {
             string s = r["search"] ?? "";
-            JObject reply = ImReply("0", "");
-            reply["list"] = new JArray(ImGroups.Where(g => ((string)g["name"]).Contains(s) || (string)g["id"] == s).Select(g => ImGroupData(g, ImCaller(r))));
+            JObject reply = BnReply("0", "");
+            reply["list"] = new JArray(BnGroups.Where(g => ((string)g["name"]).Contains(s) || (string)g["id"] == s).Select(g => BnGroupData(g, BnCaller(r))));
             return reply;
         }
 
         /// <summary>With "groupid": the group's members; without: the caller's groups (all groups for an unknown caller).</summary>
         [Route("/im/group/list")]
-        public static object ImGroupList(Request r)
+        public static object BnGroupList(Request r)
         {
-            if (!string.IsNullOrEmpty(r["groupid"])) return ImOnGroup(r, g => ImUsers(g, g["members"]));
-            string caller = ImCaller(r);
-            JObject reply = ImReply("0", "");
-            reply["list"] = new JArray(ImGroups.Where(g => caller == null || ImMembers(g).Contains(caller)).Select(g => ImGroupData(g, caller)));
+            if (!string.IsNullOrEmpty(r["groupid"])) return BnOnGroup(r, g => BnUsers(g, g["members"]));
+            string caller = BnCaller(r);
+            JObject reply = BnReply("0", "");
+            reply["list"] = new JArray(BnGroups.Where(g => caller == null || BnMembers(g).Contains(caller)).Select(g => BnGroupData(g, caller)));
             return reply;
         }
 
         [Route("/im/group/inviteuserlist")]
-        public static object ImGroupInviteUserList(Request r) => ImOnGroup(r, g => ImUsers(g, ImList(g, "invited").Select(u => (JToken)ImUser((string)u))));
+        public static object BnGroupInviteUserList(Request r) => BnOnGroup(r, g => BnUsers(g, BnList(g, "invited").Select(u => (JToken)BnUser((string)u))));
 
         [Route("/im/group/apply")]
-        public static object ImGroupApply(Request r) => ImOnGroupAsCaller(r, (g, caller) =>
+        public static object BnGroupApply(Request r) => BnOnGroupAsCaller(r, (g, caller) =>
         {
-            if (ImMembers(g).Contains(caller)) return ImReply("1", "已是群成员");
-            ImRemove(ImList(g, "applicants"), caller);
-            ImList(g, "applicants").Add(caller);
-            return ImReply("0", "申请已发送");
+            if (BnMembers(g).Contains(caller)) return BnReply("1", "已是群成员");
+            BnRemove(BnList(g, "applicants"), caller);
+            BnList(g, "applicants").Add(caller);
+            return BnReply("0", "申请已发送");
         });
 
-        static object ImAddMember(JObject g, string uid)
+        static object BnAddMember(JObject g, string uid)
         {
-            if (string.IsNullOrEmpty(uid)) return ImReply("1", "用户不能为空");
-            if (ImMembers(g).Contains(uid)) return ImReply("1", "已是群成员");
-            ImRemove(ImList(g, "applicants"), uid);
-            ImRemove(ImList(g, "invited"), uid);
-            ((JArray)g["members"]).Add(ImUser(uid));
-            return ImReply("0", "");
+            if (string.IsNullOrEmpty(uid)) return BnReply("1", "用户不能为空");
+            if (BnMembers(g).Contains(uid)) return BnReply("1", "已是群成员");
+            BnRemove(BnList(g, "applicants"), uid);
+            BnRemove(BnList(g, "invited"), uid);
+            ((JArray)g["members"]).Add(BnUser(uid));
+            return BnReply("0", "");
         }
 
         [Route("/im/group/agreeapply")]
-        public static object ImGroupAgreeApply(Request r) => ImOnGroup(r, g =>
-            ImList(g, "applicants").Any(u => (string)u == r["fuid"]) ? ImAddMember(g, r["fuid"]) : ImReply("1", "没有该申请"));
+        public static object BnGroupAgreeApply(Request r) => BnOnGroup(r, g =>
+            BnList(g, "applicants").Any(u => (string)u == r["fuid"]) ? BnAddMember(g, r["fuid"]) : BnReply("1", "没有该申请"));
 
         [Route("/im/group/disagreeapply")]
-        public static object ImGroupDisagreeApply(Request r) => ImOnGroup(r, g =>
-            ImRemove(ImList(g, "applicants"), r["fuid"]) ? ImReply("0", "") : ImReply("1", "没有该申请"));
+        public static object BnGroupDisagreeApply(Request r) => BnOnGroup(r, g =>
+            BnRemove(BnList(g, "applicants"), r["fuid"]) ? BnReply("0", "") : BnReply("1", "没有该申请"));
 
         [Route("/im/group/invite")]
-        public static object ImGroupInvite(Request r) => ImOnGroup(r, g =>
+        public static object BnGroupInvite(Request r) => BnOnGroup(r, g =>
         {
-            if (string.IsNullOrEmpty(r["fuid"])) return ImReply("1", "用户不能为空");
-            if (ImMembers(g).Contains(r["fuid"])) return ImReply("1", "已是群成员");
-            ImRemove(ImList(g, "invited"), r["fuid"]);
-            ImList(g, "invited").Add(r["fuid"]);
-            return ImReply("0", "邀请已发送");
+            if (string.IsNullOrEmpty(r["fuid"])) return BnReply("1", "用户不能为空");
+            if (BnMembers(g).Contains(r["fuid"])) return BnReply("1", "已是群成员");
+            BnRemove(BnList(g, "invited"), r["fuid"]);
+            BnList(g, "invited").Add(r["fuid"]);
+            return BnReply("0", "邀请已发送");
         });
 
         [Route("/im/group/agreeinvite")]
-        public static object ImGroupAgreeInvite(Request r) => ImOnGroupAsCaller(r, (g, caller) =>
-            ImList(g, "invited").Any(u => (string)u == caller) ? ImAddMember(g, caller) : ImReply("1", "没有该邀请"));
+        public static object BnGroupAgreeInvite(Request r) => BnOnGroupAsCaller(r, (g, caller) =>
+            BnList(g, "invited").Any(u => (string)u == caller) ? BnAddMember(g, caller) : BnReply("1", "没有该邀请"));
 
         [Route("/im/group/disagreeinvite")]
-        public static object ImGroupDisagreeInvite(Request r) => ImOnGroupAsCaller(r, (g, caller) =>
-            ImRemove(ImList(g, "invited"), caller) ? ImReply("0", "") : ImReply("1", "没有该邀请"));
+        public static object BnGroupDisagreeInvite(Request r) => BnOnGroupAsCaller(r, (g, caller) =>
+            BnRemove(BnList(g, "invited"), caller) ? BnReply("0", "") : BnReply("1", "没有该邀请"));
 
         [Route("/im/group/removeuser")]
         [Route("/im/group/removewithoutnotice")]
-        public static object ImGroupRemoveUser(Request r) => ImOnGroup(r, g =>
-            ImRemove((JArray)g["members"], r["fuid"]) ? ImReply("0", "") : ImReply("1", "不是群成员"));
+        public static object BnGroupRemoveUser(Request r) => BnOnGroup(r, g =>
+            BnRemove((JArray)g["members"], r["fuid"]) ? BnReply("0", "") : BnReply("1", "不是群成员"));
 
         [Route("/im/group/adduserwithoutnotice")]
-        public static object ImGroupAddUser(Request r) => ImOnGroup(r, g => ImAddMember(g, r["fuid"]));
+        public static object BnGroupAddUser(Request r) => BnOnGroup(r, g => BnAddMember(g, r["fuid"]));
 
         [Route("/im/group/quit")]
-        public static object ImGroupQuit(Request r) => ImOnGroupAsCaller(r, (g, caller) =>
-            ImRemove((JArray)g["members"], caller) ? ImReply("0", "") : ImReply("1", "不是群成员"));
+        public static object BnGroupQuit(Request r) => BnOnGroupAsCaller(r, (g, caller) =>
+            BnRemove((JArray)g["members"], caller) ? BnReply("0", "") : BnReply("1", "不是群成员"));
 
         [Route("/im/group/delete")]
-        public static object ImGroupDelete(Request r) => ImOnGroup(r, g =>
+        public static object BnGroupDelete(Request r) => BnOnGroup(r, g =>
         {
-            ImGroups.Remove(g);
-            return ImReply("0", "");
+            BnGroups.Remove(g);
+            return BnReply("0", "");
         });
 
         [Route("/im/group/edit")]
-        public static object ImGroupEdit(Request r) => ImOnGroup(r, g =>
+        public static object BnGroupEdit(Request r) => BnOnGroup(r, g =>
         {
             if (!string.IsNullOrEmpty(r["name"])) g["name"] = r["name"];
             if (r["pic"] != null) g["logosmall"] = g["logolarge"] = r["pic"];
             if (r["description"] != null) g["description"] = r["description"];
-            return ImReply("0", "");
+            return BnReply("0", "");
         });
 
         /// <summary>Whether the caller receives the group's messages ("getmsg" 1/0).</summary>
         [Route("/im/group/getmessage")]
-        public static object ImGroupGetMessage(Request r) => ImOnGroupAsCaller(r, (g, caller) =>
+        public static object BnGroupGetMessage(Request r) => BnOnGroupAsCaller(r, (g, caller) =>
         {
-            if (!ImMembers(g).Contains(caller)) return ImReply("1", "不是群成员");
+            if (!BnMembers(g).Contains(caller)) return BnReply("1", "不是群成员");
             var getmsg = (JObject)(g["getmsg"] ?? (g["getmsg"] = new JObject()));
             getmsg[caller] = r["getmsg"] ?? "1";
-            return ImReply("0", "");
+            return BnReply("0", "");
         });
     }
 }

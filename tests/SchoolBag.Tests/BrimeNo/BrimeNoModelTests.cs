@@ -9,12 +9,7 @@ using Xunit;
 
 namespace SchoolBag.Tests.BrimeNo
 {
-    public class ImServersFixture : IDisposable
-    {
-        public void Dispose() => ImServers.Stop();
-    }
-
-    public class BrimeNoModelTests : IClassFixture<ImServersFixture>
+    public class BrimeNoModelTests
     {
         /// <summary>A user logged in through BrimeNoModel, collecting the events it raises.</summary>
         class User

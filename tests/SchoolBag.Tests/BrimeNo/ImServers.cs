@@ -14,8 +14,7 @@ namespace SchoolBag.Tests
         public const string Domain = "127.0.0.1";
         static readonly object sync = new object();
         static int prosodyPort, schoolPort;
-        static string accounts, dir;
-        static System.Diagnostics.Process prosody, school;
+        static string accounts;
 
         public static int Prosody
         {
@@ -25,7 +24,7 @@ namespace SchoolBag.Tests
                 {
                     if (prosodyPort == 0)
                     {
-                        dir = Servers.TempDir();
+                        string dir = Servers.TempDir();
                         int port = Servers.FreePort();
                         accounts = Path.Combine(dir, "data", Domain.Replace(".", "%2e"), "accounts");
                         Directory.CreateDirectory(accounts);
@@ -48,25 +47,11 @@ namespace SchoolBag.Tests
                         JObject im = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog.brimeno.json")))["brimeno"];
                         foreach (string account in new[] { "relay", "notifysender" })
                             Account((string)im[account]["user"], (string)im[account]["password"]);
-                        prosody = Servers.Start("prosody", "--config \"" + dir + "/prosody.cfg.lua\" -F", port);
+                        Servers.Start("prosody", "--config \"" + dir + "/prosody.cfg.lua\" -F", port);
                         prosodyPort = port;
                     }
                     return prosodyPort;
                 }
-            }
-        }
-
-        /// <summary>Stops both servers (the test class's fixture calls it at the end).</summary>
-        public static void Stop()
-        {
-            lock (sync)
-            {
-                foreach (var p in new[] { school, prosody })
-                    if (p != null) { try { p.Kill(); p.WaitForExit(5000); } catch (Exception) { } }
-                if (dir != null) try { Directory.Delete(dir, true); } catch (Exception) { }
-                school = prosody = null;
-                schoolPort = prosodyPort = 0;
-                accounts = dir = null;
             }
         }
 
@@ -90,7 +75,7 @@ namespace SchoolBag.Tests
                         Environment.SetEnvironmentVariable("SCHOOLBAG_IM_PORT", Prosody.ToString());
                         int port = Servers.FreePort();
                         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SchoolBagServer.exe");
-                        school = Servers.Start("mono", "\"" + exe + "\" " + port, port);
+                        Servers.Start("mono", "\"" + exe + "\" " + port, port);
                         schoolPort = port;
                     }
                     return "http://127.0.0.1:" + schoolPort + "/";
