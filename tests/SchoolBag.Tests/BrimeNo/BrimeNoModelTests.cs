@@ -55,6 +55,17 @@ namespace SchoolBag.Tests.BrimeNo
         }
 
         [Fact]
+        public void LoginXmpp_to_a_port_nobody_listens_on_raises_OnServerConnError()
+        {
+            var model = new BrimeNoModel();
+            var connError = new ManualResetEventSlim();
+            model.OnServerConnError += (s, e) => connError.Set();
+            model.setLogitiscServer(ImServers.School);
+            model.loginXmpp(ImServers.Domain, Servers.FreePort(), "test", "nobody", "pw");
+            Assert.True(connError.Wait(15000));
+        }
+
+        [Fact]
         public void SendMessage_reaches_the_receivers_OnMessage()
         {
             var a = new User("msga");
