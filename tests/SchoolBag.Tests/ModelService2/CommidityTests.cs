@@ -10,6 +10,7 @@ using DorlaTo.Model.Database;
 using DorlaTo.ModelService.BaseAction;
 using DorlaTo.ModelService.CommidityCrypt;
 using DorlaTo.ModelService.CommidityQueueImp;
+using DorlaTo.ModelService.ServerDataService;
 using DorlaTo.ModelService.Service;
 using Xunit;
 
@@ -26,9 +27,9 @@ namespace SchoolBag.Tests.ModelService2
         static string UserId => GlobalVariant.Instance.User.id;
 
         /// <summary>A textbook on the shelf: two pages encrypted in place by CommidityEncrypt, and a cover.</summary>
-        static TeachMatlModel NewTextbook(string name)
+        static TeachMatlModel NewTextbook(string name, string pid = null)
         {
-            string pid = commidity.GenerateEncKey(null);
+            pid = pid ?? commidity.GenerateEncKey(null);
             var model = new TeachMatlModel
             {
                 commidity = new commidity { platform_id = pid, user_platform_id = UserId, com_name = name, com_type = 1, download_time = DateTime.Now.ToString("s") },
@@ -132,6 +133,55 @@ namespace SchoolBag.Tests.ModelService2
             // Importing the same package again replaces the item instead of adding a second one.
             Assert.True(service.ImportFile(package, null));
             Assert.Single(service.ExcResourceModelList.Where(m => m.commidity.id == res.commidity.id));
+        }
+
+        [Fact]
+        public void New_multimedia_book_stays_on_the_shelf_only_when_saved()
+        {
+            var service = CommityService.Instance;
+            var book = NewTextbook("英语 七年级");
+
+            var mbook = service.CreatNewMultimediaBook(book);
+
+            Assert.Same(mbook, service.CurrentCommidity.MultimediaBookModel);
+            Assert.Equal("英语 七年级1", mbook.commidity.com_name);
+            service.Altered = true;
+            Assert.True(service.IsNeedSaveMultimediaBook(mbook.commidity.id));
+            Assert.True(service.SetSave2ShelfSignAndNotify(mbook.commidity.id));
+            Assert.False(service.IsNeedSaveMultimediaBook(mbook.commidity.id));
+            Assert.Same(mbook, service.FindCommityByid(mbook.commidity.id));
+
+            // Neither saved nor altered: asking drops it.
+            var other = service.CreatNewMultimediaBook(book);
+            Assert.Equal("英语 七年级2", other.commidity.com_name);
+            Assert.False(service.IsNeedSaveMultimediaBook(other.commidity.id));
+            Assert.Null(service.FindCommityByid(other.commidity.id));
+            service.DeletCommity(book);
+        }
+
+        [Fact]
+        public void Imported_textbook_takes_the_platform_record_when_the_server_has_one()
+        {
+            var service = CommityService.Instance;
+            var book = NewTextbook("旧名字", "math-7a");
+            string package = Path.Combine(Part2Env.Root, "export", "math-7a.ucl");
+            service.Save(book, book.ConverFullFileName, null, package, null);
+            service.DeletCommity(book);
+
+            var imported = service.ImportFromFile(package, null);
+
+            Assert.Equal("数学 七年级上册", imported.commidity.com_name);
+            Assert.Equal("人民教育出版社", imported.commidity.publisher);
+            Assert.Equal(commidity.MakeId(UserId, "math-7a"), imported.commidity.id);
+            Assert.Same(imported, service.FindCommityByid(imported.commidity.id));
+
+            commidity com;
+            commidity_book combook;
+            Assert.True(new CommitySvrManager().GetServerCommityEx("9787107000001", out com, out combook));
+            Assert.Equal("math-7a", combook.platform_id);
+            Assert.Equal(2L, combook.pagecount);
+            Assert.False(new CommitySvrManager().GetServerCommityEx("000", out com, out combook));
+            service.DeletCommity(imported);
         }
     }
 }

@@ -65,6 +65,8 @@ namespace SchoolBag.Tests.ModelService2
                 Directory.CreateDirectory(Path.Combine(Root, "bin"));
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "STUDENT.DorlaTo.CommonCon.dll"), Path.Combine(Root, "bin", "STUDENT.DorlaTo.CommonCon.dll"));
                 MyApp.ServiceLocator.GetInstance<IUnityContainer>().RegisterInstance<IBusFacade>("bus", new BusFacade());
+                // As a host does at start: the shelf service loads the user's lists.
+                DorlaTo.ModelService.Service.CommityService.Instance.ToString();
 
                 StartDisplay();
                 ready = true;
