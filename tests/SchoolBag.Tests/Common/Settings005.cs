@@ -1,4 +1,7 @@
+using System;
 using System.Configuration;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using Amazon.S3;
 using Amazon.S3.Model;
 using SchoolBag.Common;
@@ -7,7 +10,8 @@ namespace SchoolBag.Tests.CommonTests
 {
     /// <summary>
     /// Points the settings of app.config (server replacement at 127.0.0.1:8090, moto_server at
-    /// 127.0.0.1:5055) at the servers this run started, and makes the bucket. Call it before
+    /// 127.0.0.1:5055; OOS_* go to moto_server) at the servers this run started, and makes the
+    /// bucket. Call it before
     /// GlobalDataCache or S3Uploader is first used: GlobalDataCache reads its settings once.
     /// </summary>
     public static class Settings005
@@ -20,16 +24,29 @@ namespace SchoolBag.Tests.CommonTests
             {
                 if (done) return;
                 string school = Servers.School, moto = Servers.Moto;
-                Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                foreach (KeyValueConfigurationElement e in config.AppSettings.Settings)
-                    e.Value = e.Value.Replace("http://127.0.0.1:8090/", school).Replace("http://127.0.0.1:5055", moto);
-                config.AppSettings.Settings["OOS_ServiceURL"].Value = S3Uploader.Encrypt(moto);
-                config.Save();
-                ConfigurationManager.RefreshSection("appSettings");
+                Save(settings =>
+                {
+                    foreach (KeyValueConfigurationElement e in settings)
+                        e.Value = Regex.Replace(e.Value, @"http://127\.0\.0\.1:\d+", (e.Key.StartsWith("OOS_") ? moto : school).TrimEnd('/'));
+                    settings["OOS_ServiceURL"].Value = S3Uploader.Encrypt(moto);
+                });
                 try { Client().PutBucket(new PutBucketRequest { BucketName = "lbox" }); }
                 catch (AmazonS3Exception) { }   // made by another test already
                 done = true;
             }
+        }
+
+        /// <summary>Changes settings in the configuration file and makes the next read see them.</summary>
+        public static void Save(Action<KeyValueConfigurationCollection> change)
+        {
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            change(config.AppSettings.Settings);
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
+            // Mono's RefreshSection does nothing; dropping its loaded configuration makes the
+            // next read load the saved file.
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null);
+            system?.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(system, null);
         }
 
         /// <summary>An S3 client on this run's moto_server.</summary>

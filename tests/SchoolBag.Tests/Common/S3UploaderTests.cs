@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Threading;
+using SchoolBag.Common;
+using Xunit;
+
+namespace SchoolBag.Tests.CommonTests
+{
+    public class S3UploaderTests
+    {
+        static S3UploaderTests() { Settings005.Apply(); }
+
+        static string TempFile(int size)
+        {
+            string path = Path.Combine(Servers.TempDir(), "f.bin");
+            var bytes = new byte[size];
+            new Random(size).NextBytes(bytes);
+            File.WriteAllBytes(path, bytes);
+            return path;
+        }
+
+        static byte[] Stored(string key)
+        {
+            using (var res = Settings005.Client().GetObject("lbox", key))
+            using (var ms = new MemoryStream())
+            {
+                res.ResponseStream.CopyTo(ms);
+                return ms.ToArray();
+            }
+        }
+
+        [Fact]
+        public void PutObject_StoresFileAndReturnsUrl()
+        {
+            string file = TempFile(1000);
+            Dictionary<string, object> r = new S3Uploader().PutObject("s3/put.bin", file);
+            Assert.Equal(true, r["Success"]);
+            Assert.Equal(Servers.Moto + "/lbox/s3/put.bin", r["Message"]);
+            Assert.Equal(File.ReadAllBytes(file), Stored("s3/put.bin"));
+        }
+
+        [Fact]
+        public void MultipartUpload_SendsPart_ReportsProgress()
+        {
+            // One 512 KiB part: S3 storage refuses parts under 5 MiB but the last, so larger files
+            // fail here (see the README).
+            string file = TempFile(300000);
+            var uploader = new S3Uploader();
+            var progress = new List<int>();
+            uploader.MultipartUploadProgressChanged += p => progress.Add(p);
+            Dictionary<string, object> r = uploader.MultipartUpload("s3/multi.bin", file);
+            Assert.Equal(true, r["Success"]);
+            Assert.Equal(new[] { 0, 100 }, progress);
+            Assert.Equal(File.ReadAllBytes(file), Stored("s3/multi.bin"));
+        }
+
+        [Fact]
+        public void BeginPutObject_RaisesCompletedOnSuccessAndFailure()
+        {
+            var results = new List<Dictionary<string, object>>();
+            var done = new AutoResetEvent(false);
+            var uploader = new S3Uploader();
+            uploader.BeginPutObjectCompeleted += r => { results.Add(r); done.Set(); };
+            string file = TempFile(2000);
+            uploader.BeginPutObject("s3/async.bin", file);
+            Assert.True(done.WaitOne(30000));
+            Assert.Equal(true, results[0]["Success"]);
+            Assert.Equal(Servers.Moto + "/lbox/s3/async.bin", results[0]["Message"]);
+            Assert.Equal(File.ReadAllBytes(file), Stored("s3/async.bin"));
+
+            // An uploader whose bucket does not exist.
+            string bucket = ConfigurationManager.AppSettings["OOS_BucketName"];
+            Settings005.Save(settings => settings["OOS_BucketName"].Value = S3Uploader.Encrypt("nosuch"));
+            try { uploader = new S3Uploader(); }
+            finally { Settings005.Save(settings => settings["OOS_BucketName"].Value = bucket); }
+            uploader.BeginPutObjectCompeleted += r => { results.Add(r); done.Set(); };
+            uploader.BeginPutObject("s3/none.bin", file);
+            Assert.True(done.WaitOne(30000));
+            Assert.Equal(false, results[1]["Success"]);
+            Assert.Contains("bucket", ((string)results[1]["Message"]).ToLower());
+        }
+    }
+}
