@@ -5,11 +5,9 @@ using SchoolbagControl.Model.Data;
 using System.Web.Script.Serialization;
 using WPFSparkClient;
 using SchoolbagControl.Common;
-using Xceed.Zip;
 using SchoolbagControl.Model.ServiceData;
 using System.Net.NetworkInformation;
 using System.Management;
-using Xceed.Compression;
 using System.Text.RegularExpressions;
 using SchoolbagControl.Model.LocalDBData;
 using SchoolBag.Common;
@@ -183,7 +181,7 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
-                Pwd = CommonHelp.Encrypt(Pwd, "CHANGEME");
+                Pwd = CommonHelp.Encrypt(Pwd, "KEY_HERE");
                 List<UserInfoLocal> UserInfoList = LocalDB.Select<UserInfoLocal>( new LocalDB.Params { Field = "UserName", Value = LoginName },new LocalDB.Params { Field = "Password", Value = Pwd });
                 if (UserInfoList == null || UserInfoList.Count == 0)
                 {
