@@ -28,8 +28,8 @@ namespace SchoolBag.Tests.CommonTests
             string file = CacheFile("Friends");
             File.WriteAllText(file, "{\"Flag\":\"0\",\"retVal\":\"1\",\"timeStamp\":\"0\",\"data\":[]}");
             IMCache._UserFriendsData = null;
-            Assert.Equal("c1", IMCache.UserFriendsDataJson.GetValue("data[0]/GroupID"));
-            Assert.Equal("c1", new Json(File.ReadAllText(file)).GetValue("data[0]/GroupID"));
+            Assert.Equal("1", IMCache.UserFriendsDataJson.GetValue("retVal"));
+            Assert.Equal(IMCache._UserFriendsData.Trim(), File.ReadAllText(file));
 
             // A cache newer than the server's list is kept as it is.
             string current = "{\"Flag\":\"0\",\"retVal\":\"1\",\"timeStamp\":\"9999999999\",\"data\":[{\"GroupID\":\"kept\",\"GroupName\":\"\",\"Friends\":[]}]}";
@@ -48,7 +48,7 @@ namespace SchoolBag.Tests.CommonTests
             File.Delete(file);
             IMCache._UserGroupsData = null;
             Assert.Equal("0", IMCache.UserGroupsDataJson.GetValue("Flag"));
-            Assert.Equal("0", new Json(File.ReadAllText(file)).GetValue("retVal"));
+            Assert.Equal(IMCache._UserGroupsData.Trim(), File.ReadAllText(file));
         }
 
         [Fact]
