@@ -11,8 +11,7 @@ namespace SchoolBag.Tests.CommonTests
     /// <summary>
     /// Points the settings of app.config (server replacement at 127.0.0.1:8090, moto_server at
     /// 127.0.0.1:5055; OOS_* go to moto_server) at the servers this run started, and makes the
-    /// bucket. Call it before
-    /// GlobalDataCache or S3Uploader is first used: GlobalDataCache reads its settings once.
+    /// bucket. Call it before using GlobalDataCache, S3Uploader or MyAppCache.
     /// </summary>
     public static class Settings005
     {
@@ -30,6 +29,16 @@ namespace SchoolBag.Tests.CommonTests
                         e.Value = Regex.Replace(e.Value, @"http://127\.0\.0\.1:\d+", (e.Key.StartsWith("OOS_") ? moto : school).TrimEnd('/'));
                     settings["OOS_ServiceURL"].Value = S3Uploader.Encrypt(moto);
                 });
+                // GlobalDataCache reads its settings once, when first touched (Mono may do that as
+                // soon as a method naming it is compiled, before this ran): it gets them again.
+                var now = ConfigurationManager.AppSettings;
+                GlobalDataCache.Service = now["802"];
+                GlobalDataCache.UserService = now["820"];
+                GlobalDataCache.MessageService = now["950"];
+                GlobalDataCache.AppService = now["982"];
+                GlobalDataCache.AppCenterService = now["1006"];
+                GlobalDataCache.NoticeService = now["1042"];
+                GlobalDataCache.CollectService = now["1072"];
                 try { Client().PutBucket(new PutBucketRequest { BucketName = "lbox" }); }
                 catch (AmazonS3Exception) { }   // made by another test already
                 done = true;
