@@ -73,15 +73,24 @@ namespace SchoolBag.Tests.ModelService2
             }
         }
 
-        /// <summary>Xvfb on a free display number; DISPLAY is set for this process.</summary>
+        /// <summary>
+        /// Xvfb on the first free display (it writes the number it took to its output); DISPLAY is set
+        /// for this process. Like the other servers it ends when this process is gone.
+        /// </summary>
         static void StartDisplay()
         {
-            int n = 90;
-            while (File.Exists("/tmp/.X" + n + "-lock")) n++;
-            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("Xvfb", ":" + n + " -nolisten tcp") { UseShellExecute = false });
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { p.Kill(); } catch { } };
-            for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + n); i++) Thread.Sleep(100);
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + n);
+            var psi = new System.Diagnostics.ProcessStartInfo("bash", "-c 'Xvfb -displayfd 1 -nolisten tcp & c=$!; while kill -0 $PARENT 2>/dev/null && kill -0 $c 2>/dev/null; do sleep 1; done; kill $c 2>/dev/null'")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            psi.EnvironmentVariables["PARENT"] = System.Diagnostics.Process.GetCurrentProcess().Id.ToString();
+            var p = System.Diagnostics.Process.Start(psi);
+            p.ErrorDataReceived += (s, e) => { };
+            p.BeginErrorReadLine();
+            string display = p.StandardOutput.ReadLine();
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + display.Trim());
         }
 
         /// <summary>Waits until the condition holds (for the background transfers).</summary>
