@@ -11,8 +11,22 @@ namespace SchoolBag.Tests
     public static class Servers
     {
         static readonly object sync = new object();
-        static int motoPort;
-        static int schoolPort;
+        // The ports are chosen when the tests load (TestSettings writes them into the settings);
+        // the servers start on first use.
+        public static readonly int MotoPort = TestSettings.Port("OOS_AmazonUrl"), SchoolPort = TestSettings.Port("820");
+        static bool motoStarted, schoolStarted;
+
+        public static bool IsFree(int port)
+        {
+            try
+            {
+                var l = new TcpListener(IPAddress.Loopback, port);
+                l.Start();
+                l.Stop();
+                return true;
+            }
+            catch (SocketException) { return false; }
+        }
 
         public static int FreePort()
         {
@@ -41,7 +55,7 @@ namespace SchoolBag.Tests
             p.BeginOutputReadLine();
             p.BeginErrorReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { p.Kill(); } catch { } };
-            for (int i = 0; i < 300; i++)
+            for (int i = 0; i < 1200; i++)
             {
                 try { using (new TcpClient("127.0.0.1", port)) return p; }
                 catch (SocketException) { Thread.Sleep(100); }
@@ -56,13 +70,12 @@ namespace SchoolBag.Tests
             {
                 lock (sync)
                 {
-                    if (motoPort == 0)
+                    if (!motoStarted)
                     {
-                        int port = FreePort();
-                        Start("moto_server", "-H 127.0.0.1 -p " + port, port);
-                        motoPort = port;
+                        Start("moto_server", "-H 127.0.0.1 -p " + MotoPort, MotoPort);
+                        motoStarted = true;
                     }
-                    return "http://127.0.0.1:" + motoPort;
+                    return "http://127.0.0.1:" + MotoPort;
                 }
             }
         }
@@ -74,15 +87,15 @@ namespace SchoolBag.Tests
             {
                 lock (sync)
                 {
-                    if (schoolPort == 0)
+                    if (!schoolStarted)
                     {
-                        int port = FreePort();
+                        int port = SchoolPort;
                         string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SchoolBagServer.exe");
                         // The second argument is the S3 storage behind the server's file service.
                         Start("mono", "\"" + exe + "\" " + port + " " + Moto, port);
-                        schoolPort = port;
+                        schoolStarted = true;
                     }
-                    return "http://127.0.0.1:" + schoolPort + "/";
+                    return "http://127.0.0.1:" + SchoolPort + "/";
                 }
             }
         }

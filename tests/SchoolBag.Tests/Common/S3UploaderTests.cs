@@ -71,10 +71,8 @@ namespace SchoolBag.Tests.CommonTests
             Assert.Equal(File.ReadAllBytes(file), Stored("s3/async.bin"));
 
             // An uploader whose bucket does not exist.
-            string bucket = ConfigurationManager.AppSettings["OOS_BucketName"];
-            Settings005.Save(settings => settings["OOS_BucketName"].Value = S3Uploader.Encrypt("nosuch"));
-            try { uploader = new S3Uploader(); }
-            finally { Settings005.Save(settings => settings["OOS_BucketName"].Value = bucket); }
+            uploader = new S3Uploader();
+            typeof(S3Uploader).GetField("bucketName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(uploader, "nosuch");
             uploader.BeginPutObjectCompeleted += r => { results.Add(r); done.Set(); };
             uploader.BeginPutObject("s3/none.bin", file);
             Assert.True(done.WaitOne(30000));

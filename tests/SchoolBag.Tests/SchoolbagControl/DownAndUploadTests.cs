@@ -89,7 +89,8 @@ namespace SchoolBag.Tests.SchoolbagControlTests
             var client = Assert.IsType<DownloadFile.MyWebClient>(sender);
             Assert.Equal(url, client.FileName);
             Assert.Equal("x", client.Param);
-            Assert.Equal(100, last);
+            // Progress events may still be on their way when the completion arrives.
+            Assert.True(SpinWait.SpinUntil(() => last == 100, 5000));
             Assert.Equal(data, File.ReadAllBytes(path));
         }
 
