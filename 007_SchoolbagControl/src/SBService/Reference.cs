@@ -717,11 +717,11 @@ namespace SchoolbagControl.SBService {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetStudentsByClsID", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public Student[] GetStudentsByClsID(string clsId, string token) {
+        public global::SchoolbagControl.Student[] GetStudentsByClsID(string clsId, string token) {
             object[] results = this.Invoke("GetStudentsByClsID", new object[] {
                         clsId,
                         token});
-            return ((Student[])(results[0]));
+            return ((global::SchoolbagControl.Student[])(results[0]));
         }
         
         /// <remarks/>
@@ -1245,10 +1245,10 @@ namespace SchoolbagControl.SBService {
         }
         
         /// <remarks/>
-        public Student[] Result {
+        public global::SchoolbagControl.Student[] Result {
             get {
                 this.RaiseExceptionIfNecessary();
-                return ((Student[])(this.results[0]));
+                return ((global::SchoolbagControl.Student[])(this.results[0]));
             }
         }
     }
