@@ -16,10 +16,10 @@ namespace SchoolBag.Tests.SchoolbagControlTests
         /// <summary>Puts a file on the server replacement and returns its address.</summary>
         static string Serve(string name, byte[] data)
         {
-            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files", "007");
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "static", "007");
             Directory.CreateDirectory(dir);
             File.WriteAllBytes(Path.Combine(dir, name), data);
-            return Servers.School + "files/007/" + name;
+            return Servers.School + "static/007/" + name;
         }
 
         static byte[] Bytes(int size)
@@ -53,7 +53,7 @@ namespace SchoolBag.Tests.SchoolbagControlTests
         [Fact]
         public void Downloads_ReportMissingFileAsError()
         {
-            string url = Servers.School + "files/007/none.bin";
+            string url = Servers.School + "static/007/none.bin";
             string dir = Servers.TempDir() + Path.DirectorySeparatorChar;
             DownloadFile.DownloadCompletedEventArgs done = null;
             var finished = new ManualResetEvent(false);
