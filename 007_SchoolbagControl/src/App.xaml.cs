@@ -9,10 +9,13 @@ using System.Windows.Threading;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Collections.ObjectModel;
-using SchoolbagControl.Control.UpDownManage;
+using static SchoolbagControl.Control.UpDownManage;
 using DorlaTo.ImpEntity;
 using SchoolbagControl.SBService;
 using SchoolBag.Controls;
+
+// log4net reads its settings (the logger "LogFile") from SchoolbagControl.exe.config.
+[assembly: log4net.Config.XmlConfigurator(Watch = true)]
 
 namespace SchoolbagControl
 {

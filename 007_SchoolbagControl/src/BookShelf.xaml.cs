@@ -1,4 +1,3 @@
-using Adapter;
 using Newtonsoft.Json;
 using SchoolbagControl.Common;
 using SchoolbagControl.Control;

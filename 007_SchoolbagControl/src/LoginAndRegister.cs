@@ -20,7 +20,6 @@ namespace SchoolbagControl {
     using System.Windows.Media.Media3D;
     using System.Windows.Media.TextFormatting;
     using System.Windows.Xps.Serialization;
-    using System.Windows.Interactivity;
     using Model.Data;
     using System.Xml;
     using SchoolBag.Common;
@@ -38,16 +37,6 @@ namespace SchoolbagControl {
         private RegisterPage rp;                    //注册页面
         private FoundPWPage fpwp;                   //找回密码
         private FoundUserNamePage funp;             //找回用户名
-        internal System.Windows.Controls.Image img_Minimized;
-        
-        internal System.Windows.Controls.Image img_Close;
-        
-        internal System.Windows.Controls.Frame frame;
-        
-        internal SchoolBag.Controls.Loading Loading;
-        
-        private bool _contentLoaded;
-        
         public LoginAndRegister() {
             this.InitializeComponent();
             this.Left = 0;
@@ -245,55 +234,6 @@ namespace SchoolbagControl {
                 funp = null;
             funp = new FoundUserNamePage(this);
             frame.Navigate(funp);
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCodeAttribute()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/SchoolbagControl;component/loginandregister.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\LoginAndRegister.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsableAttribute(EditorBrowsableState.Never)]
-        [DebuggerNonUserCodeAttribute()]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-                
-                #line 24 "..\..\LoginAndRegister.xaml"
-                ((SchoolbagControl.LoginAndRegister)(target)).Loaded += new System.Windows.RoutedEventHandler(this.Window_Loaded);
-                
-                #line default
-                #line hidden
-                return;
-            case 2:
-                this.img_Minimized = ((System.Windows.Controls.Image)(target));
-                return;
-            case 3:
-                this.img_Close = ((System.Windows.Controls.Image)(target));
-                return;
-            case 4:
-                this.frame = ((System.Windows.Controls.Frame)(target));
-                return;
-            case 5:
-                this.Loading = ((SchoolBag.Controls.Loading)(target));
-                return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

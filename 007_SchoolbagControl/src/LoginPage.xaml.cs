@@ -12,7 +12,6 @@ using System.Configuration;
 using System.Threading;
 using SchoolbagControl.Model;
 using System.Windows.Media;
-using SchoolbagControl.Controllers;
 using System.Windows.Media.Effects;
 using System.Text.RegularExpressions;
 using SchoolbagControl.Model.Data;

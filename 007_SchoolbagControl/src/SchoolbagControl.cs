@@ -23,20 +23,9 @@ namespace SchoolbagControl {
     using System.Windows.Media.Media3D;
     using System.Windows.Media.TextFormatting;
     using System.Windows.Xps.Serialization;
-    using System.Windows.Interactivity;
 
 
     public partial class SharePage : System.Windows.Window, System.Windows.Markup.IComponentConnector {
-        
-        internal System.Windows.Controls.Border top;
-        
-        internal System.Windows.Controls.StackPanel title;
-        
-        internal System.Windows.Controls.TextBox tbtitle;
-        
-        internal System.Windows.Controls.TabControl tabControl;
-        
-        private bool _contentLoaded;
         
         public string Url { get; set; }
         public string AppID { get; set; }
@@ -222,63 +211,6 @@ namespace SchoolbagControl {
         /// </summary>
         private void Close(object sender, System.Windows.Input.MouseButtonEventArgs e) {
             this.Close();
-        }
-
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCodeAttribute()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/SchoolbagControl;component/sharepage.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\SharePage.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCodeAttribute()]
-        [EditorBrowsableAttribute(EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-                this.top = ((System.Windows.Controls.Border)(target));
-                return;
-            case 2:
-
-                #line 116 "..\..\SharePage.xaml"
-                ((System.Windows.Controls.Image)(target)).MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.Close);
-
-                #line default
-                #line hidden
-                return;
-            case 3:
-
-                #line 135 "..\..\SharePage.xaml"
-                ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.btnOk_Click_1);
-
-                #line default
-                #line hidden
-                return;
-            case 4:
-                this.title = ((System.Windows.Controls.StackPanel)(target));
-                return;
-            case 5:
-                this.tbtitle = ((System.Windows.Controls.TextBox)(target));
-                return;
-            case 6:
-                this.tabControl = ((System.Windows.Controls.TabControl)(target));
-                return;
-            }
-            this._contentLoaded = true;
         }
     }
     /// <summary>  相等比较器  /// </summary>

@@ -5,10 +5,7 @@ using SchoolbagControl.Common;
 using SchoolbagControl.Model;
 using System.Collections.Generic;
 using System;
-using SchoolbagControl.CommModel;
-using SchoolbagControl.Common.MessageHandler;
 using System.Windows.Media.Animation;
-using SchoolbagControl.Model.Satchel;
 using System.Linq;
 
 namespace SchoolbagControl.Control

@@ -10,13 +10,10 @@ using System.Windows.Shapes;
 using System.IO.IsolatedStorage;
 using SchoolbagControl.Model.Data;
 using SchoolbagControl.Common;
-using SchoolbagControl.Helper;
-using SchoolbagControl.Context;
 using SchoolbagControl.ViewModel;
 using SchoolbagControl.Model.Impl;
 using SchoolbagControl.Model.LocalDBData;
 using Newtonsoft.Json;
-using SchoolbagControl.Server.Impl;
 using WPFSpark;
 
 namespace SchoolbagControl.Control

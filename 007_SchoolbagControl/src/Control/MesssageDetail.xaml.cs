@@ -6,17 +6,10 @@ using SchoolbagControl;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using System.Windows.Interactivity;
 using SchoolbagControl.Model.Data;
 using SchoolbagControl.SBService;
 using SchoolbagControl.Common;
-using SchoolbagControl.App_Code;
-using SchoolbagControl.Model.School;
-using SchoolbagControl.Model.Msg;
-using SchoolbagControl.Model.Const;
 using SchoolbagControl.Model;
-using SchoolbagControl.Model.Global;
-using SchoolbagControl.Security;
 
 
 namespace SchoolbagControl.Control

@@ -7,7 +7,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using SchoolbagControl.SBService;
-using SchoolbagControl.Control.Public;
 using DorlaTo.ImpEntity;
 
 

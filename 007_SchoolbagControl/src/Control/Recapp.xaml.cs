@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using SchoolbagControl.Common;
 using System.Collections.Generic;
-using SchoolbagControl.Model.Enum;
 using SchoolbagControl.SBService;
 
 namespace SchoolbagControl.Control
@@ -58,7 +57,7 @@ namespace SchoolbagControl.Control
 
                         // Folder spaces are skipped. An app listed in two other spaces gets two
                         // buttons with the same ID.
-                        if (sy.SpaceType != SchoolbagControl.Model.Enum.SpaceEnum.Folder)
+                        if (sy.SpaceType != SchoolbagControl.Model.Data.SpaceType.ManageSpace)
                         {
                             foreach (SchoolbagControl.Model.Data.AppProduct appProduct in sy.Apps)
                             {

@@ -4,11 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using SchoolbagControl.Common;
 using SchoolbagControl.SBService;
-using SchoolbagControl.Model.ServiceArgs;
 using DorlaTo.ImpEntity;
-using SchoolbagControl.Model.Enum;
 using SchoolbagControl.Model.Data;
-using SchoolbagControl.Model.ProductEnum;
 
 namespace SchoolbagControl.Control
 {

@@ -1,4 +1,3 @@
-using Adapter;
 using Newtonsoft.Json;
 using System;
 using System.Windows;
@@ -8,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using ResPlatform.UCBook.ImpEntity;
 using SchoolbagControl.Common;
 using SchoolbagControl.Model;
 using SchoolbagControl.Model.ServiceData;

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using SchoolbagControl.Model.Data;
-using SchoolbagControl.Model.Ext;
 using SchoolbagControl.Common;
 using SchoolbagControl.Control.View;
 using System;

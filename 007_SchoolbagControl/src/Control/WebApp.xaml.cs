@@ -41,6 +41,16 @@ namespace SchoolbagControl.Control
             Wb.LoadCompleted += new System.Windows.Navigation.LoadCompletedEventHandler(Wb_LoadCompleted);
         }
 
+        /// <summary>
+        /// The page has loaded: the overlay goes and the browser shows (as WinWebApp does when its
+        /// document completes).
+        /// </summary>
+        private void Wb_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        {
+            MarkBord.Visibility = Visibility.Collapsed;
+            Wb.Visibility = Visibility.Visible;
+        }
+
         private void Wb_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
         }

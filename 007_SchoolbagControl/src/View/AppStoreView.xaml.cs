@@ -4,7 +4,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using SchoolbagControl.ViewModel;
-using SchoolBag.Common.Log;
 
 namespace SchoolbagControl.View
 {

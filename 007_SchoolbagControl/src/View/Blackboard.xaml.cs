@@ -7,12 +7,8 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using Microsoft.Win32;
 using SchoolbagControl.Common;
-using SchoolbagControl.Model.Utilitys;
 using SchoolbagControl.Control;
-using SchoolbagControl.Model.Resources;
-using SchoolbagControl.Model.Curriculum;
 using log4net;
-using SchoolbagControl.View.BlackboardControl;
 
 namespace SchoolbagControl.View
 {

@@ -1,4 +1,3 @@
-using Adapter;
 using SchoolbagControl.Common;
 using SchoolbagControl.Control;
 using SchoolbagControl.Model;

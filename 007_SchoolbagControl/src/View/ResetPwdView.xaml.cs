@@ -1,4 +1,3 @@
-using SchoolbagControl.ImpExtMethods;
 using SchoolbagControl.Model.ServiceData;
 using SchoolbagControl.ViewModel;
 using System.Windows;

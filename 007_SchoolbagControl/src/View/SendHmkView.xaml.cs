@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using SchoolbagControl.Common;
 using SchoolbagControl.Model;
 using SchoolbagControl.ViewModel;
-using SchoolbagControl.View.ExamineQuestion;
-using SchoolbagControl.Model.Resources;
 using SchoolbagControl.Model.Data;
 using System.Printing;
 

@@ -92,7 +92,7 @@ namespace SchoolbagControl.View
                 };
                 app.Name = "搜索";
                 app.ImgURI = ap.ImgURI; //搜索应用的图标地址
-                app.WebURL = "http://203.0.113.10:8081/lysearch";
+                app.WebURL = System.Configuration.ConfigurationManager.AppSettings["searchURL"];
                 FunctionBtn.OpenWebApp(app);
             }
             catch

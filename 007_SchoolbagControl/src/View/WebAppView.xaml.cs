@@ -7,7 +7,6 @@ using SchoolbagControl.Model.Data;
 using SchoolbagControl.ViewModel;
 using System.Windows.Interop;
 
-using Xceed.FileSystem;
 
 namespace SchoolbagControl.View
 {

@@ -1,4 +1,5 @@
 using SchoolbagControl.Common;
+using SchoolbagControl.Control;
 using SchoolbagControl.Model.Data;
 using System;
 using System.Collections.Generic;

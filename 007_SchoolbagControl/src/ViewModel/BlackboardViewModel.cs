@@ -15,9 +15,7 @@ using SchoolbagControl.View;
 using SchoolbagControl.Control;
 using SchoolbagControl.Model;
 using SchoolbagControl.Model.Data;
-using ResPlatform.UCBook.ImpEntity;
 using System.Windows.Controls;
-using SchoolbagControl.Model.Views;
 
 namespace SchoolbagControl.ViewModel
 {
@@ -50,9 +48,9 @@ namespace SchoolbagControl.ViewModel
             Brush=1
         }
 
-        private static StylusSettings Stylus = new StylusSettings();
+        private static View.StylusSettings Stylus = new View.StylusSettings();
         private static readonly object objLock = new object();
-        public Blackboard _Blackboard;
+        public View.Blackboard _Blackboard;
 
         /// <summary>
         /// 操作枚举
@@ -238,7 +236,7 @@ namespace SchoolbagControl.ViewModel
         /// 构造
         /// </summary>
         /// <param name="win"></param>
-        public BlackboardViewModel(Blackboard win)
+        public BlackboardViewModel(View.Blackboard win)
         {
             // The commands are built before _Blackboard is assigned. This works because their
             // lambdas only touch it when a command runs.

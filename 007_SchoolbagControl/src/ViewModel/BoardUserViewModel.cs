@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using System.Windows;
-using ResPlatform.UCBook.ImpEntity;
 using SchoolbagControl.Common;
 using System.Data.SQLite;
 using System.IO;
 using SchoolbagControl.View;
-using SchoolbagControl.APIService;
 using SchoolbagControl.Model.Impl;
 using SchoolbagControl.SBService;
 using SchoolbagControl.Control;

@@ -1,6 +1,4 @@
 using Microsoft.Win32;
-using Schoolbag.Model;
-using ResPlatform.UCBook.ImpEntity;
 using SchoolbagControl.Common;
 using SchoolbagControl.Control;
 using SchoolbagControl.Model;

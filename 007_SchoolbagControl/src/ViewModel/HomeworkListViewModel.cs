@@ -255,7 +255,7 @@ namespace SchoolbagControl.ViewModel
         }
         private void Cancel()
         {
-            (DataCacheHelper.CurrentMainPage2 as MainWindow).CommHide();
+            (DataCacheHelper.CurrentMainPage2 as View.ViewMainPage).CommHide();
         }
         /// <summary>
         /// Opens the detail panel for the selected item. Its id goes to DataCacheHelper.hwid, and
@@ -270,11 +270,11 @@ namespace SchoolbagControl.ViewModel
                 if (hw == null) return;
 
                 DataCacheHelper.hwid = hw.Work.WorkID.ToString();
-                Storyboard HideHwl = (Storyboard)(DataCacheHelper.CurrentMainPage2 as MainWindow).Resources["HideHwl2"];
-                Storyboard ShowHwd = (Storyboard)(DataCacheHelper.CurrentMainPage2 as MainWindow).Resources["ShowHwd"];
+                Storyboard HideHwl = (Storyboard)(DataCacheHelper.CurrentMainPage2 as View.ViewMainPage).Resources["HideHwl2"];
+                Storyboard ShowHwd = (Storyboard)(DataCacheHelper.CurrentMainPage2 as View.ViewMainPage).Resources["ShowHwd"];
 
-                (ShowHwd.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[0].Value = (DataCacheHelper.CurrentMainPage2 as MainWindow).GetUserControlLeftOffRight((DataCacheHelper.CurrentMainPage2 as MainWindow).Hwd, 16);
-                (ShowHwd.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[1].Value = (DataCacheHelper.CurrentMainPage2 as MainWindow).GetUserControlLeft((DataCacheHelper.CurrentMainPage2 as MainWindow).Hwd);
+                (ShowHwd.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[0].Value = (DataCacheHelper.CurrentMainPage2 as View.ViewMainPage).GetUserControlLeftOffRight((DataCacheHelper.CurrentMainPage2 as View.ViewMainPage).Hwd, 16);
+                (ShowHwd.Children[0] as DoubleAnimationUsingKeyFrames).KeyFrames[1].Value = (DataCacheHelper.CurrentMainPage2 as View.ViewMainPage).GetUserControlLeft((DataCacheHelper.CurrentMainPage2 as View.ViewMainPage).Hwd);
                 // Keyframe 0 of the show animation starts from the offset position computed for
                 // Hwd with 16. Keyframe 1 ends at Hwd's left, so the slide is recomputed for the
                 // current layout on every open.
@@ -284,7 +284,7 @@ namespace SchoolbagControl.ViewModel
                 // A fresh view model on each open, so no state carries over from the previously
                 // opened item.
                 HomeworkDetailViewModel vm = new HomeworkDetailViewModel();
-                (DataCacheHelper.CurrentMainPage2 as MainWindow).Hwd.DataContext = vm;
+                (DataCacheHelper.CurrentMainPage2 as View.ViewMainPage).Hwd.DataContext = vm;
                 vm.HwDataBind(hw.Work);
 
             }

@@ -9,7 +9,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Effects;
 using SchoolbagControl;
 using System.Windows.Media.Animation;
-using System.Windows.Interactivity;
 using System.Windows.Forms;
 using System.Collections;
 

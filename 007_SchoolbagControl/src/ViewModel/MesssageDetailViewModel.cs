@@ -1,4 +1,5 @@
 using SchoolbagControl.Common;
+using SchoolbagControl.Control;
 using SchoolbagControl.Model;
 using SchoolbagControl.SBService;
 using SchoolbagControl.View;
@@ -176,7 +177,7 @@ namespace SchoolbagControl.ViewModel
                 string appType = null;
                 // AppType stays null when MsgType has no entry in EnumMessage. A match is shown in
                 // brackets, such as "[name]".
-                foreach (var item in CommEnum.EnumMessage)
+                foreach (var item in Common.CommEnum.EnumMessage)
                 {
                     if (msg.MsgType == item.Key)
                     {

@@ -75,11 +75,13 @@ namespace SchoolbagControl.ViewModel
             });
             GetDataCommand = GetDataCommand ?? new RelayCommand(() =>
             {
-                GetData();
+                isd.GetDataCompletedEvent += isd_GetDataCompletedEvent;
+                isd.GetData();
             });
             SetDataCommand = SetDataCommand ?? new RelayCommand(() =>
             {
-                SetData();
+                isd.SetDataCompletedEvent += isd_SetDataCompletedEvent;
+                isd.SetData(courseList);
             });
         }
         public RelayCommand GetDataCommand { get; set; }
@@ -450,7 +452,7 @@ namespace SchoolbagControl.ViewModel
             try
             {
                 string sourceFolder = Path + "/" + DataCacheHelper.UserInfo.ID + "ckb.xml";
-                SchoolBag.Common.OOS oos = new SchoolBag.Common.OOS();
+                SchoolBag.Common.S3Uploader oos = new SchoolBag.Common.S3Uploader();
                 if (!System.IO.File.Exists(sourceFolder))
                 {
                     throw new Exception(sourceFolder + "文件不存在");

@@ -185,14 +185,14 @@ namespace SchoolbagControl.ViewModel
             // and stops the send.
             if (string.IsNullOrEmpty(Receive))
             {
-                new WinBox("接收人不能为空", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.YesNo).ShowDialog();
+                new WinBox("接收人不能为空", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.YesNo).ShowDialog();
                 return;
             }
             // The pattern matches one non-whitespace character anywhere. So "  a " passes and "
             // " fails. Null is already rejected above, before Regex.IsMatch sees it.
             if (!Regex.IsMatch(Receive, @"[^\s]+"))
             {
-                WinBox wb = new WinBox("接收人格式错误，不能全部由空格等非可见字符组成", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.YesNo);
+                WinBox wb = new WinBox("接收人格式错误，不能全部由空格等非可见字符组成", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.YesNo);
                 // Sets the message width to 200 before showing, for these longer format messages.
                 wb.msg.Width = 200;
                 wb.ShowDialog();
@@ -200,24 +200,24 @@ namespace SchoolbagControl.ViewModel
             }
             if (string.IsNullOrEmpty(MTitle))
             {
-                new WinBox("请输入标题", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.YesNo).ShowDialog();
+                new WinBox("请输入标题", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.YesNo).ShowDialog();
                 return;
             }
             if (!Regex.IsMatch(MTitle, @"[^\s]+"))
             {
-                WinBox wb = new WinBox("标题格式错误，不能全部由空格等非可见字符组成", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.YesNo);
+                WinBox wb = new WinBox("标题格式错误，不能全部由空格等非可见字符组成", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.YesNo);
                 wb.msg.Width = 200;
                 wb.ShowDialog();
                 return;
             }
             if (string.IsNullOrEmpty(MContent))
             {
-                new WinBox("请输入消息内容", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.YesNo).ShowDialog();
+                new WinBox("请输入消息内容", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.YesNo).ShowDialog();
                 return;
             }
             if (!Regex.IsMatch(MContent, @"[^\s]+"))
             {
-                WinBox wb = new WinBox("内容格式错误，不能全部由空格等非可见字符组成", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.YesNo);
+                WinBox wb = new WinBox("内容格式错误，不能全部由空格等非可见字符组成", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.YesNo);
                 wb.msg.Width = 200;
                 wb.ShowDialog();
                 return;
@@ -233,7 +233,7 @@ namespace SchoolbagControl.ViewModel
                     Version = null
                 },
                 MsgType = 1,
-                Recipients = new MsgRequest_PersonType()
+                Recipients = new SBService.MsgRequest_PersonType()
                 {
                     PersonType = new Msg_PersonType[DataCacheHelper.SelectUsers.Count]
                 },
@@ -282,17 +282,17 @@ namespace SchoolbagControl.ViewModel
             // other number shows failure.
             if (result.Error != null || result.Result == null)
             {
-                new WinBox("发送失败", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.OK).Show(); 
+                new WinBox("发送失败", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.OK).Show(); 
                 return;
             }
             // A Result that is not numeric makes Convert.ToInt32 throw here.
             int num = Convert.ToInt32(result.Result);
             if (num == 1)
             {
-                new WinBox("发送成功", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.OK).Show();
+                new WinBox("发送成功", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.OK).Show();
                 return;
             }
-            new WinBox("发送失败", "提示", Controls.WinBoxImage.Ok, Controls.WinBoxButtons.OK).Show(); 
+            new WinBox("发送失败", "提示", Control.WinBoxImage.Ok, Control.WinBoxButtons.OK).Show(); 
         }
 
         private void hide()

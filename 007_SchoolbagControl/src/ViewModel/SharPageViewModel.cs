@@ -93,14 +93,14 @@ namespace SchoolbagControl.ViewModel
                     StackPanel stackPanel = new StackPanel();
                     stackPanel.Orientation = Orientation.Vertical;
 
-                    TClass temp = new TClass();
+                    View.TClass temp = new View.TClass();
                     temp.ClasID = item.ID;
                     temp.Margin = new Thickness(10, 5, 5, 0);
                     temp.BorderThickness = new Thickness(0);
                     temp.VerticalAlignment = VerticalAlignment.Top;
                     temp.Height = 135;
 
-                    TClassTea _temp = new TClassTea();
+                    View.TClassTea _temp = new View.TClassTea();
                     _temp.ClasID = item.ID;
                     _temp.Margin = new Thickness(10, 5, 5, 0);
                     _temp.BorderThickness = new Thickness(0);
@@ -144,13 +144,13 @@ namespace SchoolbagControl.ViewModel
                     StackPanel Stacks = t.Content as StackPanel;
                     foreach (var s in Stacks.Children)
                     {
-                        if (s.GetType() == typeof(TClass))
+                        if (s.GetType() == typeof(View.TClass))
                         {
-                            TClass tclass = s as TClass;
+                            View.TClass tclass = s as View.TClass;
                             var items = tclass.listview.Items;
                             for (int i = 0; i < items.Count; i++)
                             {
-                                TClass.Student Stu = items[i] as TClass.Student;
+                                View.TClass.Student Stu = items[i] as View.TClass.Student;
                                 if (Stu != null)
                                 {
                                     // != false also counts a null check state as selected.
@@ -163,11 +163,11 @@ namespace SchoolbagControl.ViewModel
                         }
                         else
                         {
-                            TClassTea ts = s as TClassTea;
+                            View.TClassTea ts = s as View.TClassTea;
                             var items = ts.listview.Items;
                             for (int i = 0; i < items.Count; i++)
                             {
-                                TClassTea.Teachers tch = items[i] as TClassTea.Teachers;
+                                View.TClassTea.Teachers tch = items[i] as View.TClassTea.Teachers;
                                 if (tch != null)
                                 {
                                     if (tch.IsCheck != false)
@@ -198,8 +198,8 @@ namespace SchoolbagControl.ViewModel
                 // With nobody selected, the prompt is shown and the dialog stays open.
                 if (DataCacheHelper.SelectUsers.Count == 0)
                 {
-                    WinBox win = new WinBox("请选择要分享的人", "提示", 1, 1, "确 定", "取 消", 61,61);
-                    win.ShowDialog();
+                    WinBox tip = new WinBox("请选择要分享的人", "提示", 1, 1, "确 定", "取 消", 61,61);
+                    tip.ShowDialog();
                     return;
                 }
 
@@ -214,7 +214,7 @@ namespace SchoolbagControl.ViewModel
                 //发送消息
                 var hs = new MessageServiceBeta();
 
-                MsgRequest_PersonType mrpt = new MsgRequest_PersonType();
+                SBService.MsgRequest_PersonType mrpt = new SBService.MsgRequest_PersonType();
                 mrpt.PersonType = new Msg_PersonType[DataCacheHelper.SelectUsers.Count];
                 for (int i = 0; i < DataCacheHelper.SelectUsers.Count; i++)
                 {

@@ -768,7 +768,7 @@ namespace SchoolbagControl.ViewModel
             try
             {
                 // This local st hides the stroke field of the same name.
-                StylusSettings st = new StylusSettings();
+                View.StylusSettings st = new View.StylusSettings();
                 if (st.ShowDialog() == true)
                 {
                     StylusSettingsViewModel stylus = (StylusSettingsViewModel)st.DataContext;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using SchoolbagControl.Common;
 using SchoolbagControl.Model.Data;
-using SchoolbagControl.Model.Resources;
 using SchoolbagControl.View;
 using System.Collections.ObjectModel;
 

@@ -18,12 +18,9 @@ using System.Windows.Forms.Integration;
 using SchoolbagControl.Common;
 using SchoolbagControl.Common.webbrowser;
 using SchoolbagControl.Control;
-using Ionic.Zip;
 using SchoolbagControl.Model.Data;
 using SchoolbagControl.View;
-using ResPlatform.UCBook.ImpEntity;
 using System.Web;
-using Ionic.Zlib;
 
 namespace SchoolbagControl.ViewModel
 {

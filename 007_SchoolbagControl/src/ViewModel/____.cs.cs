@@ -22,16 +22,17 @@ using System.Windows.Media.Imaging;
 using Application = System.Windows.Application;
 using Control = System.Windows.Controls.Control;
 using Point = System.Windows.Point;
-using SchoolbagControl.Control.AppsContent;
+using static SchoolbagControl.Control.AppsContent;
 using SchoolBag.Common;
 using SchoolBag.Common.Entity;
 using SchoolBag.Controls.Pipe;
-using SchoolBag.Common.DB;
 using SchoolBag.Controls.UserCenter;
 using System.Security.Cryptography;
 
 namespace SchoolbagControl.ViewModel
 {
+    using App = SchoolBag.Common.Entity.App;
+
     public class MainPageViewModel : NotificationObject
     {
         #region 属性
@@ -522,7 +523,7 @@ namespace SchoolbagControl.ViewModel
         {
             List<AppProduct> appList = new List<AppProduct>(); 
             // 区别应用用户类型
-            List<AppProduct> aplist = userInterface.Sapce_getProductInfo(ref spa).ToList();
+            List<AppProduct> aplist = userInterface.Sapce_getProductInfo(ref spa).ToList<AppProduct>();
             foreach (AppProduct app in aplist)
             {
                 // User type "2" sees every app. Other users see common apps, plus MasterTea apps
@@ -1021,7 +1022,7 @@ namespace SchoolbagControl.ViewModel
                 string reqIP = "未知";
                 string IPaddress = "未知";
                 string IPowner = "未知";
-                SchoolBag.Common.IP138.IP ip = IP138.GetIPProperty();
+                SchoolBag.Common.IpLookup.IpInfo ip = IpLookup.GetIPProperty();
                 if (ip != null)
                 {
                     reqIP = ip.Ip;

@@ -10,5 +10,7 @@ namespace SchoolbagControl.Model.Interface
     {
         event EventHandler<CompleteEventArgs> GetDataCompletedEvent;
         event EventHandler<CompleteEventArgs> SetDataCompletedEvent;
+        void GetData();
+        void SetData(System.Collections.Generic.List<SchoolbagControl.ViewModel.Course> courSource);
     }
 }

@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using SchoolbagControl.ViewModel;
+
+namespace SchoolbagControl.View
+{
+    /// <summary>
+    /// ViewOrganManage.xaml 的交互逻辑
+    /// </summary>
+    public partial class ViewOrganManage : UserControl
+    {
+        public ViewOrganManage()
+        {
+            InitializeComponent();
+            this.DataContext = new OrganManageViewModel();
+        }
+    }
+}
