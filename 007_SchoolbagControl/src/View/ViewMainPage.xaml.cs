@@ -39,6 +39,8 @@ namespace SchoolbagControl.View
 
             ViewModel.MainPageViewModel viewModel = new MainPageViewModel(this);
             this.DataContext = viewModel;
+            // The view model loads the user's organisations, spaces and apps when the window has loaded.
+            this.Loaded += (s, e) => viewModel.LoadedCommand.Execute(null);
             this.WindowState = System.Windows.WindowState.Maximized;
             FullScreenManager.RepairWpfWindowFullScreenBehavior(this);
 
