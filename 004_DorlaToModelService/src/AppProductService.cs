@@ -14,17 +14,13 @@ using DorlaTo.Platform.Core.Service;
 using DorlaTo.Common.FileHelper;
 using System.IO;
 using System.Net;
-using DorlaTo.Platform.Core.Service.MessageServices.Message;
 using DorlaTo.ICore.ITransfer;
-using DorlaTo.Model.API;
 using DorlaTo.Model.Database;
 using DorlaTo.Common.Global;
 using Ionic.Zip;
-using DorlaTo.ModelService.ServiceExtension;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Diagnostics;
 using log4net;
-using DorlaTo.Platform.Core.Communication;
 using System.Threading;
 
 namespace DorlaTo.ModelService
@@ -555,15 +551,15 @@ namespace DorlaTo.ModelService
                 entity.NetworkStatFlag = DorlaTo.ImpEntity.UserNetworkStatFlag.Disconnected_Platform;
             }
 
-            // Same user-type rule as GetLocalSpace: 26 counts as teacher, everything else as
-            // student.
+            // Same user-type rule as GetLocalSpace: 26 counts as student, everything else as
+            // teacher.
             if (GlobalVariant.Instance.ResPlatformUser.user_type == 26)
             {
-                entity.UserType = ImpEntity.UserType.Teacher;
+                entity.UserType = ImpEntity.UserType.Student;
             }
             else
             {
-                entity.UserType = ImpEntity.UserType.Student;
+                entity.UserType = ImpEntity.UserType.Teacher;
             }
             return entity;
         }
