@@ -13,7 +13,7 @@ using SchoolbagControl.View;
 namespace SchoolbagControl.ViewModel
 {
     /// <summary>
-    /// 黑板分享窗口（SharePageBBord）：选择班级成员，把当前黑板打包上传，并给选中的人发送黑板分享消息（类型6）。
+    /// 黑板分享窗口（SharePageBBord）：选择班级成员，把当前黑板打包上传到云存储，并给选中的人发送黑板分享消息（类型6，附件为压缩包地址）。
     /// BlackboardViewModel 在打开窗口前设置 BoardviewModel 和 BlackboardState。
     /// </summary>
     public class SharePageViewModel : NotificationObject
@@ -98,7 +98,8 @@ namespace SchoolbagControl.ViewModel
                 ZipFloClass.ZipFile(folder, zipPath);
 
                 _View.Loading.Show();
-                UpDownManageView manager = DataCacheHelper.CurrentMainPage2.Download;
+                // As SendHmkViewModel: a new view is the one UpDownManageView raises completion on.
+                UpDownManageView manager = new UpDownManageView();
                 manager.UploadComplete += manager_UploadComplete;
                 manager.FileUpload_Beta(zipName, "blackboard/" + zipName + ".zip", zipPath);
             }
@@ -131,6 +132,9 @@ namespace SchoolbagControl.ViewModel
                 msg.Header.Token = DataCacheHelper.UserInfo.UserTicket;
                 msg.Title = _View.title1.Text.Trim();
                 msg.Content = _View.title1.Text.Trim();
+                // The zip's public address; its file name is the share's ID
+                // ({homeworkURL}blackboard/<ShareID>.zip is how receivers fetch it).
+                msg.Url = System.Configuration.ConfigurationManager.AppSettings["erssurl"] + "blackboard/" + zipName + ".zip";
                 msg.MsgParam = zipName;
                 msg.MsgType = 6;
                 msg.Recipients = persons;
