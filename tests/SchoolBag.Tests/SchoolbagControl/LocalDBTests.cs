@@ -55,6 +55,8 @@ namespace SchoolBag.Tests.SchoolbagControlTests
             RoundTrip<OrganInfoLocal>("OrganID");
             RoundTrip<RegularAppSort>("AppID");
             RoundTrip<BookInfoLocal>("AppResourceID");
+            RoundTrip<AppInfoLocal>("AppID");
+            RoundTrip<ClassAndUser>("ClassID");
         }
 
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SchoolBag.Tests.SchoolbagControlTests
 {
-    /// <summary>The unzip helpers of 007 (ZipUnHelper, ZipFloClass).</summary>
+    /// <summary>The zip helpers of 007 (ZipUnHelper, ZipFloClass, CommonHelp).</summary>
     public class ZipTests
     {
         static string MakeZip(string dir, string password, params string[] names)
@@ -52,6 +52,36 @@ namespace SchoolBag.Tests.SchoolbagControlTests
 
             Assert.False(ZipFloClass.UnZip(zip, Path.Combine(dir, "out2"), "wrong"));
             Assert.False(ZipFloClass.UnZip(Path.Combine(dir, "missing.zip"), outDir, null));
+        }
+
+        [Fact]
+        public void CommonHelp_CompressAndDecompressPackage_RoundTrip()
+        {
+            string dir = Servers.TempDir();
+            string a = Path.Combine(dir, "a.txt"), b = Path.Combine(dir, "b.bin");
+            File.WriteAllText(a, "first");
+            File.WriteAllBytes(b, new byte[10000]);
+            string zip = Path.Combine(dir, "pack.zip");
+            CommonHelp.CompressFile(zip, a);
+            CommonHelp.CompressFile(zip, b);
+            CommonHelp.CompressFile(zip, a);    // the same name replaces its part
+            string outDir = Path.Combine(dir, "out");
+            Directory.CreateDirectory(outDir);
+            CommonHelp.DecompressFile(zip, outDir);
+            Assert.Equal("first", File.ReadAllText(Path.Combine(outDir, "a.txt")));
+            Assert.Equal(10000, new FileInfo(Path.Combine(outDir, "b.bin")).Length);
+        }
+
+        [Fact]
+        public void CommonHelp_UnZipFile_MakesFoldersAndSkipsEntriesOutsideTarget()
+        {
+            string dir = Servers.TempDir();
+            string outDir = Path.Combine(dir, "out");
+            Directory.CreateDirectory(outDir);
+            CommonHelp.UnZipFile(MakeZip(dir, null, "a.txt", "sub/deep/b.txt", "../evil.txt"), outDir);
+            Assert.Equal("data of a.txt", File.ReadAllText(Path.Combine(outDir, "a.txt")));
+            Assert.Equal("data of sub/deep/b.txt", File.ReadAllText(Path.Combine(outDir, "sub", "deep", "b.txt")));
+            Assert.False(File.Exists(Path.Combine(dir, "evil.txt")));
         }
     }
 }
