@@ -159,6 +159,11 @@ namespace SchoolBagServer
             // The attachment lives in S3 storage (moto_server) or on this server.
             if (file.StartsWith(Self, StringComparison.OrdinalIgnoreCase))
                 return savedFiles.TryGetValue("/" + file.Substring(Self.Length), out data) ? (object)data : Response.Text(404, "no such file: " + file);
+            // S3 storage (the server's second argument) is read through the file service, which signs its requests.
+            string[] args = Environment.GetCommandLineArgs();
+            string s3 = args.Length > 2 ? args[2].TrimEnd('/') + "/" : null;
+            if (s3 != null && file.StartsWith(s3, StringComparison.OrdinalIgnoreCase))
+                return Files(new Request { Method = "GET", Path = "/files/" + new Uri(file).AbsolutePath.TrimStart('/') });
             using (var wc = new System.Net.WebClient())
                 return wc.DownloadData(file);
         }
