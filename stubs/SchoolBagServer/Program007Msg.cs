@@ -156,11 +156,16 @@ namespace SchoolBagServer
             string file = m == null ? null : ((JArray)m["attachfiles"]).Select(f => (string)f)
                 .FirstOrDefault(f => f != null && f.StartsWith("http", StringComparison.OrdinalIgnoreCase) && string.Equals(Path.GetExtension(new Uri(f).AbsolutePath), ext, StringComparison.OrdinalIgnoreCase));
             if (file == null) return Response.Text(404, "no such file: " + r.Path);
-            // The attachment lives in S3 storage (moto_server) or on this server.
-            if (file.StartsWith(Self, StringComparison.OrdinalIgnoreCase))
-                return savedFiles.TryGetValue("/" + file.Substring(Self.Length), out data) ? (object)data : Response.Text(404, "no such file: " + file);
-            // S3 storage (the server's second argument) is read through the file service, which signs its requests.
+            // The attachment lives on this server (a file put there, or 005's file service over S3
+            // storage) or in S3 storage (moto_server).
             string[] args = Environment.GetCommandLineArgs();
+            if (file.StartsWith(Self, StringComparison.OrdinalIgnoreCase))
+            {
+                string local = new Uri(file).AbsolutePath;
+                if (local.StartsWith("/files/", StringComparison.OrdinalIgnoreCase)) return Files(new Request { Method = "GET", Path = local });
+                return savedFiles.TryGetValue(local, out data) ? (object)data : Response.Text(404, "no such file: " + file);
+            }
+            // S3 storage (the server's second argument) is read through the file service, which signs its requests.
             string s3 = args.Length > 2 ? args[2].TrimEnd('/') + "/" : null;
             if (s3 != null && file.StartsWith(s3, StringComparison.OrdinalIgnoreCase))
                 return Files(new Request { Method = "GET", Path = "/files/" + new Uri(file).AbsolutePath.TrimStart('/') });

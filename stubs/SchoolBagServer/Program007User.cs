@@ -210,6 +210,7 @@ namespace SchoolBagServer
             ["accountActivation_step2"] = ActivationStep2,
             ["user_getUserInfoByOrgAccount"] = UserInfoByOrgAccount,
             ["getProductListBySpaceIDProName"] = ProductListBySpaceIDProName,
+            ["getProductListBySpaceID"] = ProductListBySpaceID,
         });
 
         [Route("/userservice/")]
