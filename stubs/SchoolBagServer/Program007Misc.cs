@@ -17,11 +17,16 @@ namespace SchoolBagServer
     {
         static readonly List<JObject> loginReports = new List<JObject>();
 
+        /// <summary>Compares dotted versions part by part, a missing part counting as 0 ("1.0.0" equals "1.0.0.0").</summary>
         static int CompareVersions(string a, string b)
         {
-            Version va, vb;
-            if (!Version.TryParse(a ?? "", out va) || !Version.TryParse(b ?? "", out vb)) return string.CompareOrdinal(a ?? "", b ?? "");
-            return va.CompareTo(vb);
+            string[] x = (a ?? "").Split('.'), y = (b ?? "").Split('.');
+            for (int i = 0; i < Math.Max(x.Length, y.Length); i++)
+            {
+                int p = i < x.Length && int.TryParse(x[i], out int v) ? v : 0, q = i < y.Length && int.TryParse(y[i], out int w) ? w : 0;
+                if (p != q) return p.CompareTo(q);
+            }
+            return 0;
         }
 
         static Response Xml(XElement x) =>
