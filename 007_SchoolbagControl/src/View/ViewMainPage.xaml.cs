@@ -39,6 +39,8 @@ namespace SchoolbagControl.View
 
             ViewModel.MainPageViewModel viewModel = new MainPageViewModel(this);
             this.DataContext = viewModel;
+            // The view model loads the user's organisations, spaces and apps when the window has loaded.
+            this.Loaded += (s, e) => viewModel.LoadedCommand.Execute(null);
             this.WindowState = System.Windows.WindowState.Maximized;
             FullScreenManager.RepairWpfWindowFullScreenBehavior(this);
 
@@ -92,7 +94,7 @@ namespace SchoolbagControl.View
                 };
                 app.Name = "搜索";
                 app.ImgURI = ap.ImgURI; //搜索应用的图标地址
-                app.WebURL = "http://203.0.113.10:8081/lysearch";
+                app.WebURL = System.Configuration.ConfigurationManager.AppSettings["searchURL"];
                 FunctionBtn.OpenWebApp(app);
             }
             catch
