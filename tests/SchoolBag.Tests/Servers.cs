@@ -28,13 +28,17 @@ namespace SchoolBag.Tests
             catch (SocketException) { return false; }
         }
 
+        /// <summary>A free port, other than those kept for moto_server and the server replacement.</summary>
         public static int FreePort()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
+            while (true)
+            {
+                var l = new TcpListener(IPAddress.Loopback, 0);
+                l.Start();
+                int port = ((IPEndPoint)l.LocalEndpoint).Port;
+                l.Stop();
+                if (port != MotoPort && port != SchoolPort) return port;
+            }
         }
 
         /// <summary>Starts a process and waits until it accepts connections on the port.</summary>

@@ -48,7 +48,7 @@ namespace SchoolBag.Tests
             {
                 lines[i] = Regex.Replace(lines[i], @"http://127\.0\.0\.1:\d+", lines[i].Contains("key=\"OOS_") ? moto : school);
                 if (lines[i].Contains("key=\"OOS_ServiceURL\""))
-                    lines[i] = Regex.Replace(lines[i], "value=\"[^\"]*\"", "value=\"" + S3Uploader.Encrypt(moto).Replace("&", "&amp;") + "\"");
+                    lines[i] = Regex.Replace(lines[i], "value=\"[^\"]*\"", "value=\"" + System.Security.SecurityElement.Escape(S3Uploader.Encrypt(moto)) + "\"");
             }
             File.WriteAllLines(file, lines);
             // Mono's HttpUtility looks its encoder up in the web configuration, which swaps the

@@ -96,22 +96,15 @@ namespace DorlaTo.DataAccess.AdoDotNet
     public class ResourceAdoRepositoryHelper
     {
         /// <summary>
-        /// 一条新增资源的 SQL 语句（以分号结尾，可拼接后一起执行）。值写成 SQLite 文字常量，
-        /// 文字中的单引号加倍。
+        /// 一条新增资源的 SQL 语句（以分号结尾，可拼接后一起执行）。值作为参数交给
+        /// SqliteDBHelper，执行这段 SQL 时绑定。
         /// </summary>
         public string GetAddSql(resource res)
         {
             var props = typeof(resource).GetProperties();
+            var names = props.Select(p => DorlaTo.Common.DBHelper.SqliteDBHelper.GetInstance.AddParameter(p.GetValue(res, null))).ToList();
             return string.Format("INSERT OR REPLACE INTO resource ({0}) VALUES ({1});",
-                string.Join(", ", props.Select(p => p.Name)),
-                string.Join(", ", props.Select(p => Literal(p.GetValue(res, null)))));
-        }
-
-        static string Literal(object value)
-        {
-            if (value == null) return "NULL";
-            if (value is string) return "'" + ((string)value).Replace("'", "''") + "'";
-            return System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+                string.Join(", ", props.Select(p => p.Name)), string.Join(", ", names));
         }
     }
 }
