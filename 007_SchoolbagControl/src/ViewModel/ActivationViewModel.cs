@@ -373,7 +373,7 @@ namespace SchoolbagControl.ViewModel
                     }));
                     return;
                 }
-                if (resh.ResponseHeader.State == MsgState.Normal)
+                if (resh.ResponseHeader.State == MsgState.Success)
                 {
                     ValidateBtnContent = "验证完成";
                     List<Classes> classesList = new List<Classes>();
@@ -779,7 +779,7 @@ namespace SchoolbagControl.ViewModel
 
                 ResponseHeader resh = activa.ActivationAction(Activa);
 
-                if (resh.State == MsgState.Normal)
+                if (resh.State == MsgState.Success)
                 {
                     // When DataCacheHelper.CurrentMainPage2 is set, code "3" shuts the application
                     // down after the dialog. Otherwise code "1" closes only this window.

@@ -13,13 +13,11 @@ namespace SchoolbagControl.Model.Data
     }
 
     /// <summary>
-    /// 返回状态. Normal is the same state as Success: the activation screens test Normal where
-    /// the service reports Success.
+    /// 返回状态
     /// </summary>
     public enum MsgState
     {
         Success,
-        Normal = Success,
         Lost,
         Exception
     }
