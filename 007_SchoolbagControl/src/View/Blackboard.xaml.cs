@@ -21,6 +21,24 @@ namespace SchoolbagControl.View
         {
             InitializeComponent();
             this.DataContext = new BlackboardViewModel(this);
+            this.IsVisibleChanged += Blackboard_IsVisibleChanged;
+        }
+
+        /// <summary>
+        /// The board sits in a collapsed canvas of the main window and has no size until it is
+        /// first shown, so LoadedCommand (which sizes the ink pages) runs after that first layout.
+        /// </summary>
+        private void InkSize_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            (this.DataContext as BlackboardViewModel).ChangeSizeCommand.Execute(sender);
+        }
+
+        private void Blackboard_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (!this.IsVisible) return;
+            this.IsVisibleChanged -= Blackboard_IsVisibleChanged;
+            this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded,
+                new Action(() => (this.DataContext as BlackboardViewModel).LoadedCommand.Execute(null)));
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ namespace SchoolbagControl.View
         {
             // The named elements border and imgbrush exist only after this call.
             InitializeComponent();
+            this.Loaded += (s, e) => (this.DataContext as BookUserViewModel).LodeadCommand.Execute(null);
         }
        
     }

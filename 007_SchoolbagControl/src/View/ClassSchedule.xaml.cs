@@ -15,6 +15,7 @@ namespace SchoolbagControl.View
             // This is set after InitializeComponent, so the named elements already exist when the
             // view model receives this control.
             this.DataContext = new ScheduleViewModel(this);
+            this.Loaded += (s, e) => (this.DataContext as ScheduleViewModel).LodedCommand.Execute(null);
         }
 
         

@@ -21,5 +21,15 @@ namespace SchoolbagControl.View
             InitializeComponent();
             this.DataContext = new HomeworkListViewModel();
         }
+
+        /// <summary>
+        /// 布置作业
+        /// </summary>
+        private void SendHmk_Click(object sender, RoutedEventArgs e)
+        {
+            ViewMainPage main = DataCacheHelper.CurrentMainPage2;
+            main.CommHide();
+            main.SetToCenter(main.Shmk);
+        }
     }
 }

@@ -17,6 +17,17 @@ namespace SchoolbagControl.View
             InitializeComponent();
             // Runs after InitializeComponent, so the view passed in already has IsUpdate created.
             this.DataContext = new MessageListViewModel(this);
+            this.Loaded += (s, e) => (this.DataContext as MessageListViewModel).LoadedCommand.Execute(null);
+        }
+
+        /// <summary>
+        /// 发送消息
+        /// </summary>
+        private void SendMsg_Click(object sender, RoutedEventArgs e)
+        {
+            ViewMainPage main = SchoolbagControl.Common.DataCacheHelper.CurrentMainPage2;
+            main.CommHide();
+            main.SetToCenter(main.Smsg);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace SchoolbagControl.View
             // Each view instance gets its own view model, set after InitializeComponent so
             // bindings resolve against it.
             this.DataContext = new SendHmkViewModel();
+            this.Loaded += (s, e) => (this.DataContext as SendHmkViewModel).LoadedCommand.Execute(null);
         }
     }
 

@@ -613,6 +613,7 @@ namespace SchoolbagControl.View
         /// </summary>
         public void ShowBlackBorad()
         {
+            BlackboardViewModel.OpenWay = 1;
             RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap((int)this.MainGrid.ActualWidth,
                 (int)this.MainGrid.ActualHeight, 96D, 96D, PixelFormats.Pbgra32);
             renderTargetBitmap.Render(this.MainGrid);

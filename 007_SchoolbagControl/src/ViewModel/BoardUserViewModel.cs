@@ -513,7 +513,7 @@ namespace SchoolbagControl.ViewModel
             {
                 //下载失败...
                 this.Title = "下载失败...";
-                MainPage.CurrentPage.Dispatcher.BeginInvoke(new Action(() =>
+                DataCacheHelper.CurrentMainPage2.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     new WinBox("亲，下载出错了", "提示", 2, 2, "确 定", "取 消", 61, 61).Show();
                 }));

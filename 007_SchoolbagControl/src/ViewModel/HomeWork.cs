@@ -48,6 +48,7 @@ namespace SchoolbagControl.ViewModel
             Work.EndTime = Convert.ToDateTime(_WorkMsg.messagesendtime);
             Work.SendObj = _WorkMsg.name;
             Work.IdentityField = _WorkMsg.messageid;
+            Work.WorkID = _WorkMsg.messageid;
             // Requires a non-empty flag.
             Work.Flag = _WorkMsg.flag[0];
             // Only the first attachment is kept. msgcontent and attachfiles must not be null.

@@ -302,9 +302,9 @@ namespace SchoolbagControl.ViewModel
                 }
                 // The subscription comes before the call so the completion cannot arrive with no
                 // handler attached.
-                messInterface.GetOnlyUnreadMsgCompletedEvent +=
+                messInterface.GetNewMessagesCompletedEvent +=
                     new EventHandler<SchoolbagControl.Model.Data.CompleteEventArgs>(messInterface_GetNewMessagesCompletedEvent);
-                messInterface.GetOnlyUnreadMsg(UnreadMsgPage);
+                messInterface.GetNewMessages(true, model.MessageID, Mess.Count);
             }
             catch (Exception ex)
             {

@@ -205,7 +205,7 @@ namespace SchoolbagControl.ViewModel
                 {
                     Button1Visibility = Visibility.Collapsed;
                 }
-                Storyboard hidemsd = DataCacheHelper.CurrentMainPage.Resources["ShowMContent"] as Storyboard;
+                Storyboard hidemsd = DataCacheHelper.CurrentMainPage2.Resources["ShowMContent"] as Storyboard;
                 hidemsd.Begin(); 
             }
             catch
@@ -232,9 +232,9 @@ namespace SchoolbagControl.ViewModel
         }
         void HideMsd_Completed(object sender, EventArgs e)
         {
-            Storyboard ShowAppD2 = MainPage.CurrentPage.Resources["ShowAppD"] as Storyboard;
+            Storyboard ShowAppD2 = DataCacheHelper.CurrentMainPage2.Resources["ShowAppD"] as Storyboard;
             DoubleAnimationUsingKeyFrames yx = (DoubleAnimationUsingKeyFrames)ShowAppD2.Children[0];
-            yx.KeyFrames[0].Value = MainPage.CurrentPage.GetAppDLerft();
+            yx.KeyFrames[0].Value = DataCacheHelper.CurrentMainPage2.GetUserControlLeft(DataCacheHelper.CurrentMainPage2.AppD);
             ShowAppD2.Begin();
         }
 

@@ -22,6 +22,7 @@ namespace SchoolbagControl.Model.Impl
 
         public event EventHandler<CompleteEventArgs> GetDataCompletedEvent;
         public event EventHandler<CompleteEventArgs> SetDataCompletedEvent;
+        private ResourceDic dic = new ResourceDic();
 
         public void GetData()
         { 
@@ -33,7 +34,9 @@ namespace SchoolbagControl.Model.Impl
 
                 JavaScriptSerializer jss = new JavaScriptSerializer();
                 Schedule kb = jss.Deserialize<Schedule>(ret);  
-                Msg_ReusltMoreMessage s = new Msg_ReusltMoreMessage();
+                Msg_ReusltSyllabus s = new Msg_ReusltSyllabus();
+                s.Header = new MsgResponseHeader { State = "1" };
+                s.Syllabuses = kb.scheduleData.ConvertAll(d => new SyllabusInfo { SName = d.Name, SNode = d.Node }).ToArray();
 
                 // The result is compared case-insensitively. A null result throws here and is only
                 // logged, so subscribers get no event.
@@ -70,6 +73,8 @@ namespace SchoolbagControl.Model.Impl
                     Syllabuse.Add(temp);
                 }
                 request.Syllabuses = Syllabuse.ToArray();
+                dic.SyncToServiceCompleted += new SyncToServiceCompletedEventHandler(dic_SyncToServiceCompleted);
+                dic.SyncToServiceAsync(request);
             }
             catch (Exception e)
             {
@@ -85,6 +90,7 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
+                dic.SyncToServiceCompleted -= new SyncToServiceCompletedEventHandler(dic_SyncToServiceCompleted);
                 if (this.SetDataCompletedEvent != null) this.SetDataCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
 
             }

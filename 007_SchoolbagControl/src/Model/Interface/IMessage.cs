@@ -24,5 +24,7 @@ namespace SchoolbagControl.Model.Interface
         void SendMsg(SBService.MsgRequest_SendMessage msgRequest);
 
         void GetOnlyUnreadMsg(int pageNum);
+
+        void GetNewMessages(bool IsGetMsg, string messID, int rows);
     }
 }
