@@ -52,6 +52,14 @@ namespace SchoolbagControl
                     Login(sender, null);
                 }
             };
+            // 自动登录：最近的账号设了自动登录时，页面显示后即登录
+            Loaded += delegate(object sender, RoutedEventArgs e)
+            {
+                if (cb_AutoLogin.IsChecked == true && pw_PassWord.Password.Length > 0)
+                {
+                    Login(sender, null);
+                }
+            };
         }
 
         /// <summary>
@@ -157,6 +165,9 @@ namespace SchoolbagControl
             if (userInfo.IsAutomaticLogin == 1)
             {
                 cb_AutoLogin.IsChecked = true;
+                // 自动登录的账号：填入保存的密码（SaveState 以 "KEY_HERE" 加密保存）
+                pw_PassWord.Password = CommonHelp.Decrypt(userInfo.Password, "KEY_HERE");
+                tb_PassWord.Text = pw_PassWord.Password;
             }
             else
             {

@@ -136,6 +136,8 @@ namespace SchoolbagControl.Control
                 if (_FunctionID == "1000")
                 {
                     main.SetToCenter(main.Aps);
+                    AppStoreViewModel.CleanData();
+                    AppStoreViewModel.load();
                     return;
                 }
                 AppProduct app = FindApp(_FunctionID);
@@ -220,7 +222,7 @@ namespace SchoolbagControl.Control
             view.Title = app.Name;
             if (app.Width > 0) view.Width = app.Width;
             if (app.Height > 0) view.Height = app.Height;
-            view.Loaded += (s, e) => vm.Loaded();
+            view.Loaded += (s, e) => { vm.Loaded(); vm.WindDragCommand.Execute(null); };
             ProManageViewModel.progresss.Add(new ProAppInfo(app, view));
             view.Show();
         }

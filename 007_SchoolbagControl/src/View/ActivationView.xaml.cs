@@ -41,6 +41,11 @@ namespace SchoolbagControl.View
         /// <summary>
         /// WindowStyle is None, so this image stands in for the system minimize button.
         /// </summary>
+        private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (this.DataContext as ActivationViewModel).SelectionChangedCommand.Execute(null);
+        }
+
         private void Image_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             try

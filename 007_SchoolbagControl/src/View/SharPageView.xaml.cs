@@ -15,6 +15,8 @@ namespace SchoolbagControl.View
             // This is set after InitializeComponent, so the named elements already exist when the
             // view model receives this window.
             this.DataContext = new SharPageViewModel(this);
+            // Callers may set another SharPageViewModel as DataContext before showing the window.
+            this.Loaded += (s, e) => (this.DataContext as SharPageViewModel).LoadedCommand.Execute(null);
         }
 
     }

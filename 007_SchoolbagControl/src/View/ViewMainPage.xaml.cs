@@ -153,6 +153,20 @@ namespace SchoolbagControl.View
             sb.Begin();
         }
 
+        /// <summary>
+        /// 切换机构：机构列表
+        /// </summary>
+        private void SwitchOrgan(object sender, RoutedEventArgs e)
+        {
+            OrganManageViewModel.InitData();
+            ShowOrganManage();
+        }
+
+        private void organImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            HideOrganManage();
+        }
+
         public void HideOrganManage()
         {
             Storyboard sb = (Storyboard)this.Resources["HideOrganMangage"];
@@ -202,6 +216,11 @@ namespace SchoolbagControl.View
             proManage.Visibility = Visibility.Visible;
             Storyboard sb = (Storyboard)this.Resources["ShowProMangage"];
             sb.Begin();
+        }
+
+        private void proImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            HideProManage();
         }
 
         public void HideProManage()

@@ -14,5 +14,10 @@ namespace SchoolbagControl.View
             InitializeComponent();
             this.DataContext = new OrganManageViewModel();
         }
+
+        private void lv_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (this.DataContext as OrganManageViewModel).ChangeOrgan.Execute(null);
+        }
     }
 }

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Linq;
 using SchoolbagControl.Model.Data;
@@ -692,8 +692,42 @@ namespace SchoolbagControl.Model.Impl
 
         public AppsearchEntity GetProductListBySpaceID(string spaceID)
         {
-            AppsearchEntity result = new AppsearchEntity();
-            return result;
+            try
+            {
+                AppsearchEntity result = new AppsearchEntity();
+                RequestHeart head = new RequestHeart();
+                head.headers.paramters = new SpaceAppParam()
+                {
+                    spaceID = spaceID
+                };
+                JavaScriptSerializer jSerializer = new JavaScriptSerializer();
+                string param = jSerializer.Serialize(head);
+                string postdata = @"serviceId=getProductListBySpaceID&param=" + param;
+                string gatewayUrl = GlobalDataCache.AppService + "?" + postdata;
+                string strResult = Net.GetResponseEncryption(gatewayUrl, string.Empty, 10);
+                ReponseSpaceApp res = jSerializer.Deserialize<ReponseSpaceApp>(strResult);
+                ReponseSpaceApp.AppInfo appc = res.body.content;
+                List<AppsearchItemEntity> lstApps = new List<AppsearchItemEntity>();
+                foreach (ReponseSpaceApp.SpaceApp item in appc.data)
+                {
+                    AppsearchItemEntity subEntity = new AppsearchItemEntity();
+                    subEntity.AppType = item.Pro_type;
+                    subEntity.FileName = item.Pro_link_address;
+                    subEntity.ID = item.Pro_id;
+                    subEntity.ImgURI = appc.appDevice.httpURL + item.Logo_link;
+                    subEntity.Name = item.Pro_name;
+                    subEntity.Assess = item.Total_core;
+                    subEntity.SpaceID = spaceID;
+                    lstApps.Add(subEntity);
+                }
+                result.AppsearchItemEntityList = lstApps;
+                return result;
+            }
+            catch (Exception ex)
+            {
+                CommonHelp.Log("获得最新应用列表", ex);
+                return null;
+            }
         }
 
         public AppsearchEntity GetProductRecommendationListBySpaceID(string spaceID)
