@@ -31,13 +31,19 @@ namespace SchoolBag.Controls
             set { textTb.Text = value; }
         }
 
+        /// <summary>
+        /// Show/Hide may be called from worker threads (login, register, update check): they run
+        /// on the control's own thread.
+        /// </summary>
         public void Show()
         {
+            if (!Dispatcher.CheckAccess()) { Dispatcher.Invoke(Show); return; }
             Visibility = Visibility.Visible;
         }
 
         public void Hide()
         {
+            if (!Dispatcher.CheckAccess()) { Dispatcher.Invoke(Hide); return; }
             Visibility = Visibility.Collapsed;
         }
     }

@@ -177,6 +177,8 @@ namespace SchoolbagControl.ViewModel
             Thread thread = new Thread(() =>
             {
                 InitOrgSpaceAppData();
+                // 班级（分享、作业、消息选人）：在线时取服务并存本地，离线时读本地
+                if (DataCacheHelper.IsOnNet) GetClass(); else InitClass();
 
                 // Requires a Province organization, and that organization must have at least one
                 // space. Otherwise Find returns null and the dereference throws on this worker
