@@ -153,6 +153,20 @@ namespace SchoolbagControl.View
             sb.Begin();
         }
 
+        /// <summary>
+        /// 切换机构：机构列表
+        /// </summary>
+        private void SwitchOrgan(object sender, RoutedEventArgs e)
+        {
+            OrganManageViewModel.InitData();
+            ShowOrganManage();
+        }
+
+        private void organImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            HideOrganManage();
+        }
+
         public void HideOrganManage()
         {
             Storyboard sb = (Storyboard)this.Resources["HideOrganMangage"];
@@ -202,6 +216,11 @@ namespace SchoolbagControl.View
             proManage.Visibility = Visibility.Visible;
             Storyboard sb = (Storyboard)this.Resources["ShowProMangage"];
             sb.Begin();
+        }
+
+        private void proImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            HideProManage();
         }
 
         public void HideProManage()
@@ -613,6 +632,7 @@ namespace SchoolbagControl.View
         /// </summary>
         public void ShowBlackBorad()
         {
+            BlackboardViewModel.OpenWay = 1;
             RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap((int)this.MainGrid.ActualWidth,
                 (int)this.MainGrid.ActualHeight, 96D, 96D, PixelFormats.Pbgra32);
             renderTargetBitmap.Render(this.MainGrid);
