@@ -412,7 +412,7 @@ namespace SchoolBag.Controls.MessageCenter
                                                 }
                                             }
                                             // Written for groups held as StackPanels; here friendsSp starts with a header
-                                            // DockPanel, so the loop does not run (its condition used to throw).
+                                            // DockPanel, so the loop does not run.
                                             for (int k = 0; friendsSp.Children[k] is StackPanel && k < (friendsSp.Children[k] as StackPanel).Children.Count; k += 2)
                                             {
                                                 if (((((friendsSp.Children[k] as StackPanel).Children[0] as DockPanel).DataContext as NameArray)["GroupID"].ToString() != (ne)["GroupID"].ToString()) && ((friendsSp.Children[k] as StackPanel).Children[k + 1] as DockPanel).Background == Brushes.White && ((friendsSp.Children[k] as StackPanel).Children[k + 1] as DockPanel).Visibility == Visibility.Visible)
