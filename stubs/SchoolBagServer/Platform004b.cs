@@ -2,7 +2,7 @@
 // the service ids 004 sends through <base>appRequest/?serviceId=<id> (dispatched by
 // Platform004.cs): the textbook records (sh_GetCommidityBookList, book_BookInfoISBN) from
 // catalog.004b.json ("ubook": "commidities"), and the resource library ("ubook": "resources"):
-// purchase check, download information and download reports. The library's files lie on an FTP
+// purchase check (always unpaid), download information and download reports. The library's files lie on an FTP
 // server named on the command line: SchoolBagServer.exe <port> --ftp <user>:<password>@<host>:<port>.
 using System;
 using System.Collections.Generic;
@@ -51,7 +51,8 @@ namespace SchoolBagServer
         {
             var res = CommityList("resources").FirstOrDefault(x => (string)x["resource_id"] == (string)p["resId"]);
             if (res == null) return CommityError("no such resource");
-            return CommityAnswer(new JObject { ["result"] = new JArray(new JObject { ["info"] = (bool?)res["purchased"] ?? false }) });
+            // A purchase stand-in answers unpaid.
+            return CommityAnswer(new JObject { ["result"] = new JArray(new JObject { ["info"] = false }) });
         }
 
         /// <summary>Where the resource file lies: the FTP server of the command line and the file's path on it.</summary>
