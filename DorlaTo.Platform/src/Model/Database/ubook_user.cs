@@ -32,6 +32,7 @@ namespace DorlaTo.Model.Database
         public string mail_valid { get; set; }
         public string mail_view { get; set; }
         public string first_login { get; set; }
+        /// <summary>用户类型：26、27</summary>
         public long user_type { get; set; }
         public string last_login_date { get; set; }
         public long login_times { get; set; }
