@@ -24,18 +24,12 @@ namespace DownAndUpload
 
         public class CumDownloadProgressChangedEventArgs : EventArgs
         {
-            public CumDownloadProgressChangedEventArgs(int progressPercentage, long bytesReceived, long totalBytesToReceive)
+            public CumDownloadProgressChangedEventArgs(int progressPercentage)
             {
                 ProgressPercentage = progressPercentage;
-                BytesReceived = bytesReceived;
-                TotalBytesToReceive = totalBytesToReceive;
             }
 
             public int ProgressPercentage { get; private set; }
-
-            public long BytesReceived { get; private set; }
-
-            public long TotalBytesToReceive { get; private set; }
         }
 
         public class DownloadProgressEventArgs : EventArgs
@@ -157,7 +151,7 @@ namespace DownAndUpload
                 De_DownloadProgressChanged handler = DownloadProgressChanged;
                 if (handler != null)
                 {
-                    handler(client, new CumDownloadProgressChangedEventArgs(e.ProgressPercentage, e.BytesReceived, e.TotalBytesToReceive));
+                    handler(client, new CumDownloadProgressChangedEventArgs(e.ProgressPercentage));
                 }
             };
             client.DownloadFileCompleted += (s, e) =>
