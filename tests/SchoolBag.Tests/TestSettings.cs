@@ -55,6 +55,12 @@ namespace SchoolBag.Tests
             // process's configuration system for one that has none of these settings: give it
             // the default encoder first.
             System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
+            // What was read before this (the runner reads its own settings) is read again from the
+            // file: RefreshSection on .NET; Mono's does nothing, so its loaded configuration goes.
+            System.Configuration.ConfigurationManager.RefreshSection("appSettings");
+            const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance;
+            object system = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", hidden)?.GetValue(null);
+            system?.GetType().GetField("cfg", hidden)?.SetValue(system, null);
         }
     }
 }
