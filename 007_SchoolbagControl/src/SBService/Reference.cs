@@ -9,10 +9,6 @@ namespace SchoolbagControl.SBService {
     using System.ComponentModel;
     
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Web.Services.WebServiceBindingAttribute(Name="ResourceDicSoap", Namespace="http://tempuri.org/")]
     public partial class ResourceDic : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
@@ -60,7 +56,6 @@ namespace SchoolbagControl.SBService {
         
         private bool useDefaultCredentialsSetExplicitly;
         
-        /// <remarks/>
         public ResourceDic() {
             this.Url = global::SchoolbagControl.Properties.Settings.Default.SchoolbagControl_SBService_ResourceDic;
             if ((this.IsLocalFileSystemWebService(this.Url) == true)) {
@@ -96,70 +91,48 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         public event SendMessageCompletedEventHandler SendMessageCompleted;
         
-        /// <remarks/>
         public event MsgGetShareCompletedEventHandler MsgGetShareCompleted;
         
-        /// <remarks/>
         public event GetNewBBordCompletedEventHandler GetNewBBordCompleted;
         
-        /// <remarks/>
         public event GetMoreBBordCompletedEventHandler GetMoreBBordCompleted;
         
-        /// <remarks/>
         public event DelBBordCompletedEventHandler DelBBordCompleted;
         
-        /// <remarks/>
         public event GetMoreMessCompletedEventHandler GetMoreMessCompleted;
         
-        /// <remarks/>
         public event GetMoreUnReadMessCompletedEventHandler GetMoreUnReadMessCompleted;
         
-        /// <remarks/>
         public event GetUnreadMessCountCompletedEventHandler GetUnreadMessCountCompleted;
         
-        /// <remarks/>
         public event ReadMessageCompletedEventHandler ReadMessageCompleted;
         
-        /// <remarks/>
         public event DelMessageCompletedEventHandler DelMessageCompleted;
         
-        /// <remarks/>
         public event GetHomeWorkCompletedEventHandler GetHomeWorkCompleted;
         
-        /// <remarks/>
         public event DelHomeWorkCompletedEventHandler DelHomeWorkCompleted;
         
-        /// <remarks/>
         public event SendHomeWorkCompletedEventHandler SendHomeWorkCompleted;
         
-        /// <remarks/>
         public event SyncToClientCompletedEventHandler SyncToClientCompleted;
         
-        /// <remarks/>
         public event SyncToServiceCompletedEventHandler SyncToServiceCompleted;
         
-        /// <remarks/>
         public event LoginCompletedEventHandler LoginCompleted;
         
-        /// <remarks/>
         public event SearchAppCompletedEventHandler SearchAppCompleted;
         
-        /// <remarks/>
         public event GetShareBlackboardCompletedEventHandler GetShareBlackboardCompleted;
         
-        /// <remarks/>
         public event GetStudentsByClsIDCompletedEventHandler GetStudentsByClsIDCompleted;
         
-        /// <remarks/>
         public event GetTeacher_ClassCompletedEventHandler GetTeacher_ClassCompleted;
         
-        /// <remarks/>
         public event GetShareCompletedEventHandler GetShareCompleted;
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SendMessage", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public MsgResponse_SendMessage SendMessage(MsgRequest_SendMessage request) {
             object[] results = this.Invoke("SendMessage", new object[] {
@@ -167,12 +140,10 @@ namespace SchoolbagControl.SBService {
             return ((MsgResponse_SendMessage)(results[0]));
         }
         
-        /// <remarks/>
         public void SendMessageAsync(MsgRequest_SendMessage request) {
             this.SendMessageAsync(request, null);
         }
         
-        /// <remarks/>
         public void SendMessageAsync(MsgRequest_SendMessage request, object userState) {
             if ((this.SendMessageOperationCompleted == null)) {
                 this.SendMessageOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSendMessageOperationCompleted);
@@ -188,7 +159,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/MsgGetShare", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Msg_ReusltGetShare MsgGetShare(Msg_GetShareRequeest request) {
             object[] results = this.Invoke("MsgGetShare", new object[] {
@@ -196,12 +166,10 @@ namespace SchoolbagControl.SBService {
             return ((Msg_ReusltGetShare)(results[0]));
         }
         
-        /// <remarks/>
         public void MsgGetShareAsync(Msg_GetShareRequeest request) {
             this.MsgGetShareAsync(request, null);
         }
         
-        /// <remarks/>
         public void MsgGetShareAsync(Msg_GetShareRequeest request, object userState) {
             if ((this.MsgGetShareOperationCompleted == null)) {
                 this.MsgGetShareOperationCompleted = new System.Threading.SendOrPostCallback(this.OnMsgGetShareOperationCompleted);
@@ -217,7 +185,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetNewBBord", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Msg_ReusltBBord GetNewBBord(Msg_NewBBordRequest request) {
             object[] results = this.Invoke("GetNewBBord", new object[] {
@@ -225,12 +192,10 @@ namespace SchoolbagControl.SBService {
             return ((Msg_ReusltBBord)(results[0]));
         }
         
-        /// <remarks/>
         public void GetNewBBordAsync(Msg_NewBBordRequest request) {
             this.GetNewBBordAsync(request, null);
         }
         
-        /// <remarks/>
         public void GetNewBBordAsync(Msg_NewBBordRequest request, object userState) {
             if ((this.GetNewBBordOperationCompleted == null)) {
                 this.GetNewBBordOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetNewBBordOperationCompleted);
@@ -246,7 +211,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetMoreBBord", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Msg_ReusltBBord GetMoreBBord(Msg_MoreBBordRequest request) {
             object[] results = this.Invoke("GetMoreBBord", new object[] {
@@ -254,12 +218,10 @@ namespace SchoolbagControl.SBService {
             return ((Msg_ReusltBBord)(results[0]));
         }
         
-        /// <remarks/>
         public void GetMoreBBordAsync(Msg_MoreBBordRequest request) {
             this.GetMoreBBordAsync(request, null);
         }
         
-        /// <remarks/>
         public void GetMoreBBordAsync(Msg_MoreBBordRequest request, object userState) {
             if ((this.GetMoreBBordOperationCompleted == null)) {
                 this.GetMoreBBordOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetMoreBBordOperationCompleted);
@@ -275,7 +237,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/DelBBord", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public MsgResponse_DelBBord DelBBord(MsgRequest_DelBBord request) {
             object[] results = this.Invoke("DelBBord", new object[] {
@@ -283,12 +244,10 @@ namespace SchoolbagControl.SBService {
             return ((MsgResponse_DelBBord)(results[0]));
         }
         
-        /// <remarks/>
         public void DelBBordAsync(MsgRequest_DelBBord request) {
             this.DelBBordAsync(request, null);
         }
         
-        /// <remarks/>
         public void DelBBordAsync(MsgRequest_DelBBord request, object userState) {
             if ((this.DelBBordOperationCompleted == null)) {
                 this.DelBBordOperationCompleted = new System.Threading.SendOrPostCallback(this.OnDelBBordOperationCompleted);
@@ -304,7 +263,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetMoreMess", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Msg_ReusltMoreMessage GetMoreMess(Msg_MoreMsgRequeest request) {
             object[] results = this.Invoke("GetMoreMess", new object[] {
@@ -312,12 +270,10 @@ namespace SchoolbagControl.SBService {
             return ((Msg_ReusltMoreMessage)(results[0]));
         }
         
-        /// <remarks/>
         public void GetMoreMessAsync(Msg_MoreMsgRequeest request) {
             this.GetMoreMessAsync(request, null);
         }
         
-        /// <remarks/>
         public void GetMoreMessAsync(Msg_MoreMsgRequeest request, object userState) {
             if ((this.GetMoreMessOperationCompleted == null)) {
                 this.GetMoreMessOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetMoreMessOperationCompleted);
@@ -333,7 +289,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetMoreUnReadMess", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Msg_ReusltUnReadMessage GetMoreUnReadMess(Msg_MoreMsgRequeest request) {
             object[] results = this.Invoke("GetMoreUnReadMess", new object[] {
@@ -341,12 +296,10 @@ namespace SchoolbagControl.SBService {
             return ((Msg_ReusltUnReadMessage)(results[0]));
         }
         
-        /// <remarks/>
         public void GetMoreUnReadMessAsync(Msg_MoreMsgRequeest request) {
             this.GetMoreUnReadMessAsync(request, null);
         }
         
-        /// <remarks/>
         public void GetMoreUnReadMessAsync(Msg_MoreMsgRequeest request, object userState) {
             if ((this.GetMoreUnReadMessOperationCompleted == null)) {
                 this.GetMoreUnReadMessOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetMoreUnReadMessOperationCompleted);
@@ -362,7 +315,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetUnreadMessCount", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public int GetUnreadMessCount(Msg_CommonRequeest request) {
             object[] results = this.Invoke("GetUnreadMessCount", new object[] {
@@ -370,12 +322,10 @@ namespace SchoolbagControl.SBService {
             return ((int)(results[0]));
         }
         
-        /// <remarks/>
         public void GetUnreadMessCountAsync(Msg_CommonRequeest request) {
             this.GetUnreadMessCountAsync(request, null);
         }
         
-        /// <remarks/>
         public void GetUnreadMessCountAsync(Msg_CommonRequeest request, object userState) {
             if ((this.GetUnreadMessCountOperationCompleted == null)) {
                 this.GetUnreadMessCountOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetUnreadMessCountOperationCompleted);
@@ -391,7 +341,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/ReadMessage", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public MsgResponse_ReadMessage ReadMessage(string msgId, string token) {
             object[] results = this.Invoke("ReadMessage", new object[] {
@@ -400,12 +349,10 @@ namespace SchoolbagControl.SBService {
             return ((MsgResponse_ReadMessage)(results[0]));
         }
         
-        /// <remarks/>
         public void ReadMessageAsync(string msgId, string token) {
             this.ReadMessageAsync(msgId, token, null);
         }
         
-        /// <remarks/>
         public void ReadMessageAsync(string msgId, string token, object userState) {
             if ((this.ReadMessageOperationCompleted == null)) {
                 this.ReadMessageOperationCompleted = new System.Threading.SendOrPostCallback(this.OnReadMessageOperationCompleted);
@@ -422,7 +369,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/DelMessage", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public MsgResponse_DelMessages DelMessage(MsgRequest_DelMessages request) {
             object[] results = this.Invoke("DelMessage", new object[] {
@@ -430,12 +376,10 @@ namespace SchoolbagControl.SBService {
             return ((MsgResponse_DelMessages)(results[0]));
         }
         
-        /// <remarks/>
         public void DelMessageAsync(MsgRequest_DelMessages request) {
             this.DelMessageAsync(request, null);
         }
         
-        /// <remarks/>
         public void DelMessageAsync(MsgRequest_DelMessages request, object userState) {
             if ((this.DelMessageOperationCompleted == null)) {
                 this.DelMessageOperationCompleted = new System.Threading.SendOrPostCallback(this.OnDelMessageOperationCompleted);
@@ -451,7 +395,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetHomeWork", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public HomeWorks GetHomeWork(string userId, string hwId, int rows) {
             object[] results = this.Invoke("GetHomeWork", new object[] {
@@ -461,12 +404,10 @@ namespace SchoolbagControl.SBService {
             return ((HomeWorks)(results[0]));
         }
         
-        /// <remarks/>
         public void GetHomeWorkAsync(string userId, string hwId, int rows) {
             this.GetHomeWorkAsync(userId, hwId, rows, null);
         }
         
-        /// <remarks/>
         public void GetHomeWorkAsync(string userId, string hwId, int rows, object userState) {
             if ((this.GetHomeWorkOperationCompleted == null)) {
                 this.GetHomeWorkOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetHomeWorkOperationCompleted);
@@ -484,7 +425,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/DelHomeWork", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public MsgResponse_DelHomeWork DelHomeWork(MsgRequest_DelHomeWork request) {
             object[] results = this.Invoke("DelHomeWork", new object[] {
@@ -492,12 +432,10 @@ namespace SchoolbagControl.SBService {
             return ((MsgResponse_DelHomeWork)(results[0]));
         }
         
-        /// <remarks/>
         public void DelHomeWorkAsync(MsgRequest_DelHomeWork request) {
             this.DelHomeWorkAsync(request, null);
         }
         
-        /// <remarks/>
         public void DelHomeWorkAsync(MsgRequest_DelHomeWork request, object userState) {
             if ((this.DelHomeWorkOperationCompleted == null)) {
                 this.DelHomeWorkOperationCompleted = new System.Threading.SendOrPostCallback(this.OnDelHomeWorkOperationCompleted);
@@ -513,7 +451,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SendHomeWork", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public int SendHomeWork(string userId, string userName, string token, string receivers, string title, string content, string fileId, string fileName, string startTime, string endTime) {
             object[] results = this.Invoke("SendHomeWork", new object[] {
@@ -530,12 +467,10 @@ namespace SchoolbagControl.SBService {
             return ((int)(results[0]));
         }
         
-        /// <remarks/>
         public void SendHomeWorkAsync(string userId, string userName, string token, string receivers, string title, string content, string fileId, string fileName, string startTime, string endTime) {
             this.SendHomeWorkAsync(userId, userName, token, receivers, title, content, fileId, fileName, startTime, endTime, null);
         }
         
-        /// <remarks/>
         public void SendHomeWorkAsync(string userId, string userName, string token, string receivers, string title, string content, string fileId, string fileName, string startTime, string endTime, object userState) {
             if ((this.SendHomeWorkOperationCompleted == null)) {
                 this.SendHomeWorkOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSendHomeWorkOperationCompleted);
@@ -560,7 +495,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SyncToClient", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Msg_ReusltSyllabus SyncToClient(Msg_SyllabusRequest request) {
             object[] results = this.Invoke("SyncToClient", new object[] {
@@ -568,12 +502,10 @@ namespace SchoolbagControl.SBService {
             return ((Msg_ReusltSyllabus)(results[0]));
         }
         
-        /// <remarks/>
         public void SyncToClientAsync(Msg_SyllabusRequest request) {
             this.SyncToClientAsync(request, null);
         }
         
-        /// <remarks/>
         public void SyncToClientAsync(Msg_SyllabusRequest request, object userState) {
             if ((this.SyncToClientOperationCompleted == null)) {
                 this.SyncToClientOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSyncToClientOperationCompleted);
@@ -589,7 +521,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SyncToService", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Msg_ReusltSyllabusToService SyncToService(Msg_SyllabusRequestToService request) {
             object[] results = this.Invoke("SyncToService", new object[] {
@@ -597,12 +528,10 @@ namespace SchoolbagControl.SBService {
             return ((Msg_ReusltSyllabusToService)(results[0]));
         }
         
-        /// <remarks/>
         public void SyncToServiceAsync(Msg_SyllabusRequestToService request) {
             this.SyncToServiceAsync(request, null);
         }
         
-        /// <remarks/>
         public void SyncToServiceAsync(Msg_SyllabusRequestToService request, object userState) {
             if ((this.SyncToServiceOperationCompleted == null)) {
                 this.SyncToServiceOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSyncToServiceOperationCompleted);
@@ -618,7 +547,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/Login", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string Login(string userId, string token, string version) {
             object[] results = this.Invoke("Login", new object[] {
@@ -628,12 +556,10 @@ namespace SchoolbagControl.SBService {
             return ((string)(results[0]));
         }
         
-        /// <remarks/>
         public void LoginAsync(string userId, string token, string version) {
             this.LoginAsync(userId, token, version, null);
         }
         
-        /// <remarks/>
         public void LoginAsync(string userId, string token, string version, object userState) {
             if ((this.LoginOperationCompleted == null)) {
                 this.LoginOperationCompleted = new System.Threading.SendOrPostCallback(this.OnLoginOperationCompleted);
@@ -651,7 +577,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SearchApp", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public MSG_AppInfo[] SearchApp(string keyWord, string area, int start, int rows) {
             object[] results = this.Invoke("SearchApp", new object[] {
@@ -662,12 +587,10 @@ namespace SchoolbagControl.SBService {
             return ((MSG_AppInfo[])(results[0]));
         }
         
-        /// <remarks/>
         public void SearchAppAsync(string keyWord, string area, int start, int rows) {
             this.SearchAppAsync(keyWord, area, start, rows, null);
         }
         
-        /// <remarks/>
         public void SearchAppAsync(string keyWord, string area, int start, int rows, object userState) {
             if ((this.SearchAppOperationCompleted == null)) {
                 this.SearchAppOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSearchAppOperationCompleted);
@@ -686,7 +609,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetShareBlackboard", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public BlackboardList GetShareBlackboard(string token) {
             object[] results = this.Invoke("GetShareBlackboard", new object[] {
@@ -694,12 +616,10 @@ namespace SchoolbagControl.SBService {
             return ((BlackboardList)(results[0]));
         }
         
-        /// <remarks/>
         public void GetShareBlackboardAsync(string token) {
             this.GetShareBlackboardAsync(token, null);
         }
         
-        /// <remarks/>
         public void GetShareBlackboardAsync(string token, object userState) {
             if ((this.GetShareBlackboardOperationCompleted == null)) {
                 this.GetShareBlackboardOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetShareBlackboardOperationCompleted);
@@ -715,7 +635,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetStudentsByClsID", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public global::SchoolbagControl.Student[] GetStudentsByClsID(string clsId, string token) {
             object[] results = this.Invoke("GetStudentsByClsID", new object[] {
@@ -724,12 +643,10 @@ namespace SchoolbagControl.SBService {
             return ((global::SchoolbagControl.Student[])(results[0]));
         }
         
-        /// <remarks/>
         public void GetStudentsByClsIDAsync(string clsId, string token) {
             this.GetStudentsByClsIDAsync(clsId, token, null);
         }
         
-        /// <remarks/>
         public void GetStudentsByClsIDAsync(string clsId, string token, object userState) {
             if ((this.GetStudentsByClsIDOperationCompleted == null)) {
                 this.GetStudentsByClsIDOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetStudentsByClsIDOperationCompleted);
@@ -746,7 +663,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetTeacher_Class", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Teacher_Class[] GetTeacher_Class(string userId, string token) {
             object[] results = this.Invoke("GetTeacher_Class", new object[] {
@@ -755,12 +671,10 @@ namespace SchoolbagControl.SBService {
             return ((Teacher_Class[])(results[0]));
         }
         
-        /// <remarks/>
         public void GetTeacher_ClassAsync(string userId, string token) {
             this.GetTeacher_ClassAsync(userId, token, null);
         }
         
-        /// <remarks/>
         public void GetTeacher_ClassAsync(string userId, string token, object userState) {
             if ((this.GetTeacher_ClassOperationCompleted == null)) {
                 this.GetTeacher_ClassOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetTeacher_ClassOperationCompleted);
@@ -777,7 +691,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetShare", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string[] GetShare(string token) {
             object[] results = this.Invoke("GetShare", new object[] {
@@ -785,12 +698,10 @@ namespace SchoolbagControl.SBService {
             return ((string[])(results[0]));
         }
         
-        /// <remarks/>
         public void GetShareAsync(string token) {
             this.GetShareAsync(token, null);
         }
         
-        /// <remarks/>
         public void GetShareAsync(string token, object userState) {
             if ((this.GetShareOperationCompleted == null)) {
                 this.GetShareOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetShareOperationCompleted);
@@ -806,7 +717,6 @@ namespace SchoolbagControl.SBService {
             }
         }
         
-        /// <remarks/>
         public new void CancelAsync(object userState) {
             base.CancelAsync(userState);
         }
@@ -825,14 +735,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void SendMessageCompletedEventHandler(object sender, SendMessageCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class SendMessageCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -842,7 +746,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public MsgResponse_SendMessage Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -851,14 +754,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void MsgGetShareCompletedEventHandler(object sender, MsgGetShareCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class MsgGetShareCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -868,7 +765,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public Msg_ReusltGetShare Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -877,14 +773,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetNewBBordCompletedEventHandler(object sender, GetNewBBordCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetNewBBordCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -894,7 +784,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public Msg_ReusltBBord Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -903,14 +792,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetMoreBBordCompletedEventHandler(object sender, GetMoreBBordCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetMoreBBordCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -920,7 +803,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public Msg_ReusltBBord Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -929,18 +811,10 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void DelBBordCompletedEventHandler(object sender, DelBBordCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetMoreMessCompletedEventHandler(object sender, GetMoreMessCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetMoreMessCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -950,7 +824,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public Msg_ReusltMoreMessage Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -959,14 +832,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetMoreUnReadMessCompletedEventHandler(object sender, GetMoreUnReadMessCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetMoreUnReadMessCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -976,7 +843,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public Msg_ReusltUnReadMessage Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -985,14 +851,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetUnreadMessCountCompletedEventHandler(object sender, GetUnreadMessCountCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetUnreadMessCountCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1002,7 +862,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public int Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1011,14 +870,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void ReadMessageCompletedEventHandler(object sender, ReadMessageCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class ReadMessageCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1028,7 +881,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public MsgResponse_ReadMessage Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1037,14 +889,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void DelMessageCompletedEventHandler(object sender, DelMessageCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class DelMessageCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1054,7 +900,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public MsgResponse_DelMessages Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1063,14 +908,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetHomeWorkCompletedEventHandler(object sender, GetHomeWorkCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetHomeWorkCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1080,7 +919,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public HomeWorks Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1089,14 +927,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void DelHomeWorkCompletedEventHandler(object sender, DelHomeWorkCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class DelHomeWorkCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1106,7 +938,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public MsgResponse_DelHomeWork Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1115,14 +946,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void SendHomeWorkCompletedEventHandler(object sender, SendHomeWorkCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class SendHomeWorkCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1132,7 +957,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public int Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1141,22 +965,12 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void SyncToClientCompletedEventHandler(object sender, SyncToClientCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void SyncToServiceCompletedEventHandler(object sender, SyncToServiceCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void LoginCompletedEventHandler(object sender, LoginCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class LoginCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1166,7 +980,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public string Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1175,14 +988,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void SearchAppCompletedEventHandler(object sender, SearchAppCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class SearchAppCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1192,7 +999,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public MSG_AppInfo[] Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1201,14 +1007,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetShareBlackboardCompletedEventHandler(object sender, GetShareBlackboardCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetShareBlackboardCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1218,7 +1018,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public BlackboardList Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1227,14 +1026,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetStudentsByClsIDCompletedEventHandler(object sender, GetStudentsByClsIDCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetStudentsByClsIDCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1244,7 +1037,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public global::SchoolbagControl.Student[] Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1253,14 +1045,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetTeacher_ClassCompletedEventHandler(object sender, GetTeacher_ClassCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetTeacher_ClassCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1270,7 +1056,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public Teacher_Class[] Result {
             get {
                 this.RaiseExceptionIfNecessary();
@@ -1279,14 +1064,8 @@ namespace SchoolbagControl.SBService {
         }
     }
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
     public delegate void GetShareCompletedEventHandler(object sender, GetShareCompletedEventArgs e);
     
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.18331")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class GetShareCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -1296,7 +1075,6 @@ namespace SchoolbagControl.SBService {
             this.results = results;
         }
         
-        /// <remarks/>
         public string[] Result {
             get {
                 this.RaiseExceptionIfNecessary();
