@@ -84,9 +84,8 @@ namespace DorlaTo.Platform.Core.App
                 }
             };
             var rest = new RestRequest(request.RequestType + "/", request.Method);
-            // 自己转义：RestSharp 的转义用 System.Web 的 HttpUtility，在 Mono 上它会换掉整个进程的配置系统（appSettings 随之读不到）
-            rest.AddQueryParameter("serviceId", Uri.EscapeDataString(request.ServiceId), false);
-            rest.AddQueryParameter("param", Uri.EscapeDataString(param.ToString(Formatting.None)), false);
+            rest.AddQueryParameter("serviceId", request.ServiceId);
+            rest.AddQueryParameter("param", param.ToString(Formatting.None));
 
             IRestResponse reply = client.Execute(rest);
             if (reply.ResponseStatus != ResponseStatus.Completed || reply.StatusCode != HttpStatusCode.OK)
