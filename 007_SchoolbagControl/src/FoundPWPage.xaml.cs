@@ -29,14 +29,9 @@ namespace SchoolbagControl
         /// </summary>
         private int step = 0;
 
-        public FoundPWPage()
+        public FoundPWPage(LoginAndRegister win)
         {
             InitializeComponent();
-        }
-
-        public FoundPWPage(LoginAndRegister win)
-            : this()
-        {
             parent = win;
         }
 

@@ -9,7 +9,7 @@ namespace SchoolbagControl.Control
     /// <summary>图标（作为 imgType 传入）</summary>
     public enum WinBoxIcon { Info = 3, alertIcon = 1, warningIcon = 1, Windows7 = 2 }
 
-    public enum WinBoxType { Ok, OkCancle }
+    public enum WinBoxType { OkCancle }
 
     public enum WinBoxImage { Ok = 1, Error = 2, Help = 1 }
 
@@ -21,7 +21,7 @@ namespace SchoolbagControl.Control
 
     public partial class WinBox
     {
-        public enum btnStyleEnum { OK, YESNO }
+        public enum btnStyleEnum { YESNO }
 
         /// <summary>
         /// Two buttons need imgType 3, the only type that shows the cancel button.

@@ -17,9 +17,5 @@ namespace SchoolbagControl.ViewModel
         {
             get { return progresss; }
         }
-
-        public ProManageViewModel()
-        {
-        }
     }
 }

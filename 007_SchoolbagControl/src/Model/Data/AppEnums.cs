@@ -1,14 +1,12 @@
 namespace SchoolbagControl.Model.Data
 {
     /// <summary>
-    /// 应用类型 (AppProduct.AppType, the platform's Pro_type): web page, resource folder (opened on
-    /// the bookshelf), program.
+    /// 应用类型 (AppProduct.AppType, the platform's Pro_type): 2 is a resource folder (opened on
+    /// the bookshelf).
     /// </summary>
     public enum AppType
     {
-        Web = 1,
-        Dir = 2,
-        Exe = 3
+        Dir = 2
     }
 
     /// <summary>
