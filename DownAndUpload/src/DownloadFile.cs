@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Net;
 
 namespace DownAndUpload
@@ -34,12 +33,10 @@ namespace DownAndUpload
 
         public class DownloadProgressEventArgs : EventArgs
         {
+            // 007 passes speed and sizes too; nothing reads them, so they are not kept.
             public DownloadProgressEventArgs(int downloadArge, string speed, string downloadSize, string totalSize, string fileName)
             {
                 DownloadArge = downloadArge;
-                Speed = speed;
-                DownloadSize = downloadSize;
-                TotalSize = totalSize;
                 FileName = fileName;
             }
 
@@ -47,12 +44,6 @@ namespace DownAndUpload
             /// 下载进度 (percent)
             /// </summary>
             public int DownloadArge { get; private set; }
-
-            public string Speed { get; private set; }
-
-            public string DownloadSize { get; private set; }
-
-            public string TotalSize { get; private set; }
 
             public string FileName { get; private set; }
         }
@@ -103,15 +94,12 @@ namespace DownAndUpload
         public void FileDownload(string url, string dir, string name, object param)
         {
             MyWebClient client = new MyWebClient { FileName = url, Param = param };
-            Stopwatch watch = Stopwatch.StartNew();
             client.DownloadProgressChanged += (s, e) =>
             {
                 EventHandler<DownloadProgressEventArgs> handler = DownloadProgress;
                 if (handler != null)
                 {
-                    double seconds = Math.Max(watch.Elapsed.TotalSeconds, 0.001);
-                    string speed = string.Format("{0}KB/s", (int)(e.BytesReceived / 1024 / seconds));
-                    handler(this, new DownloadProgressEventArgs(e.ProgressPercentage, speed, e.BytesReceived.ToString(), e.TotalBytesToReceive.ToString(), client.FileName));
+                    handler(this, new DownloadProgressEventArgs(e.ProgressPercentage, null, null, null, client.FileName));
                 }
             };
             client.DownloadFileCompleted += (s, e) =>

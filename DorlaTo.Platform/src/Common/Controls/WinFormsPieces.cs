@@ -7,10 +7,7 @@ namespace DorlaTo.Common.Controls
 {
     public enum MessageBoxDlgIcon
     {
-        Information,
-        Warning,
-        Error,
-        Question
+        Information
     }
 
     /// <summary>提示对话框：标题、消息和按钮。</summary>
@@ -34,26 +31,8 @@ namespace DorlaTo.Common.Controls
             Text = title;
             message.Text = msg;
             buttons.Controls.Clear();
-            switch (button)
-            {
-                case MessageBoxButtons.OKCancel:
-                    AddButton("取消", DialogResult.Cancel);
-                    AddButton("确定", DialogResult.OK);
-                    break;
-                case MessageBoxButtons.YesNo:
-                    AddButton("否", DialogResult.No);
-                    AddButton("是", DialogResult.Yes);
-                    break;
-                default:
-                    AddButton("确定", DialogResult.OK);
-                    break;
-            }
-        }
-
-        void AddButton(string text, DialogResult result)
-        {
-            var b = new Button { Text = text, DialogResult = result };
-            buttons.Controls.Add(b);
+            // 004 only asks for MessageBoxButtons.OK.
+            buttons.Controls.Add(new Button { Text = "确定", DialogResult = DialogResult.OK });
         }
     }
 }
@@ -157,17 +136,11 @@ namespace DorlaTo.Common.ResManager
 
     public enum NetworkType
     {
-        NONE,
-        SEARCH
+        NONE
     }
 
     /// <summary>网络资源列表</summary>
     public interface INetworkResourceManager
     {
-        ManagerType VisualType { get; set; }
-        int PageSize { get; set; }
-        int CurrentPage { get; set; }
-        int Total { get; set; }
-        void Clear();
     }
 }

@@ -110,12 +110,11 @@ namespace DorlaTo.DataAccess.Sqlite
         public void DeleteFill(fill entity) { table.Delete(entity); }
     }
 
-    public class TableExtensionSqliteDao : ITableExtensionDao
+    public class TableExtensionSqliteDao
     {
         readonly SqliteTable<table_extension> table = new SqliteTable<table_extension>("table_extension", "id");
         public IEnumerable<table_extension> GetTableExtensionsByCriteria(Expression<Func<table_extension, bool>> criteria) { return table.Select(criteria); }
         public void AddOrUpdateTableExtension(table_extension entity) { table.InsertOrReplace(new[] { entity }); }
-        public void DeleteTableExtension(table_extension entity) { table.Delete(entity); }
     }
 
     /// <summary>主键：GUID 文本（32 位十六进制）</summary>

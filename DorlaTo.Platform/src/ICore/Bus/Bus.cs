@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DorlaTo.Common.Crypto;
 using DorlaTo.ICore.ITeach;
-using DorlaTo.ICore.ITransfer;
-using DorlaTo.ICore.IUserAtionRec;
 using DorlaTo.Model.CommidityModel;
 using DorlaTo.Model.ResModel;
 using DorlaTo.Model.TeachModel;
@@ -24,9 +21,6 @@ namespace DorlaTo.ICore.Bus
     {
         ITeachBus TeachBus { get; }
         IMainViewService MainBus { get; }
-        INameService NameService { get; }
-        IUserActionService UserAction { get; }
-        ITransferHelper TransferHelper { get; }
     }
 
     /// <summary>主界面：按命令切换模块</summary>
@@ -37,22 +31,16 @@ namespace DorlaTo.ICore.Bus
 
     public interface INameService
     {
-        string GeneratePageThumbPath(ProjectModel project, PageModel page);
     }
 
     /// <summary>教学项目与对象</summary>
     public interface ITeachBus
     {
-        ITeachContext TeachContext { get; set; }
         TeachObjectBase CreateObjectModel(string controlTypeID, ResourceBase res, PageModel page, params object[] paramters);
         IObjectBaseAction CreateObjectModelAction(string controlID);
         ProjectModel OpenProject(string prjId);
-        ProjectModel CreateProject();
-        void CloseProject();
-        bool SaveProject();
         ITeachControlType ExtName2ITeachControlType(string name);
         event Action<ProjectModel, ProjectActionType> ProjectAction;
-        void SendProjectActon(ProjectActionType actionType);
     }
 
     /// <summary>商品（书架）服务</summary>
@@ -60,35 +48,23 @@ namespace DorlaTo.ICore.Bus
     {
         bool Altered { get; set; }
         CurrentCommidity CurrentCommidity { get; set; }
-        List<BookModel> BookModelList { get; }
         List<TeachMatlModel> TeachMatlModelList { get; }
-        List<MultimediaBookModel> MultimediaBookModelList { get; }
         List<ExcResourceModel> ExcResourceModelList { get; }
-        List<TeachAssModel> TeachAssModelList { get; }
         List<ProjectModel> ProjectModelList { get; }
-        List<MultimediaBookModel> RecMultimediaBookModelList { get; }
-        List<TeachAssModel> RecTeachAssModelList { get; }
         List<TeachMatlModel> RecTeachMatlModelList { get; }
-        List<ExcResourceModel> RecExcResourceModelList { get; }
-        List<BookModel> RecBookModelList { get; }
         bool IsNeedSaveMultimediaBook(string commityId);
         bool SetSave2ShelfSignAndNotify(string commityId);
-        bool CancelSaveCommidityBook(string commityId);
         BookModel FindCommityByid(string id);
         bool DeletCommity(BookModel model);
         void DeletCommityFalse(TeachMatlModel model);
         void OpenCommity(BookModel model);
         void DeletCommityFromRecentRead(BookModel model);
-        void UpdateCommity(BookModel model);
         bool Save(BookModel model, string converFullFileName, string entityFileName, string destFileName, object saveProgress);
-        SignInfo ClearCommidityAccordEntityFile(string epubFileName);
         bool ImportFile(string epubFileName, object readProgress);
         void ExportData(BookModel model, string fileName, object readProgress);
         BookModel ImportFromFile(string fileName, object readProgress);
         MultimediaBookModel CreatNewMultimediaBook(TeachMatlModel tmodel);
         ExcResourceModel CreatNewExcResource();
-        bool CanOpenCommity(BookModel model);
-        bool ShouldShow(BookModel model);
     }
 }
 
@@ -147,14 +123,10 @@ namespace DorlaTo.ICore.ITeach
 
     public interface ITeachControlTypeFactory
     {
-        ITeachControl ControlInstanceNew(string controlID, string material, params object[] paramters);
         TeachObjectBase ModelInstanceNew(string controlID, ResourceBase res, PageModel page, params object[] paramters);
         IObjectBaseAction ModelActionInstanceNew(string controlID);
         void LoadAllTeachControlTypeMetaData();
-        void UnLoadAllTeachControlTypeMetaData();
-        ITeachControlType[] GetAllTeachControlType();
         ITeachControlType ExtName2ITeachControlType(string name);
-        ITeachControlType FindITeachControlTypeByContractName(string contractName);
     }
 }
 
@@ -177,11 +149,6 @@ namespace DorlaTo.ICore.IUserAtionRec
     /// <summary>用户行为（点击流）记录</summary>
     public interface IUserActionService
     {
-        void AddUserAction(string key, DateTime actTime, string actId, params ValueKeyPair[] value);
-        void AddUserAction(string key, DateTime actTime, string actid, System.Collections.Hashtable value);
-        void AddUserActionTime(string key);
-        void SaveLocalFile();
-        void UploadLocalFile();
     }
 }
 

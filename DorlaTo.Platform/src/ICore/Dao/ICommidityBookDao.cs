@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq.Expressions;
 using DorlaTo.Model.Database;
 
@@ -8,7 +7,6 @@ namespace DorlaTo.ICore.Dao
     /// <summary>commidity_book 表</summary>
     public interface ICommidityBookDao
     {
-        IEnumerable<commidity_book> GetCommidityBooksByCriteria(Expression<Func<commidity_book, bool>> predicate);
         bool TryGetCommidityBook(Expression<Func<commidity_book, bool>> predicate, out commidity_book entity);
         void AddCommidityBook(commidity_book entity);
         void UpdateCommidityBook(commidity_book entity);

@@ -8,22 +8,17 @@ namespace DorlaTo.ICore.ITransfer
         Transfer_Is_Ongoing,
         Transfer_Is_Completed,
         Transfer_Is_Failed,
-        Transfer_Is_Canceled,
     }
 
     /// <summary>传输的状态和进度</summary>
     public class FileTransferInf
     {
         public FileTransferState FileTransferState { get; set; }
-        public long TransferedBytes { get; set; }
-        public long TotalBytes { get; set; }
-        public Exception Error { get; set; }
     }
 
     /// <summary>一个传输任务</summary>
     public class ResourceFileTaskInf
     {
-        public string Title { get; set; }
         public string RemoteFile { get; set; }
         public string LocalFile { get; set; }
         /// <summary>调用者给的参数，回调时原样带回</summary>
@@ -31,8 +26,6 @@ namespace DorlaTo.ICore.ITransfer
         /// <summary>任务所属的资源</summary>
         public object Resource { get; set; }
         public FileTransferInf FileTransferInf { get; } = new FileTransferInf();
-        /// <summary>取消任务</summary>
-        public bool CancelRequested { get; set; }
     }
 
     public class ResourceTaskEventArgs : EventArgs

@@ -17,28 +17,28 @@ namespace DorlaTo.Platform.Core.Transfer
         public ResourceFileTaskInf StarthttpTask(string url, string localFile, string title,
             ResourceFileTaskComHandler completed, object param, ResourceFileTaskComHandler canceled)
         {
-            var task = NewTask(url, localFile, title, param);
-            Start(task, () => Download(System.Net.WebRequest.Create(url), task), completed, null, canceled);
+            var task = NewTask(url, localFile, param);
+            Start(task, () => Download(System.Net.WebRequest.Create(url), task), completed, null);
             return task;
         }
 
         public ResourceFileTaskInf StartftpDownload(FtpServerInf ftp, string remoteFile, string localFile, string title,
             ResourceFileTaskComHandler completed, object param, ResourceFileTaskComHandler faulted, ResourceFileTaskComHandler canceled)
         {
-            var task = NewTask(remoteFile, localFile, title, param);
+            var task = NewTask(remoteFile, localFile, param);
             Start(task, () =>
             {
                 FtpWebRequest request = Ftp(ftp, remoteFile);
                 request.Method = WebRequestMethods.Ftp.DownloadFile;
                 Download(request, task);
-            }, completed, faulted, canceled);
+            }, completed, faulted);
             return task;
         }
 
         public ResourceFileTaskInf StartftpUpload(FtpServerInf ftp, string remoteFile, string localFile, string title,
             ResourceFileTaskComHandler completed, object param, ResourceFileTaskComHandler faulted, ResourceFileTaskComHandler canceled, bool resume)
         {
-            var task = NewTask(remoteFile, localFile, title, param);
+            var task = NewTask(remoteFile, localFile, param);
             Start(task, () =>
             {
                 MakeDirectories(ftp, remoteFile);
@@ -46,18 +46,17 @@ namespace DorlaTo.Platform.Core.Transfer
                 request.Method = resume ? WebRequestMethods.Ftp.AppendFile : WebRequestMethods.Ftp.UploadFile;
                 using (Stream source = File.OpenRead(localFile))
                 {
-                    task.FileTransferInf.TotalBytes = source.Length;
                     using (Stream target = request.GetRequestStream())
-                        Copy(source, target, task);
+                        source.CopyTo(target);
                 }
                 using (request.GetResponse()) { }
-            }, completed, faulted, canceled);
+            }, completed, faulted);
             return task;
         }
 
-        static ResourceFileTaskInf NewTask(string remote, string local, string title, object param)
+        static ResourceFileTaskInf NewTask(string remote, string local, object param)
         {
-            return new ResourceFileTaskInf { RemoteFile = remote, LocalFile = local, Title = title, Param = param, Resource = param };
+            return new ResourceFileTaskInf { RemoteFile = remote, LocalFile = local, Param = param, Resource = param };
         }
 
         /// <summary>建立远程文件所在的各级目录（已有的目录不受影响）</summary>
@@ -90,7 +89,7 @@ namespace DorlaTo.Platform.Core.Transfer
         }
 
         static void Start(ResourceFileTaskInf task, Action transfer, ResourceFileTaskComHandler completed,
-            ResourceFileTaskComHandler faulted, ResourceFileTaskComHandler canceled)
+            ResourceFileTaskComHandler faulted)
         {
             new Thread(() =>
             {
@@ -99,16 +98,9 @@ namespace DorlaTo.Platform.Core.Transfer
                 {
                     transfer();
                 }
-                catch (OperationCanceledException)
-                {
-                    task.FileTransferInf.FileTransferState = FileTransferState.Transfer_Is_Canceled;
-                    if (canceled != null) canceled(task);
-                    return;
-                }
                 catch (Exception ex)
                 {
                     _logger.Error("传输失败：" + task.RemoteFile, ex);
-                    task.FileTransferInf.Error = ex;
                     task.FileTransferInf.FileTransferState = FileTransferState.Transfer_Is_Failed;
                     if (faulted != null) faulted(task);
                     return;
@@ -130,9 +122,8 @@ namespace DorlaTo.Platform.Core.Transfer
                 using (WebResponse response = request.GetResponse())
                 using (Stream source = response.GetResponseStream())
                 {
-                    task.FileTransferInf.TotalBytes = response.ContentLength;
                     using (Stream target = File.Create(tmp))
-                        Copy(source, target, task);
+                        source.CopyTo(target);
                 }
             }
             catch
@@ -144,19 +135,6 @@ namespace DorlaTo.Platform.Core.Transfer
             if (File.Exists(task.LocalFile))
                 File.Delete(task.LocalFile);
             File.Move(tmp, task.LocalFile);
-        }
-
-        static void Copy(Stream source, Stream target, ResourceFileTaskInf task)
-        {
-            var buffer = new byte[81920];
-            int n;
-            while ((n = source.Read(buffer, 0, buffer.Length)) > 0)
-            {
-                if (task.CancelRequested)
-                    throw new OperationCanceledException();
-                target.Write(buffer, 0, n);
-                task.FileTransferInf.TransferedBytes += n;
-            }
         }
     }
 }
