@@ -104,6 +104,29 @@ namespace SchoolBag.Tests
             }
         }
 
+        /// <summary>A file of size random bytes in a new temporary folder.</summary>
+        public static string TempFile(int size)
+        {
+            string path = Path.Combine(TempDir(), "f.bin");
+            var bytes = new byte[size];
+            new Random(size).NextBytes(bytes);
+            File.WriteAllBytes(path, bytes);
+            return path;
+        }
+
+        /// <summary>The bytes stored under key in bucket lbox of this run's moto_server.</summary>
+        public static byte[] Stored(string key)
+        {
+            var config = new Amazon.S3.AmazonS3Config { ServiceURL = Moto, ForcePathStyle = true };
+            using (var client = new Amazon.S3.AmazonS3Client("testing", "testing", config))
+            using (var res = client.GetObject("lbox", key))
+            using (var ms = new MemoryStream())
+            {
+                res.ResponseStream.CopyTo(ms);
+                return ms.ToArray();
+            }
+        }
+
         public static string TempDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "sbtest-" + Guid.NewGuid().ToString("N"));

@@ -25,31 +25,16 @@ namespace SchoolBag.Tests.CloudApplicationTests
             new CloudUpload().client.PutBucket(new PutBucketRequest { BucketName = "lbox" });
         }
 
-        static string TempFile(int size)
-        {
-            string path = Path.Combine(Servers.TempDir(), "f.bin");
-            var bytes = new byte[size];
-            new Random(size).NextBytes(bytes);
-            File.WriteAllBytes(path, bytes);
-            return path;
-        }
-
         /// <summary>The stored bytes behind a public URL (bucket and key are its path).</summary>
         static byte[] Download(string url)
         {
-            string key = url.Substring((endpoint + "/lbox/").Length);
-            using (var res = new CloudUpload().client.GetObject("lbox", key))
-            using (var ms = new MemoryStream())
-            {
-                res.ResponseStream.CopyTo(ms);
-                return ms.ToArray();
-            }
+            return Servers.Stored(url.Substring((endpoint + "/lbox/").Length));
         }
 
         [Fact]
         public void PutObject_StoresFileAndReturnsPublicUrl()
         {
-            string file = TempFile(1000);
+            string file = Servers.TempFile(1000);
             Dictionary<string, object> map = new CloudUpload().putObject("a/put.bin", file);
             Assert.Equal(true, map["result"]);
             Assert.Equal(endpoint + "/lbox/a/put.bin", map["msg"]);
@@ -59,7 +44,7 @@ namespace SchoolBag.Tests.CloudApplicationTests
         [Fact]
         public void PutObjectAsy_RaisesCompletedWithUrl()
         {
-            string file = TempFile(2000);
+            string file = Servers.TempFile(2000);
             var cu = new CloudUpload();
             string url = null;
             var done = new ManualResetEvent(false);
@@ -73,7 +58,7 @@ namespace SchoolBag.Tests.CloudApplicationTests
         [Fact]
         public void MultipartUpload_StoresSameBytes()
         {
-            string file = TempFile(12 * 1024 * 1024 + 7);
+            string file = Servers.TempFile(12 * 1024 * 1024 + 7);
             var map = new CloudUpload().MultipartUpload("big.bin", file);
             Assert.Equal(true, map["result"]);
             Assert.Equal(File.ReadAllBytes(file), Download((string)map["msg"]));
@@ -86,7 +71,7 @@ namespace SchoolBag.Tests.CloudApplicationTests
             CloudUpload.bucketName = "no-such-bucket";
             try
             {
-                var map = new CloudUpload().putObject("x.bin", TempFile(10));
+                var map = new CloudUpload().putObject("x.bin", Servers.TempFile(10));
                 Assert.Equal(false, map["result"]);
                 Assert.Contains("bucket", ((string)map["msg"]).ToLowerInvariant());
             }

@@ -12,33 +12,14 @@ namespace SchoolBag.Tests.CommonTests
     {
         static S3UploaderTests() { Settings005.Apply(); }
 
-        static string TempFile(int size)
-        {
-            string path = Path.Combine(Servers.TempDir(), "f.bin");
-            var bytes = new byte[size];
-            new Random(size).NextBytes(bytes);
-            File.WriteAllBytes(path, bytes);
-            return path;
-        }
-
-        static byte[] Stored(string key)
-        {
-            using (var res = Settings005.Client().GetObject("lbox", key))
-            using (var ms = new MemoryStream())
-            {
-                res.ResponseStream.CopyTo(ms);
-                return ms.ToArray();
-            }
-        }
-
         [Fact]
         public void PutObject_StoresFileAndReturnsUrl()
         {
-            string file = TempFile(1000);
+            string file = Servers.TempFile(1000);
             Dictionary<string, object> r = new S3Uploader().PutObject("s3/put.bin", file);
             Assert.Equal(true, r["Success"]);
             Assert.Equal(Servers.Moto + "/lbox/s3/put.bin", r["Message"]);
-            Assert.Equal(File.ReadAllBytes(file), Stored("s3/put.bin"));
+            Assert.Equal(File.ReadAllBytes(file), Servers.Stored("s3/put.bin"));
         }
 
         [Fact]
@@ -46,14 +27,14 @@ namespace SchoolBag.Tests.CommonTests
         {
             // One 512 KiB part: S3 storage refuses parts under 5 MiB but the last, so larger files
             // fail here (see the README).
-            string file = TempFile(300000);
+            string file = Servers.TempFile(300000);
             var uploader = new S3Uploader();
             var progress = new List<int>();
             uploader.MultipartUploadProgressChanged += p => progress.Add(p);
             Dictionary<string, object> r = uploader.MultipartUpload("s3/multi.bin", file);
             Assert.Equal(true, r["Success"]);
             Assert.Equal(new[] { 0, 100 }, progress);
-            Assert.Equal(File.ReadAllBytes(file), Stored("s3/multi.bin"));
+            Assert.Equal(File.ReadAllBytes(file), Servers.Stored("s3/multi.bin"));
         }
 
         [Fact]
@@ -63,12 +44,12 @@ namespace SchoolBag.Tests.CommonTests
             var done = new AutoResetEvent(false);
             var uploader = new S3Uploader();
             uploader.BeginPutObjectCompeleted += r => { results.Add(r); done.Set(); };
-            string file = TempFile(2000);
+            string file = Servers.TempFile(2000);
             uploader.BeginPutObject("s3/async.bin", file);
             Assert.True(done.WaitOne(30000));
             Assert.Equal(true, results[0]["Success"]);
             Assert.Equal(Servers.Moto + "/lbox/s3/async.bin", results[0]["Message"]);
-            Assert.Equal(File.ReadAllBytes(file), Stored("s3/async.bin"));
+            Assert.Equal(File.ReadAllBytes(file), Servers.Stored("s3/async.bin"));
 
             // An uploader whose bucket does not exist.
             uploader = new S3Uploader();

@@ -141,12 +141,7 @@ namespace SchoolBag.Tests.SchoolbagControlTests
             Assert.Null(done.Error);
             Assert.Equal(local, done.FileName);
             Assert.Equal(100, percent);
-            using (var res = new CloudUpload().client.GetObject("lbox", "homework/answer1.doc"))
-            using (var ms = new MemoryStream())
-            {
-                res.ResponseStream.CopyTo(ms);
-                Assert.Equal(data, ms.ToArray());
-            }
+            Assert.Equal(data, Servers.Stored("homework/answer1.doc"));
         }
     }
 }
