@@ -35,9 +35,10 @@ namespace SchoolBag.Controls.UserCenter
             StackPanel info = new StackPanel() { Margin = new Thickness(15) };
             AddLine(info, "用户名：", GlobalDataCache.UserLoginName);
             AddLine(info, "姓名：", GlobalDataCache.UserName);
-            AddLine(info, "用户类型：", GlobalDataCache.UserType);
-            AddLine(info, "学校：", GlobalDataCache.SchoolOrganization);
-            AddLine(info, "班级：", GlobalDataCache.ClassInfo);
+            // U=用户中心用户;T=教师;S=学生（GlobalDataCache.UserType）
+            AddLine(info, "用户类型：", GlobalDataCache.UserType == "T" ? "教师"
+                : GlobalDataCache.UserType == "S" ? "学生"
+                : GlobalDataCache.UserType == "U" ? "用户中心用户" : "");
             tabs.Items.Add(new TabItem() { Header = "个人资料", Content = info });
 
             StackPanel rnc = new StackPanel() { Margin = new Thickness(15) };

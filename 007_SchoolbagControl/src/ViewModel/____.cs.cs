@@ -926,16 +926,16 @@ namespace SchoolbagControl.ViewModel
         }
         private string GetUserType()
         {
-            // Student maps to "0" and Common to "2". Teacher, MasterTea and any other type map to
-            // "1".
+            // In the form GlobalDataCache.UserType is read: Student maps to "S" and Common to "U".
+            // Teacher, MasterTea and any other type map to "T".
             switch (DataCacheHelper.UserInfo.UserType)
             {
                 case UserType.Student:
-                    return "0";
+                    return "S";
                 case UserType.Common:
-                    return "2";
+                    return "U";
                 default:
-                    return "1";
+                    return "T";
             }
         }
 
