@@ -45,6 +45,7 @@ namespace DorlaTo.ModelService.BaseAction
             teach_project project = this.FindCommidityEx(model.commidity.id) as teach_project;
             if (project != null)
             {
+                DeletProjectRes(model as ProjectModel);
                 MyApp.Facade.DaoLayer().CreateTeachProjectDao().DeleteProject(project.id);
             }
         }
@@ -56,7 +57,7 @@ namespace DorlaTo.ModelService.BaseAction
         /// </summary>
         private void DeletProjectRes(ProjectModel model)
         {
-            FlowNodeDao nDao = new FlowNodeDao();
+            FlowNodeDao nDao = new TeachActionFactory { DbData = Open(model.commidity.id) }.GetFlowNodeDao;
             FillDao fDao = new FillDao();
             PageDao pDao = new PageDao();
             ObjectBaseDao objDao = new ObjectBaseDao();

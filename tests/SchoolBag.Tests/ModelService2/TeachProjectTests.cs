@@ -176,7 +176,9 @@ namespace SchoolBag.Tests.ModelService2
             Assert.Contains(listed, service.ProjectModelList);
             // The import re-keys the nodes, pages, fills and resources and moves the resource files in.
             var daos = MyApp.Facade.DaoLayer();
-            var node = daos.CreateTeachFlownodeDao().GetFlownodesByCriteria(n => n.project_id == project.commidity.id).Single(n => n.id != oldNodeId);
+            // The older copy is deleted first: only the imported node is left.
+            var node = Assert.Single(daos.CreateTeachFlownodeDao().GetFlownodesByCriteria(n => n.project_id == project.commidity.id));
+            Assert.NotEqual(oldNodeId, node.id);
             var resources = daos.CreateResourceDao().GetResourcesByCriteria(r => r.chapter_id == node.id).ToList();
             Assert.Equal(2, resources.Count);
             Assert.All(resources, r => Assert.True(File.Exists(ResourceModelFactory.CreateResourceModel(r, "ucl").GetFullFileName())));
@@ -184,6 +186,14 @@ namespace SchoolBag.Tests.ModelService2
 
             Assert.True(service.DeletCommity(listed));
             Assert.Null(service.FindCommityByid(project.commidity.id));
+            // No teach_* row of the project is left, of the imported copy nor of the older one.
+            var nodeIds = new[] { oldNodeId, node.id };
+            var resIds = resources.Select(r => r.id).Concat(page.Objects.Select(o => o.ResourceModel.res.id)).ToList();
+            teach_project left;
+            Assert.False(daos.CreateTeachProjectDao().TryGetProject(p => p.id == project.commidity.id, out left));
+            Assert.Empty(daos.CreateTeachFlownodeDao().GetFlownodesByCriteria(n => n.project_id == project.commidity.id));
+            Assert.Empty(daos.CreateTeachPageDao().GetPagesByCriteria(p => nodeIds.Contains(p.flow_node_id)));
+            Assert.Empty(daos.CreateTeachObjectDao().GetObjectsByCriteria(o => resIds.Contains(o.res_id)));
         }
     }
 }
