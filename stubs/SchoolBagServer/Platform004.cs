@@ -293,7 +293,7 @@ namespace SchoolBagServer
                 if (c == null) continue;
                 foreach (JObject s in (c["students"] as JArray ?? new JArray()).OfType<JObject>())
                 {
-                    if (distributes.Any(d => (string)d["homeworkId"] == (string)hw["homeworkId"] && (string)d["studentId"] == (string)s["userId"]))
+                    if (distributes.Any(d => (string)d["homeworkId"] == (string)hw["homeworkId"] && (string)d["studentId"] == (string)s["userId"] && (string)d["classId"] == classId))
                         continue;
                     distributes.Add(new JObject
                     {
@@ -373,7 +373,7 @@ namespace SchoolBagServer
             var members = new JArray();
             foreach (JObject s in (c["students"] as JArray ?? new JArray()).OfType<JObject>())
             {
-                JObject d = distributes.FirstOrDefault(x => (string)x["homeworkId"] == P(p, "homeworkId") && (string)x["studentId"] == (string)s["userId"]);
+                JObject d = distributes.FirstOrDefault(x => (string)x["homeworkId"] == P(p, "homeworkId") && (string)x["studentId"] == (string)s["userId"] && (string)x["classId"] == (string)c["classId"]);
                 if (d == null) continue;
                 JObject done = completes.FirstOrDefault(x => (string)x["distributeId"] == (string)d["distributeId"]);
                 string marked = done == null ? "0" : (string)done["markStatus"];

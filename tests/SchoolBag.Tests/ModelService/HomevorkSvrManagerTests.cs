@@ -20,7 +20,7 @@ namespace SchoolBag.Tests.ModelService
         static HomeWork NewHomework(string title) => new HomeWork
         {
             title = title, deadLine = "2026-12-31", memo = "第1-3题", owner = "王老师", ownerId = "9001", sState = "1",
-            subject = "数学", subjectId = "s1", targetClasses = "三年级一班;", targetClassIds = "c1;",
+            subject = "数学", subjectId = "s1", targetClasses = "三年级一班;三年级二班;", targetClassIds = "c1;c2;",
         };
 
         [Fact]
@@ -31,8 +31,10 @@ namespace SchoolBag.Tests.ModelService
             Assert.True(manager.Publish(NewHomework("口算"), new List<HomeWorkDisAtt> { att }, "dev1"));
 
             MyApp.NetworkContext.CurrentNetworkState = NetworkStatFlag.NetworkInternalAccessFlag;
-            HomeWorkCourse course = manager.GetCourseHomeworkList("9001", 1, 10).Single(c => c.title == "口算");
-            Assert.Equal("c1", course.classId);
+            // Student 9102 is in both classes: the homework is listed for each of them.
+            List<HomeWorkCourse> courses = manager.GetCourseHomeworkList("9001", 1, 10).Where(c => c.title == "口算").ToList();
+            Assert.Equal(new[] { "c1", "c2" }, courses.Select(c => c.classId));
+            HomeWorkCourse course = courses[0];
             GetComHomeWorkInfoByUserResult info = manager.hw_QueryHomeWorkById(course.homeworkId);
             Assert.Equal("第1-3题", info.result.memo);
             Assert.Equal("a.doc", info.atts.Single().filename);
