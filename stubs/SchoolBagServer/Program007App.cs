@@ -1,6 +1,7 @@
 // Server replacement, 007 part: organisations' spaces and their apps, app details, my apps
 // (added apps are listed until removed), the app store lists and search, the class roster, and
-// the app packages to download (zips made from the catalogue's package description).
+// the app and bookshelf resource packages to download (zips made from the catalogue's package
+// description).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -200,13 +201,15 @@ namespace SchoolBagServer
             return new JObject { ["body"] = new JObject { ["content"] = AppList(SpaceProducts((string)p["spaceID"]).Where(x => ((string)x["Pro_name"] ?? "").Contains(name))) } };
         }
 
-        // ---- app packages: {server}apps/{Pro_id}.zip, made from the catalogue's "package" (folder and files) ----
+        // ---- packages: {server}apps/{Pro_id}.zip, or {server}apps/{ID}.zip of an app's resource (a resource's Attach),
+        // made from the catalogue's "package" (folder and files) ----
 
         [Route("/apps/*")]
         public static object AppPackage(Request r)
         {
             string id = Path.GetFileNameWithoutExtension(r.Path);
-            JObject pkg = Product(id)?["package"] as JObject;
+            JObject pkg = (Product(id) ?? (Lbox["products"] ?? new JArray()).SelectMany(p => p["resources"] ?? new JArray()).OfType<JObject>()
+                .FirstOrDefault(x => (string)x["ID"] == id))?["package"] as JObject;
             if (pkg == null) return Response.Text(404, "no package: " + id);
             using (var ms = new MemoryStream())
             {
