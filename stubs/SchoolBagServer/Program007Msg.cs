@@ -22,7 +22,8 @@ namespace SchoolBagServer
         static readonly Dictionary<string, JArray> timetables = new Dictionary<string, JArray>();
         /// <summary>Files put to FileSave/ or blackboard/, by path.</summary>
         static readonly Dictionary<string, byte[]> savedFiles = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
-        const int MessagePage = 20;
+        /// <summary>The client's page size (DataCacheHelper.Rows): its lists offer "加载更多" from 10 items on.</summary>
+        const int MessagePage = 10;
 
         static string[] Args(Request r) => (r.Form["args"] ?? "").Split('/');
 
@@ -69,7 +70,7 @@ namespace SchoolBagServer
             return m;
         }
 
-        /// <summary>args "types/page/hasRead": the page (from 1, 20 a page) of the user's messages of those types; hasRead "1" keeps the unread ones.</summary>
+        /// <summary>args "types/page/hasRead": the page (from 1, 10 a page) of the user's messages of those types; hasRead "1" keeps the unread ones.</summary>
         [Route("/batchgetallmsg")]
         public static object BatchGetAllMsg(Request r)
         {

@@ -48,8 +48,8 @@ namespace SchoolbagControl.Model.Impl
             remove { _ReadMessageCompletedEvent -= value; }
         }
         /// <summary>
-        /// Shared by all instances. Nothing in this class changes it, so every fetch requests page
-        /// 1.
+        /// Shared by all instances. A fetch without a homework ID requests page 1, a fetch with one
+        /// the next page.
         /// </summary>
         private static int page = 1;
         #endregion 事件
@@ -62,7 +62,8 @@ namespace SchoolbagControl.Model.Impl
         /// <param name="homeworkID"></param>
         public void GetHomeWork(string homeworkID)
         {
-            // With page 1 the path argument becomes "5/1/0".
+            page = string.IsNullOrEmpty(homeworkID) ? 1 : page + 1;
+            // With page 1 the path argument becomes "5/1/0", with page 2 "5/2/0".
             string ret = SchoolBag.Common.Net.GetResponseEncryption(SchoolBag.Common.GlobalDataCache.MessageService + "batchgetallmsg"
                 , DataCacheHelper.UserInfo.ID, string.Format("5/{0}/{1}", page, 0), 10);
             System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
