@@ -327,9 +327,13 @@ namespace SchoolbagControl.ViewModel
             }
         }
 
+        /// <summary>
+        /// The view is the find-password page inside the login window, so closing it goes back to
+        /// the login page.
+        /// </summary>
         private void Close()
         {
-            _ThisWin.Close();
+            ((LoginAndRegister)_ThisWin).GotoLoginPage(null, null);
         }
 
     }
