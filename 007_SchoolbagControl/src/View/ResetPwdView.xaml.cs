@@ -18,5 +18,15 @@ namespace SchoolbagControl.View
             this.DataContext = new ResetPwdViewModel(this,activa);
            
         }
+
+        /// <summary>
+        /// PasswordBox.Password can't be bound, so both boxes hand their text to the view model.
+        /// </summary>
+        private void Password_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ResetPwdViewModel vm = this.DataContext as ResetPwdViewModel;
+            vm.Pwd = pw_Pwd.Password;
+            vm.YesPwd = pw_YesPwd.Password;
+        }
     }
 }
