@@ -1,8 +1,10 @@
 // Server replacement, IM area (008 BrimeNo): the message and notification send endpoints and the
 // group endpoints. A message or notification posted here is delivered to its receivers over XMPP
-// (stubs/agsXMPP): messages from the relay account, notifications from the notification sender
-// ("alertsender"), each a chat message whose body is JSON. Settings and the groups it starts with
-// are in catalog.brimeno.json ("brimeno"); SCHOOLBAG_IM_PORT overrides the XMPP port.
+// (stubs/agsXMPP): messages from the sender's own account (a user of catalog.007.json, logged in
+// with its password there), to a team's other members for a team of IM006.cs; notifications from
+// the notification sender ("alertsender"), each a chat message whose body is JSON. Settings and
+// the groups it starts with are in catalog.brimeno.json ("brimeno"); SCHOOLBAG_IM_PORT overrides
+// the XMPP port.
 // Every reply is {"code","msg"} with "0" for success.
 using System;
 using System.Collections.Generic;
@@ -101,12 +103,12 @@ namespace SchoolBagServer
             IEnumerable<string> receivers = new[] { to };
             if (typechat == "200")
             {
-                JObject group = BnGroup(to);
-                if (group == null) return BnReply("1", "群不存在");
-                if (!BnMembers(group).Contains(from)) return BnReply("1", "不是群成员");
-                receivers = BnMembers(group).Where(u => u != from);
+                JObject team = Team(to);
+                if (team == null) return BnReply("1", "群不存在");
+                if (!MemberIDs(team).Contains(from)) return BnReply("1", "不是群成员");
+                receivers = MemberIDs(team).Where(u => u != from);
             }
-            if (!BnDeliver(Catalog["brimeno"]["relay"], receivers, body)) return BnReply("1", "消息服务器连接失败");
+            if (!BnDeliver(new JObject { ["user"] = from, ["password"] = UserById(from)?["password"] }, receivers, body)) return BnReply("1", "消息服务器连接失败");
             return BnReply("0", "发送成功");
         }
 

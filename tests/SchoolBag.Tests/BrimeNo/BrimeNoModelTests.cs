@@ -1,33 +1,40 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 using agsXMPP;
 using agsXMPP.protocol.client;
 using BrimeNo;
 using Newtonsoft.Json.Linq;
+using SchoolBag.Common;
+using SchoolBag.Controls.MessageCenter;
 using Xunit;
 
 namespace SchoolBag.Tests.BrimeNo
 {
     public class BrimeNoModelTests
     {
+        /// <summary>The password of the program's users (catalog.007.json), who send messages.</summary>
+        const string Pw = "123456";
+
         /// <summary>A user logged in through BrimeNoModel, collecting the events it raises.</summary>
         class User
         {
             public readonly BrimeNoModel Model = new BrimeNoModel();
             public readonly BlockingCollection<Tuple<string, Message>> Got = new BlockingCollection<Tuple<string, Message>>();
 
-            public User(string uid)
+            /// <summary>Without a password, an XMPP account is made for uid.</summary>
+            public User(string uid, string password = null)
             {
                 Model.OnMessage += (s, m) => Got.Add(Tuple.Create("message", m));
                 Model.OnImagesMessage += (s, m) => Got.Add(Tuple.Create("image", m));
                 Model.OnVoiceMessage += (s, m) => Got.Add(Tuple.Create("voice", m));
                 Model.OnLocationMessage += (s, m) => Got.Add(Tuple.Create("location", m));
                 Model.OnNotifyMessage += (s, m) => Got.Add(Tuple.Create("notify", m));
-                ImServers.Account(uid, "pw-" + uid);
+                if (password == null) ImServers.Account(uid, password = "pw-" + uid);
                 var ok = new ManualResetEventSlim();
                 Model.setLogitiscServer(ImServers.School);
-                Model.loginXmpp(ImServers.Domain, ImServers.Prosody, "test", uid, "pw-" + uid, s => ok.Set());
+                Model.loginXmpp(ImServers.Domain, ImServers.Prosody, "test", uid, password, s => ok.Set());
                 Assert.True(ok.Wait(15000), uid + " did not log in");
             }
 
@@ -38,6 +45,18 @@ namespace SchoolBag.Tests.BrimeNo
                 Assert.Equal(ev, got.Item1);
                 return got.Item2;
             }
+        }
+
+        /// <summary>A team of the message centre (IMNotices, on the server replacement): 1001 owns it, 1002 and 2001 are invited.</summary>
+        static string Team()
+        {
+            string service = GlobalDataCache.UserService;
+            GlobalDataCache.UserService = ImServers.School;
+            GlobalDataCache.UserID = "1001";
+            string team = IMNotices.AddTeam("班会", "", "10").GetValue("GroupID").ToString();
+            IMNotices.batchInviteJoinTeam(new List<string> { "1002", "2001" }, team);
+            GlobalDataCache.UserService = service;
+            return team;
         }
 
         [Fact]
@@ -66,60 +85,62 @@ namespace SchoolBag.Tests.BrimeNo
         }
 
         [Fact]
-        public void SendMessage_reaches_the_receivers_OnMessage()
+        public void SendMessage_reaches_the_receivers_OnMessage_from_the_senders_JID()
         {
-            var a = new User("msga");
-            var b = new User("msgb");
+            var a = new User("1001", Pw);
+            var b = new User("2001", Pw);
             string error = null;
-            Assert.True(a.Model.SendMessage("msga", "小明", "", "msgb", "小红", "", ref error, "明天 8:00 & <交作业>"), error);
+            Assert.True(a.Model.SendMessage("1001", "王老师", "", "2001", "李同学", "", ref error, "明天 8:00 & <交作业>"), error);
             Message m = b.Next("message");
             Assert.Equal("明天 8:00 & <交作业>", m.Body);
             Assert.Equal(MessageType.chat, m.Type);
+            Assert.Equal("1001@" + ImServers.Domain, m.From.Bare);
         }
 
         [Fact]
         public void SendImage_SendVoice_SendLocation_raise_the_receivers_image_voice_and_location_events()
         {
-            var a = new User("mediaa");
-            var b = new User("mediab");
+            var a = new User("1002", Pw);
+            var b = new User("2002", Pw);
             string error = null;
-            Assert.True(a.Model.SendImage("小明", "mediaa", "", "mediab", "小红", "", ref error, "http://127.0.0.1/p/1.png"), error);
+            Assert.True(a.Model.SendImage("陈老师", "1002", "", "2002", "张同学", "", ref error, "http://127.0.0.1/p/1.png"), error);
             Assert.Equal("http://127.0.0.1/p/1.png", b.Next("image").Body);
-            Assert.True(a.Model.SendVoice("小明", "mediaa", "", "mediab", "小红", "", ref error, "http://127.0.0.1/v/1.amr", "7"), error);
+            Assert.True(a.Model.SendVoice("陈老师", "1002", "", "2002", "张同学", "", ref error, "http://127.0.0.1/v/1.amr", "7"), error);
             Assert.Equal("http://127.0.0.1/v/1.amr", b.Next("voice").Body);
-            Assert.True(a.Model.SendLocation("小明", "mediaa", "", "mediab", "小红", "", ref error, "39.9", "116.4", "学校东门"), error);
+            Assert.True(a.Model.SendLocation("陈老师", "1002", "", "2002", "张同学", "", ref error, "39.9", "116.4", "学校东门"), error);
             JObject location = JObject.Parse(b.Next("location").Body);
             Assert.Equal("39.9", (string)location["lat"]);
             Assert.Equal("学校东门", (string)location["address"]);
         }
 
         [Fact]
-        public void SendGroupMessage_reaches_the_other_members_as_groupchat_to_the_group()
+        public void SendGroupMessage_reaches_the_other_team_members_from_the_sender_as_groupchat_to_the_team()
         {
-            var zhangsan = new User("zhangsan");
-            var lisi = new User("lisi");
-            var wangwu = new User("wangwu");
+            string team = Team();
+            var owner = new User("1001", Pw);
+            var members = new[] { new User("1002", Pw), new User("2001", Pw) };
             string error = null;
-            Assert.True(zhangsan.Model.SendGroupMessage("zhangsan", "张三", "", "g1", "三年级一班", "", ref error, "今天开班会"), error);
-            foreach (User member in new[] { lisi, wangwu })
+            Assert.True(owner.Model.SendGroupMessage("1001", "王老师", "", team, "班会", "", ref error, "今天开班会"), error);
+            foreach (User member in members)
             {
                 Message m = member.Next("message");
                 Assert.Equal("今天开班会", m.Body);
                 Assert.Equal(MessageType.groupchat, m.Type);
-                Assert.Equal("g1", m.To.ToString());
+                Assert.Equal(team, m.To.ToString());
+                Assert.Equal("1001@" + ImServers.Domain, m.From.Bare);
             }
             Tuple<string, Message> own;
-            Assert.False(zhangsan.Got.TryTake(out own, 1000));
+            Assert.False(owner.Got.TryTake(out own, 1000));
         }
 
         [Fact]
         public void A_send_the_server_refuses_returns_false_with_its_error_text()
         {
-            var a = new User("refuseda");
+            var a = new User("2002", Pw);
             string error = null;
-            Assert.False(a.Model.SendGroupMessage("refuseda", "小明", "", "nosuchgroup", "", "", ref error, "hi"));
+            Assert.False(a.Model.SendGroupMessage("2002", "张同学", "", "nosuchgroup", "", "", ref error, "hi"));
             Assert.Equal("群不存在", error);
-            Assert.False(a.Model.SendGroupImage("小明", "refuseda", "", "g1", "", "", ref error, "http://127.0.0.1/p/1.png"));
+            Assert.False(a.Model.SendGroupImage("张同学", "2002", "", Team(), "", "", ref error, "http://127.0.0.1/p/1.png"));
             Assert.Equal("不是群成员", error);
         }
 

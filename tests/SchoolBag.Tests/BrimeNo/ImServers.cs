@@ -43,10 +43,12 @@ namespace SchoolBag.Tests
                             "modules_disabled = { \"s2s\", \"tls\" }",
                             "log = { { levels = { min = \"warn\" }, to = \"console\" } }",
                             "VirtualHost \"" + Domain + "\"", ""));
-                        // The server replacement's own accounts, with the passwords of its catalogue.
+                        // The server replacement's notification sender and the program's users (007's
+                        // catalogue), with the passwords of its catalogue.
                         JObject im = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog.brimeno.json")))["brimeno"];
-                        foreach (string account in new[] { "relay", "notifysender" })
-                            Account((string)im[account]["user"], (string)im[account]["password"]);
+                        Account((string)im["notifysender"]["user"], (string)im["notifysender"]["password"]);
+                        foreach (JToken u in JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog.007.json")))["lbox"]["users"])
+                            Account((string)u["user_id"], (string)u["password"]);
                         Servers.Start("prosody", "--config \"" + dir + "/prosody.cfg.lua\" -F", port);
                         prosodyPort = port;
                     }
