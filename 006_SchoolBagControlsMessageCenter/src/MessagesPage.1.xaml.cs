@@ -3,6 +3,7 @@ namespace SchoolBag.Controls.MessageCenter
     using System;
     using System.Collections;
     using System.Collections.Generic;
+    using System.Configuration;
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
@@ -15,6 +16,8 @@ namespace SchoolBag.Controls.MessageCenter
     using System.Windows.Media.Imaging;
     using System.Windows.Threading;
     using SchoolBag.Common;
+    using BrimeNo;
+    using agsXMPP.protocol.client;
 
     /// <summary>
     /// 消息中心页：构造、字段，以及其它三个部分共用的列表、聊天和录音方法
@@ -61,6 +64,8 @@ namespace SchoolBag.Controls.MessageCenter
         private Stopwatch _stopWath;
         private MessagesHistory mh;
         private string _voiceName = "";
+        /// <summary>即时通讯（008 BrimeNo）：XMPP 收消息，经平台发消息</summary>
+        private BrimeNoModel brimeNo = new BrimeNoModel();
         #endregion
 
         public MessagesPage()
@@ -72,6 +77,7 @@ namespace SchoolBag.Controls.MessageCenter
             if (INotifyProperty.Owner != null)
                 INotifyProperty.Owner.LocationChanged += Window_LocationChanged;
             ReLoad();
+            LoginIM();
         }
 
         #region 列表
@@ -349,12 +355,14 @@ namespace SchoolBag.Controls.MessageCenter
                 bi.EndInit();
                 b.Child = new Image() { Source = bi, Width = bi.Width > 250 ? 250 : bi.Width, Margin = new Thickness(5, 3, 5, 3) };
                 SaveMessage(_toUserId, GlobalDataCache.UserID, _imgLocalPath, "1", GlobalDataCache.UserName);
+                SendIM(_imgLocalPath, "1");
                 lastMsg = "[图片]";
             }
             else
             {
                 b.Child = new TextBox() { IsReadOnly = true, Background = Brushes.Transparent, BorderThickness = new Thickness(0), Margin = new Thickness(10, 3, 10, 3), Text = text, TextWrapping = TextWrapping.Wrap, MaxWidth = 400, FontSize = 16 };
                 SaveMessage(_toUserId, GlobalDataCache.UserID, text, "0", GlobalDataCache.UserName);
+                SendIM(text, "0");
                 lastMsg = text;
             }
             stackPanel.Children.Add(b);
@@ -432,6 +440,74 @@ namespace SchoolBag.Controls.MessageCenter
         }
         #endregion
 
+        #region 即时通讯
+        /// <summary>
+        /// 登录 IM：用户为 UserID，密码为登录密码；XMPP 服务器为 appSettings 的 xmppHost、xmppPort，消息经平台（UserService）发送
+        /// </summary>
+        private void LoginIM()
+        {
+            brimeNo.OnMessage += (s, m) => ReceiveMsg(m, "0");
+            brimeNo.OnImagesMessage += (s, m) => ReceiveMsg(m, "1");
+            brimeNo.OnVoiceMessage += (s, m) => ReceiveMsg(m, "2");
+            brimeNo.setLogitiscServer(GlobalDataCache.UserService);
+            brimeNo.loginXmpp(ConfigurationManager.AppSettings["xmppHost"], int.Parse(ConfigurationManager.AppSettings["xmppPort"]), "pc", GlobalDataCache.UserID, GlobalDataCache.UserPasswod);
+        }
+
+        /// <summary>
+        /// 发给当前会话（好友或群）；图片、语音先用 S3Uploader 上传，发送其地址。发送失败时提示原因
+        /// </summary>
+        /// <param name="type">"0" 文本，"1" 图片，"2" 语音（msg 为本地文件）</param>
+        private void SendIM(string msg, string type)
+        {
+            string error = "";
+            bool group = _toUserType == "group", ok = false;
+            try
+            {
+                if (type != "0")
+                {
+                    Dictionary<string, object> put = new S3Uploader().PutObject("IM/" + GlobalDataCache.UserID + "/" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(msg), msg);
+                    msg = put["Message"].ToString();
+                    if (!(bool)put["Success"]) throw new Exception(msg);
+                }
+                string id = GlobalDataCache.UserID, name = GlobalDataCache.UserName, voiceTime = type == "2" ? ((int)_stopWath.Elapsed.TotalSeconds).ToString() : "";
+                if (type == "0")
+                    ok = group ? brimeNo.SendGroupMessage(id, name, "", _toUserId, GroupName.Text, "", ref error, msg) : brimeNo.SendMessage(id, name, "", _toUserId, GroupName.Text, "", ref error, msg);
+                else if (type == "1")
+                    ok = group ? brimeNo.SendGroupImage(name, id, "", _toUserId, GroupName.Text, "", ref error, msg) : brimeNo.SendImage(name, id, "", _toUserId, GroupName.Text, "", ref error, msg);
+                else
+                    ok = group ? brimeNo.SendGroupVoice(name, id, "", _toUserId, GroupName.Text, "", ref error, msg, voiceTime) : brimeNo.SendVoice(name, id, "", _toUserId, GroupName.Text, "", ref error, msg, voiceTime);
+            }
+            catch (Exception ex) { error = ex.Message; }
+            if (!ok)
+                new MsgBox(INotifyProperty.Owner, MsgBoxType.Error).Show("发送失败。" + error, "提示");
+        }
+
+        /// <summary>
+        /// 收到消息（BrimeNo 的线程，转到页面的 Dispatcher）：记入本地消息（群消息记在群下，其余记在发送者下）
+        /// 和会话列表；正在与之聊天时重新显示本地消息，否则在列表行上提示
+        /// </summary>
+        /// <param name="type">"0" 文本，"1" 图片，"2" 语音（Body 为地址）</param>
+        private void ReceiveMsg(Message m, string type)
+        {
+            this.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                string fromId = m.From.User;
+                string groupId = m.Type == MessageType.groupchat ? m.To.ToString() : fromId;
+                string lastMsg = type == "0" ? m.Body : type == "1" ? "[图片]" : "[语音]";
+                NameArray na = HistoryDic.ContainsKey(fromId) ? HistoryDic[fromId] : null;
+                SaveMessage(groupId, fromId, m.Body, type, na != null ? GetUserName(na["RemarkName"].ToString().Trim(), na["NickName"].ToString().Trim(), na["UserName"].ToString(), true) : fromId);
+                AddHistoryId(groupId, lastMsg);
+                if (_toUserId == groupId)
+                {
+                    onlineStackPanel.Children.Clear();
+                    loadLocalMsg();
+                }
+                else
+                    ChangeMsgTb(groupId, lastMsg);
+            }));
+        }
+        #endregion
+
         #region 录音
         /// <summary>
         /// 录音计时：每秒推进进度条，满 timepb.Maximum 秒自动停止并发送
@@ -478,6 +554,7 @@ namespace SchoolBag.Controls.MessageCenter
                 return;
             }
             SaveMessage(_toUserId, GlobalDataCache.UserID, _voiceUrl, "2", GlobalDataCache.UserName);
+            SendIM(_voiceUrl, "2");
             StackPanel stackPanel = new StackPanel() { Orientation = Orientation.Vertical, HorizontalAlignment = HorizontalAlignment.Right };
             stackPanel.Children.Add(new TextBlock() { FontSize = 13, Foreground = Brushes.Green, Text = GlobalDataCache.UserName + " " + DateTime.Now.ToString(), Margin = new Thickness(0, 10, 5, 0), HorizontalAlignment = HorizontalAlignment.Right });
             stackPanel.Children.Add(new Border() { CornerRadius = new CornerRadius(10), Margin = new Thickness(20, 0, 20, 2), HorizontalAlignment = HorizontalAlignment.Right, Child = NewVoiceBorder(_voiceUrl) });
