@@ -103,7 +103,6 @@ namespace SchoolBagServer
             return new JArray(all.Skip(from).Take(rows).Select(x =>
             {
                 var o = (JObject)x.DeepClone();
-                o.Remove("package");
                 foreach (string k in new[] { "Image", "Attach", "Source", "Host" })
                     if (o[k] != null) o[k] = Expand((string)o[k]);
                 return o;
