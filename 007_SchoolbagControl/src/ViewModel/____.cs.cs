@@ -528,10 +528,10 @@ namespace SchoolbagControl.ViewModel
             List<AppProduct> aplist = userInterface.Sapce_getProductInfo(ref spa).ToList<AppProduct>();
             foreach (AppProduct app in aplist)
             {
-                // User type "2" sees every app. Other users see common apps, plus MasterTea apps
+                // User type "U" sees every app. Other users see common apps, plus MasterTea apps
                 // if they are a student or teacher, Teacher apps only as a teacher, and Student
                 // apps only as a student. A MasterTea user therefore gets only common apps.
-                if(GlobalDataCache.UserType=="2")
+                if(GlobalDataCache.UserType=="U")
                 appList.Add(app);
 
                 // 公共应用
