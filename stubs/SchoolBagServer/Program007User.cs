@@ -210,7 +210,6 @@ namespace SchoolBagServer
             ["accountActivation_step2"] = ActivationStep2,
             ["user_getUserInfoByOrgAccount"] = UserInfoByOrgAccount,
             ["getProductListBySpaceIDProName"] = ProductListBySpaceIDProName,
-            ["getProductListBySpaceID"] = ProductListBySpaceID,
         });
 
         [Route("/userservice/")]
