@@ -86,8 +86,7 @@ namespace DorlaTo.ModelService.BaseAction
 
         /// <summary>
         /// The parent is linked only when the relation id resolves to a TeachMatlModel; otherwise
-        /// Father stays unset, and later calls that read Father.ReDownLoading or assign Father will
-        /// see null.
+        /// Father stays unset.
         /// </summary>
         public override void ImportData(DorlaTo.Model.CommidityModel.BookModel model)
         {
@@ -119,7 +118,7 @@ namespace DorlaTo.ModelService.BaseAction
         public override bool CanOpenCommity(DorlaTo.Model.CommidityModel.BookModel model)
         {
             MultimediaBookModel obj = model as MultimediaBookModel;
-            return !obj.ReDownLoading && !obj.Father.ReDownLoading;
+            return !obj.ReDownLoading && (obj.Father == null || !obj.Father.ReDownLoading);
         }
 
         public override void AddDB(DorlaTo.Model.CommidityModel.BookModel model)
