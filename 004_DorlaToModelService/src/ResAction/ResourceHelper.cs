@@ -247,7 +247,8 @@ namespace DorlaTo.ModelService.ResAction
         {
             NameValueCollection nvc = new NameValueCollection();
             //解码
-            string URL = System.Uri.UnescapeDataString(url).Substring(1);
+            string URL = System.Uri.UnescapeDataString(url);
+            URL = URL.Substring(URL.IndexOf('?') + 1);
             // A pair without "=" or with an empty value yields empty strings, which are still
             // added under an empty name.
             string pattern = @"^(?<name>.+)=(?<value>.+)$";
@@ -259,9 +260,8 @@ namespace DorlaTo.ModelService.ResAction
                 string name = m.Groups["name"].Value;
                 string value = m.Groups["value"].Value;
                 if (value.IndexOf("'") > -1) value = value.Replace("'", "");
-                // Names and values are lowercased, so both lookups and the returned URL are
-                // case-folded.
-                nvc.Add(name.ToLower(), value.ToLower());
+                // Names are lowercased for lookups; values keep their original case.
+                nvc.Add(name.ToLower(), value);
             }
             return nvc;
         }

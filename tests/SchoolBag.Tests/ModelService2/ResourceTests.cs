@@ -95,6 +95,17 @@ namespace SchoolBag.Tests.ModelService2
             Assert.Equal("netresource", http.downloadType);
             Assert.Equal("mp4", http.vo.resType);
             Assert.Equal("video bytes", File.ReadAllText(http.filename));
+
+            // A player page whose media address is its first query parameter: that address is
+            // downloaded, its case kept.
+            File.WriteAllText(Path.Combine(web, "Moon.mp4"), "moon bytes");
+            helper.DownloadNetResource(new Owner(), new ResourceDownloadInfo
+            {
+                vo = new ResourceSearchVo { title = "月亮", DownLoadUrl = "http://127.0.0.1:" + port + "/player.html?url=http://127.0.0.1:" + port + "/Moon.mp4" }
+            }, 0, 0);
+
+            Assert.True(Part2Env.WaitFor(() => { lock (done) return done.Count == 3; }));
+            Assert.Equal("moon bytes", File.ReadAllText(done[2].param.filename));
         }
     }
 }
