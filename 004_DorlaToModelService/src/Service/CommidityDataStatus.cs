@@ -53,7 +53,7 @@ namespace DorlaTo.ModelService.Service
 
             public void SetDataSave2ShelfStatus(commidity com, long save2shelfStatus)
             {
-                com.SetDataDeleteStatus(save2shelfStatus);
+                com.SetDataSave2ShelfStatus(save2shelfStatus);
                 DaoFactory.CreateCommidityDao(RepositoryType.DATABASE).UpdateCommidity(com);
             }
     }
