@@ -52,7 +52,7 @@ namespace DorlaTo.ModelService.Service
                 if (MyApp.Instance.GetStaticObject<ICommityService>() == null)
                 {
                     _Instance = new CommityService();
-                    MyApp.Instance.SetStaticObject<ICommityService>(new CommityService());
+                    MyApp.Instance.SetStaticObject<ICommityService>(_Instance);
                 }
                 return MyApp.Instance.GetStaticObject<ICommityService>();
             }
@@ -490,10 +490,10 @@ namespace DorlaTo.ModelService.Service
                  
                 if (AddCommityHandler != null)
                     AddCommityHandler(this, new CommityEventArgs(rVariant.BookModel));
-            }
 
-            // This reads the shared rVariant field after the lock is released.
-            return rVariant.BookModel;
+                // The shared rVariant field is read while the lock is still held.
+                return rVariant.BookModel;
+            }
 
         }
 
