@@ -196,8 +196,9 @@ namespace DorlaTo.ModelService
             }
             catch (Exception ex)
             {
-                _logger.ErrorFormat("数据保存转换错误!", ex);
+                _logger.Error("数据保存转换错误!", ex);
                 ErrorMessage = "数据保存转换错误!";
+                return false;
             }
             _logger.Debug("服务器登录验证通过");
             return true;
