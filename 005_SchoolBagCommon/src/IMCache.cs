@@ -51,9 +51,9 @@ namespace SchoolBag.Common
                             string jsonText = null;
                             using (StreamReader sr = new StreamReader(imFilePath)) { jsonText = sr.ReadToEnd().Trim(); }
 
-                            // An empty cache file returns null without contacting the server, and
-                            // the field stays null.
-                            if (string.IsNullOrEmpty(jsonText)) return null;
+                            // An empty cache file is removed and null is returned, so the next read
+                            // fetches from the server.
+                            if (string.IsNullOrEmpty(jsonText)) { File.Delete(imFilePath); return null; }
 
                             Json _UserGroupsData2 = new Json(jsonText);
 
@@ -82,15 +82,18 @@ namespace SchoolBag.Common
                         else
                         {
                             // With no cache file the current time is sent as the timeStamp; the
-                            // response is written as is, even if empty or not parseable.
+                            // response is written only when it is non-empty and carries a timeStamp.
                             _UserGroupsData = Net.GetResponseEncryption(GlobalDataCache.UserService + "/common/imUserGroupsData.aspx", GlobalDataCache.UserID, Tools.GetTimeStamp(), 10);
 
-                            try { WriteFile(imFilePath, _UserGroupsData); } catch { }
+                            if (!string.IsNullOrEmpty(_UserGroupsData))
+                            {
+                                try { new Json(_UserGroupsData).GetValue("timeStamp").ToString(); WriteFile(imFilePath, _UserGroupsData); } catch { }
+                            }
                         }
                     }
                     catch
                     {
-
+                        _UserGroupsData = null;
                     }
                 }
 
@@ -117,7 +120,7 @@ namespace SchoolBag.Common
                             string jsonText = null;
                             using (StreamReader sr = new StreamReader(imFilePath)) { jsonText = sr.ReadToEnd().Trim(); }
 
-                            if (string.IsNullOrEmpty(jsonText)) return null;
+                            if (string.IsNullOrEmpty(jsonText)) { File.Delete(imFilePath); return null; }
 
                             Json _UserFriendsData2 = new Json(jsonText);
 
@@ -144,12 +147,15 @@ namespace SchoolBag.Common
                         {
                             _UserFriendsData = Net.GetResponseEncryption(GlobalDataCache.UserService + "/common/imUserFriendsData.aspx", GlobalDataCache.UserID, Tools.GetTimeStamp(), 10);
 
-                            try { WriteFile(imFilePath, _UserFriendsData); } catch { }
+                            if (!string.IsNullOrEmpty(_UserFriendsData))
+                            {
+                                try { new Json(_UserFriendsData).GetValue("timeStamp").ToString(); WriteFile(imFilePath, _UserFriendsData); } catch { }
+                            }
                         }
                     }
                     catch
                     {
-
+                        _UserFriendsData = null;
                     }
                 }
 

@@ -49,6 +49,12 @@ namespace SchoolBag.Tests.CommonTests
             IMCache._UserGroupsData = null;
             Assert.Equal("0", IMCache.UserGroupsDataJson.GetValue("Flag"));
             Assert.Equal(IMCache._UserGroupsData.Trim(), File.ReadAllText(file));
+
+            // An empty cache file is dropped, so the next read asks the server again.
+            File.WriteAllText(file, "");
+            IMCache._UserGroupsData = null;
+            Assert.Null(IMCache.UserGroupsDataJson);
+            Assert.Equal("0", IMCache.UserGroupsDataJson.GetValue("Flag"));
         }
 
         [Fact]
