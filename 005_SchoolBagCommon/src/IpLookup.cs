@@ -38,7 +38,7 @@ namespace SchoolBag.Common
                 if (reg.IsMatch(temp))
                 {
                     string p = reg.Match(temp).Value.Replace(" ", "-");
-                    string[] ips = p.Split(' ');
+                    string[] ips = p.Split('-');
                     if (ips.Length == 3)
                     {
                         ip.Ip = ips[0];
