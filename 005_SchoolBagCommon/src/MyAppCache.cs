@@ -244,6 +244,8 @@ namespace SchoolBag.Common
         public static void CheckMyAppListHasUpdate()
         {
             List<Entity.App> myapp = GetMyAppList();
+            if (myapp == null)
+                return;
             string ids = "";
             foreach (Entity.App app in myapp)
             {
@@ -315,7 +317,7 @@ namespace SchoolBag.Common
         {
             _PageMyAppList = new List<Entity.App>();
             if (hasUpdate == null)
-                _PageMyAppList = GetMyAppList();
+                _PageMyAppList = GetMyAppList() ?? new List<Entity.App>();
             else if (hasUpdate == true)
                 _PageMyAppList = GetMyAppList().Where(a => a.newApp != null).ToList();
             else

@@ -77,6 +77,9 @@ namespace SchoolBag.Tests.CommonTests
             Store("app005x", "{\"data\":[]}", "s1");
             Reload();
             Assert.Null(MyAppCache.GetMyAppList());
+            int count;
+            Assert.Empty(MyAppCache.GetPageMyAppList(out count));
+            MyAppCache.CheckMyAppListHasUpdate();
 
             GlobalDataCache.UserLoginName = "app005none";
             Reload();
