@@ -151,7 +151,15 @@ namespace SchoolBag.Common
             initRequest.BucketName = bucketName;
             initRequest.Key = key;
 
-            InitiateMultipartUploadResponse response = client.InitiateMultipartUpload(initRequest);
+            InitiateMultipartUploadResponse response;
+            try
+            {
+                response = client.InitiateMultipartUpload(initRequest);
+            }
+            catch (Exception error)
+            {
+                return new Dictionary<string, object> { { "Success", false }, { "Message", error.Message } };
+            }
 
             Dictionary<string, object> _result = new Dictionary<string, object>();
 
