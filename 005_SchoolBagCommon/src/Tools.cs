@@ -114,7 +114,7 @@ namespace SchoolBag.Common
         {
             try
             {
-                FileStream file = new FileStream(fileName, FileMode.Open);
+                FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
                 byte[] retVal = md5.ComputeHash(file);
                 file.Close();

@@ -24,6 +24,8 @@ namespace SchoolBag.Tests.CommonTests
             string file = Path.Combine(Servers.TempDir(), "f.txt");
             File.WriteAllText(file, "abc");
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Tools.GetMD5HashFromFile(file));
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Tools.GetMD5HashFromFile(file));
             Assert.Throws<Exception>(() => Tools.GetMD5HashFromFile(file + ".missing"));
             Assert.Equal(4, Tools.GetStrLength("ab中"));
             Assert.Equal("ab中", Tools.GetStrWithLen("ab中文字", 6));
