@@ -302,12 +302,12 @@ namespace SchoolBag.Controls.MessageCenter
                             else
                             {
                                 groupsImg.Source = new BitmapImage(new Uri("/SchoolBag.Resource;component/Img/MessageCenter/right.png", UriKind.Relative));
-                                groupsSp.Visibility = Visibility.Hidden;
+                                groupsSp.Visibility = Visibility.Collapsed;
                             }
                         });
                     // Each friend category starts collapsed, which matches the right-pointing
                     // arrow set above.
-                    groupsSp.Visibility = Visibility.Hidden;
+                    groupsSp.Visibility = Visibility.Collapsed;
                     ArrayList friends = (ArrayList)uFriend["Friends"];
                     for (int j = 0; j < friends.Count; j++)
                     {
