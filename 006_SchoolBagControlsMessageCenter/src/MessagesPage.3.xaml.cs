@@ -179,10 +179,10 @@ namespace SchoolBag.Controls.MessageCenter
                 switch (type)
                 {
                     case "0":
-                        sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(msg, "MsgKey"), type, DateTime.Now.ToString(), fromName);
+                        sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(msg, "MsgKey"), type, DateTime.Now.ToString(), EscapeJson(fromName));
                         break;
                     case "1":
-                        string imgName = "img" + DateTime.Now.ToString("yyyyMMddHHmmssms") + Path.GetExtension(msg);
+                        string imgName = "img" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(msg);
                         if (!Directory.Exists(saveImgPath))
                         {
                             Directory.CreateDirectory(saveImgPath);
@@ -194,12 +194,12 @@ namespace SchoolBag.Controls.MessageCenter
                         if (File.Exists(saveImgPath + imgName))
                         {
                             wc.DownloadFile(msg, saveImgPath + imgName);
-                            sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(saveImgPath + imgName, "MsgKey"), type, DateTime.Now.ToString(), fromName);
+                            sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(saveImgPath + imgName, "MsgKey"), type, DateTime.Now.ToString(), EscapeJson(fromName));
                             
                         }
                         break;
                     case "2":
-                        string voiceName = "voice" + DateTime.Now.ToString("yyyyMMddHHmmssms") + Path.GetExtension(msg);
+                        string voiceName = "voice" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(msg);
                         if (!Directory.Exists(saveVoicePath))
                         {
                             Directory.CreateDirectory(saveVoicePath);
@@ -211,7 +211,7 @@ namespace SchoolBag.Controls.MessageCenter
                         if (File.Exists(saveVoicePath + voiceName))
                         {
                             wvc.DownloadFile(msg, saveVoicePath + voiceName);
-                            sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(saveVoicePath + voiceName, "MsgKey"), type, DateTime.Now.ToString(), fromName);
+                            sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(saveVoicePath + voiceName, "MsgKey"), type, DateTime.Now.ToString(), EscapeJson(fromName));
                         }
                         break;
                     case "3":
@@ -306,6 +306,11 @@ namespace SchoolBag.Controls.MessageCenter
             
         }
 
+        private static string EscapeJson(string s)
+        {
+            return s == null ? s : s.Replace("\\", "\\\\").Replace("\"", "\\\"");
+        }
+
         private static bool IsInsideFolder(string baseFolder, string path)
         {
             string fullBase = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
@@ -372,10 +377,18 @@ namespace SchoolBag.Controls.MessageCenter
                                         if (File.Exists(Tools.AESDecrypt(na["msg"].ToString(), key)))
                                         {
                                             BitmapImage bi = new BitmapImage();
-                                            bi.BeginInit();
-                                            bi.UriSource = new Uri(Tools.AESDecrypt(na["msg"].ToString(), key), UriKind.RelativeOrAbsolute);
-                                            bi.CacheOption = BitmapCacheOption.OnLoad;
-                                            bi.EndInit();
+                                            try
+                                            {
+                                                bi.BeginInit();
+                                                bi.UriSource = new Uri(Tools.AESDecrypt(na["msg"].ToString(), key), UriKind.RelativeOrAbsolute);
+                                                bi.CacheOption = BitmapCacheOption.OnLoad;
+                                                bi.EndInit();
+                                            }
+                                            catch (Exception)
+                                            {
+                                                imgMsg.Stretch = Stretch.None;
+                                                bi = new BitmapImage(new Uri("/SchoolBag.Resource;component/Img/IM/裂图.png", UriKind.Relative));
+                                            }
                                             if (bi.Width > 250)
                                                 imgMsg.Width = 250;
                                             else imgMsg.Width = bi.Width;
@@ -455,10 +468,18 @@ namespace SchoolBag.Controls.MessageCenter
                                         if (File.Exists(Tools.AESDecrypt(na["msg"].ToString(), key)))
                                         {
                                             BitmapImage bi = new BitmapImage();
-                                            bi.BeginInit();
-                                            bi.UriSource = new Uri(Tools.AESDecrypt(na["msg"].ToString(), key), UriKind.RelativeOrAbsolute);
-                                            bi.CacheOption = BitmapCacheOption.OnLoad;
-                                            bi.EndInit();
+                                            try
+                                            {
+                                                bi.BeginInit();
+                                                bi.UriSource = new Uri(Tools.AESDecrypt(na["msg"].ToString(), key), UriKind.RelativeOrAbsolute);
+                                                bi.CacheOption = BitmapCacheOption.OnLoad;
+                                                bi.EndInit();
+                                            }
+                                            catch (Exception)
+                                            {
+                                                imgMsg.Stretch = Stretch.None;
+                                                bi = new BitmapImage(new Uri("/SchoolBag.Resource;component/Img/IM/裂图.png", UriKind.Relative));
+                                            }
                                             if (bi.Width > 250)
                                                 imgMsg.Width = 250;
                                             else imgMsg.Width = bi.Width;
@@ -569,7 +590,13 @@ namespace SchoolBag.Controls.MessageCenter
                     if (Result != 0) throw new Exception(GetErrorMsg(Result));
 
                 }
-                catch (Exception ex) { }
+                catch (Exception ex)
+                {
+                    mciSendString("close voice", "", 0, 0);
+                    isStartRecord = false;
+                    new MsgBox(INotifyProperty.Owner, MsgBoxType.Error).Show(ex.Message, "提示");
+                    return;
+                }
                 sv.Height = 350;
                 VoiceDp.Visibility = Visibility.Visible;
                 timepb.Value = 0;
