@@ -553,7 +553,7 @@ namespace SchoolBag.Controls.MessageCenter
                 // Enter alone inserts a line break at the caret, or replaces the selection,
                 // instead of sending.
                 newMsg.SelectedText = Environment.NewLine;
-                newMsg.Select(newMsg.SelectionStart + 1, 0);
+                newMsg.Select(newMsg.SelectionStart + Environment.NewLine.Length, 0);
                 // Marking the key handled stops the box from applying its own Enter handling on
                 // top of the inserted break.
                 e.Handled = true;
