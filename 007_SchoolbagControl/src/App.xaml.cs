@@ -253,7 +253,7 @@ namespace SchoolbagControl
             StreamWriter sw = null;
             try
             {
-                Is64Flag = Is64BitSystem();
+                Is64Flag = Environment.Is64BitProcess;
 
                 if (!File.Exists(inifile2))
                 {
