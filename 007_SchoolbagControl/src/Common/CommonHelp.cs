@@ -236,7 +236,7 @@ namespace SchoolbagControl.Common
             if (list == null || list.Count == 0)
                 return;
             list[0].ImgDownloadState = val;
-            LocalDB.Update<AppInfoLocal>(list[0], new LocalDB.Params { Field = "SpaceID", Value = DataCacheHelper.SpaceID },
+            LocalDB.Update<AppInfoLocal>(list[0], new LocalDB.Params { Field = "AppID", Value = id }, new LocalDB.Params { Field = "SpaceID", Value = DataCacheHelper.SpaceID },
                                                          new LocalDB.Params { Field = "OrganID", Value = DataCacheHelper.OgranID },
                                                          new LocalDB.Params { Field = "UserID", Value = DataCacheHelper.UserInfo.ID });
         }
@@ -255,7 +255,7 @@ namespace SchoolbagControl.Common
             if (list == null || list.Count == 0)
                 return;
             list[0].ImgDownloadState = val;
-            LocalDB.Update<SpaceInfoLocal>(list[0],
+            LocalDB.Update<SpaceInfoLocal>(list[0], new LocalDB.Params { Field = "SpaceID", Value = id },
                                                          new LocalDB.Params { Field = "OrganID", Value = DataCacheHelper.OgranID },
                                                          new LocalDB.Params { Field = "UserID", Value = DataCacheHelper.UserInfo.ID });
         }
