@@ -28,6 +28,10 @@ namespace SchoolbagControl.Common
                     WriteHosts(ip, uri.Host);
                 }
             }
+            catch (System.Net.Sockets.SocketException)
+            {
+                WriteHosts(ip, new Uri(url).Host);
+            }
             catch
             { }
         }
@@ -60,11 +64,11 @@ namespace SchoolbagControl.Common
                 while (!sr.EndOfStream)
                 {
                     string line = sr.ReadLine();
-                    // Lines containing '#' are not kept, so a rewrite drops them.
+                    // Lines containing '#' are kept as they are.
                     if (line.IndexOf("#") < 0)
                     {
                         // 如果存在url行，则替换原来的ip;
-                        if (line.IndexOf(hostName) >= 0)
+                        if (Array.IndexOf(line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries), hostName) >= 0)
                         {
                             isExit = true;
                             if (line != (ip + "     " + hostName))
@@ -73,6 +77,10 @@ namespace SchoolbagControl.Common
                                 continue;
                             }
                         }
+                        lines.Add(line);
+                    }
+                    else
+                    {
                         lines.Add(line);
                     }
                 }
