@@ -59,7 +59,7 @@ namespace SchoolbagControl.Common
             Image.HookUpCommand((ICommand)e.OldValue, (ICommand)e.NewValue); 
         }
 
-        private static EventHandler canExecuteChangedHandler;
+        private EventHandler canExecuteChangedHandler;
         /// <summary>
         /// Detaches from the old command before attaching to the new one, so CanExecuteChanged from
         /// a replaced command no longer toggles this image.
