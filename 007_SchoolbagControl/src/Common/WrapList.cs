@@ -117,12 +117,12 @@ namespace SchoolbagControl.Common
         }
 
         /// <summary>
-        /// Children are cleared and re-added on every measure pass while ItemsSource is non-null.
+        /// Children are cleared and re-added on every measure pass once ItemsSource has been set.
         /// This keeps InternalChildren in step with the last built list.
         /// </summary>
         protected override Size MeasureOverride(Size availableSize)
         {
-            if (ItemsSource != null)
+            if (children != null)
             {
                 InternalChildren.Clear();
                 foreach (var child in children)
