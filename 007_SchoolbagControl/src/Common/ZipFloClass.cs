@@ -108,7 +108,6 @@ namespace SchoolbagControl.Common
                 //根目录下的第一个子文件夹的名称  
                 string rootFolder = " ";
                 ZipEntry theEntry;
-                s.GetNextEntry();
                 //解第一层结构
                 while ((theEntry = s.GetNextEntry()) != null)
                 {
@@ -135,7 +134,7 @@ namespace SchoolbagControl.Common
                         continue;
                     }
 
-                    if (fileDirectory != " ") //如果是目录文件夹，则创建它  
+                    if (fileDirectory != "") //如果是目录文件夹，则创建它  
                     {
                         if (!Directory.Exists(fileDir + "\\" + fileDirectory))
                         {
@@ -144,10 +143,11 @@ namespace SchoolbagControl.Common
                         }
 
                     }
-                    else if (fileDirectory.Equals(" ") && dirName != "")
+                    else if (fileDirectory.Equals("") && dirName != "")
                     {
                         rootDir = fileDir;
                         rootFile = dirName;
+                        Directory.CreateDirectory(fileDir);
 
 
                     }
@@ -249,6 +249,7 @@ namespace SchoolbagControl.Common
                         }
                         else
                         {
+                            Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                             fileStream = File.Create(fileName);
                             int size = 2048;
                             byte[] data = new byte[size];

@@ -52,6 +52,21 @@ namespace SchoolBag.Tests.SchoolbagControlTests
 
             Assert.False(ZipFloClass.UnZip(zip, Path.Combine(dir, "out2"), "wrong"));
             Assert.False(ZipFloClass.UnZip(Path.Combine(dir, "missing.zip"), outDir, null));
+
+            // Entries in folders the archive holds no folder entry for.
+            Assert.True(ZipFloClass.UnZip(MakeZip(dir, null, "sub/deep/b.txt"), outDir, null));
+            Assert.Equal("data of sub/deep/b.txt", File.ReadAllText(Path.Combine(outDir, "sub", "deep", "b.txt")));
+        }
+
+        [Fact]
+        public void ZipFloClass_unZipFile_ExtractsEveryRootEntryIntoNewFolder()
+        {
+            string dir = Servers.TempDir();
+            string outDir = Path.Combine(dir, "Week1");
+            string result = ZipFloClass.unZipFile(MakeZip(dir, null, "1.png", "2.png"), outDir);
+            Assert.Equal("data of 1.png", File.ReadAllText(Path.Combine(outDir, "1.png")));
+            Assert.Equal("data of 2.png", File.ReadAllText(Path.Combine(outDir, "2.png")));
+            Assert.Equal("2.png", result);
         }
 
         [Fact]
