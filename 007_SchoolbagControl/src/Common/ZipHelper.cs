@@ -124,7 +124,8 @@ namespace SchoolbagControl.Common
                 //递归调用删除文件夹中的所有文件
                 DeleteFiles(dire.FullName);
                 //删除文件夹
-                dire.Delete();
+                if (Directory.Exists(dire.FullName))
+                    dire.Delete();
             }
             //删除文件
             pdire.Delete();
@@ -134,7 +135,7 @@ namespace SchoolbagControl.Common
         public void ss(string start, string outstr)
         {
             Stream inStream = new GZipInputStream(File.OpenRead(start));
-            FileStream fs2 = File.Create(Path.GetFileNameWithoutExtension(start));
+            FileStream fs2 = File.Create(Path.Combine(outstr, Path.GetFileNameWithoutExtension(start)));
             int size = 2048;
             byte[] writeData = new byte[size];
             while (true)
@@ -247,28 +248,30 @@ namespace SchoolbagControl.Common
             try
             {
                 string destDir = null;
-                ZipInputStream s = new ZipInputStream(File.OpenRead(strInFilePath.Trim()));
-                if (!s.CanRead)
+                using (ZipInputStream s = new ZipInputStream(File.OpenRead(strInFilePath.Trim())))
                 {
-                    return null;
+                    if (!s.CanRead)
+                    {
+                        return null;
+                    }
+                    ZipEntry theEntry;
+                    if ((theEntry = s.GetNextEntry()) != null)
+                    {
+                        if (theEntry.Name.IndexOf("\\") == -1 && theEntry.Name.IndexOf("/") == -1)
+                        {
+                            destDir = theEntry.Name;
+                        }
+                        else if (theEntry.Name.IndexOf("\\") == -1)
+                        {
+                            destDir = theEntry.Name.Substring(0, theEntry.Name.IndexOf("/"));
+                        }
+                        else if (theEntry.Name.IndexOf("/") == -1)
+                        {
+                            destDir = theEntry.Name.Substring(0, theEntry.Name.IndexOf("\\"));
+                        }
+                    }
+                    return destDir;
                 }
-                ZipEntry theEntry;
-                if ((theEntry = s.GetNextEntry()) != null)
-                {
-                    if (theEntry.Name.IndexOf("\\") == -1 && theEntry.Name.IndexOf("/") == -1)
-                    {
-                        destDir = theEntry.Name;
-                    }
-                    else if (theEntry.Name.IndexOf("\\") == -1)
-                    {
-                        destDir = theEntry.Name.Substring(0, theEntry.Name.IndexOf("/"));
-                    }
-                    else if (theEntry.Name.IndexOf("/") == -1)
-                    {
-                        destDir = theEntry.Name.Substring(0, theEntry.Name.IndexOf("\\"));
-                    }
-                }
-                return destDir;
             }
             catch (Exception e)
             {
