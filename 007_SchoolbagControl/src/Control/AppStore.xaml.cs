@@ -238,6 +238,7 @@ namespace SchoolbagControl.Control
                 curapc = currPage.AppsContent21;
             }
 
+            this.InstalledRecapp.AppList1.Children.Add(fb);
             Storyboard sb = (Storyboard)fb.Resources["ShowICO"];
             sb.Begin();
             foreach (UIElement ui in currPage.MainGrid.Children)
