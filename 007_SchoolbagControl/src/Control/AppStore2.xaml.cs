@@ -86,8 +86,8 @@ namespace SchoolbagControl.Control
             try
             {
 
-                // This must be set before Show1 completes, because AppStore_JP_Completed loads
-                // through Seacher rather than through JPFunctionList.
+                // Points Seacher at the recommended list; AppStore_JP_Completed loads
+                // JPFunctionList directly.
                 Seacher = JPFunctionList;
 
                 // A panel with one child or none counts as not yet loaded. Only then is a fetch
@@ -163,7 +163,7 @@ namespace SchoolbagControl.Control
             try
             {
                 ((System.Windows.Media.Animation.Storyboard)Resources["Show1"]).Completed -= new EventHandler(AppStore_JP_Completed);
-                Seacher.GetRecommendAPP();
+                JPFunctionList.GetRecommendAPP();
             }
             catch (Exception ex)
             {
@@ -249,6 +249,7 @@ namespace SchoolbagControl.Control
             {
                 AppsContent ass = mp.AppsContent21;
             }
+            InstalledRecapp.AppList1.Children.Add(fb);
             Storyboard sb = (Storyboard)fb.Resources["ShowICO"];
             sb.Begin();
             // Re-enables every MainGrid child except wfhost and clears its effect.
