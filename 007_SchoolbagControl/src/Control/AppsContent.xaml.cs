@@ -113,7 +113,7 @@ namespace SchoolbagControl.Control
             // first and last page.
             if (e.Delta >= 0)
             {
-                if (this.CurrentPageIndex == 1)
+                if (this.CurrentPageIndex <= 1)
                 {
                     return;
                 }
@@ -373,13 +373,19 @@ namespace SchoolbagControl.Control
 
         /// <summary>
         /// fluidElements holds the new visual order of this page only, so Sort becomes the 0-based
-        /// position within the page.
+        /// position within the page plus the tile count of the preceding pages.
         /// </summary>
         void fluidWrapPanel_ChangedCompletedEvent(object sender, CompleteEventArgs e)
         {
             try
             {
                 var FWP = sender as FluidWrapPanel;
+                int offset = 0;
+                foreach (FluidWrapPanel p in NavigationPanel.Children)
+                {
+                    if (p == FWP) break;
+                    offset += p.Children.Count;
+                }
                 for (int i = 0; i < FWP.fluidElements.Count; i++)
                 {
                     var btn = FWP.fluidElements[i] as FunctionBtn;
@@ -396,9 +402,9 @@ namespace SchoolbagControl.Control
                     }
                     // Memory is updated at once. The database write follows on a pool thread, with
                     // no order guaranteed between tiles.
-                    app.Sort = i;
+                    app.Sort = offset + i;
                     SortLocalData = new LocalHandler(SortLocalSave);
-                    SortLocalData.BeginInvoke(btn, i, null, null);
+                    SortLocalData.BeginInvoke(btn, offset + i, null, null);
                 }
             }
             catch (Exception ex)
