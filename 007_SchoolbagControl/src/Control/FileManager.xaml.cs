@@ -10,6 +10,7 @@ using System.Windows.Media.Imaging;
 using System.Diagnostics;
 using System.Threading;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 using System.Collections;
 using SchoolbagControl.Common;
 
@@ -347,7 +348,8 @@ namespace SchoolbagControl.Control
             foreach (DirectoryInfo d in dirSub)
             {
                 DeleteFiles(d.FullName);
-                d.Delete();//删除子目录
+                if (Directory.Exists(d.FullName))
+                    d.Delete();//删除子目录
 
             }
             dir.Delete();//删除指定文件夹
@@ -383,6 +385,10 @@ namespace SchoolbagControl.Control
                 CommonHelp.Log("删除文件", ex);
             }
         }
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// 绑定程序
@@ -434,7 +440,16 @@ namespace SchoolbagControl.Control
                 }
                 var hIcon = ic.ToBitmap();
                 IntPtr ptr = hIcon.GetHbitmap();
-                ImageSource source = Imaging.CreateBitmapSourceFromHBitmap(ptr, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                ImageSource source;
+                try
+                {
+                    source = Imaging.CreateBitmapSourceFromHBitmap(ptr, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                    DeleteObject(ptr);
+                    hIcon.Dispose();
+                }
                 image.Source = source;
                 Label labelApp = new Label();
                 labelApp.HorizontalContentAlignment = HorizontalAlignment.Center;
@@ -599,7 +614,10 @@ namespace SchoolbagControl.Control
                 Thread thread;
                 thread = new Thread(new ParameterizedThreadStart(CopyFileA));
                 //启用线程
-                table.Add(Guid.NewGuid().ToString(), thread);
+                lock (table)
+                {
+                    table.Add(Guid.NewGuid().ToString(), thread);
+                }
                 // CurrentDir is captured now, so browsing elsewhere during the copy doesn't change
                 // the destination.
                 thread.Start(new Params(dlg, CurrentDir));
@@ -692,15 +710,17 @@ namespace SchoolbagControl.Control
                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.SystemIdle, new Action(Ref));
                 Thread tt;
                 //关闭线程
-                foreach (var item in table.Keys)
+                lock (table)
                 {
-                    tt = null;
-                    if (table.TryGetValue(item, out tt))
+                    foreach (var item in new List<string>(table.Keys))
                     {
-                        if (tt.IsAlive)
+                        tt = null;
+                        if (table.TryGetValue(item, out tt))
                         {
-                            tt.Abort();
-                            table.Remove(item);
+                            if (tt == Thread.CurrentThread)
+                            {
+                                table.Remove(item);
+                            }
                         }
                     }
                 }
