@@ -153,7 +153,7 @@ namespace SchoolbagControl.Control
             try
             {
                 MainPage p = MainPage.CurrentPage;
-                MessageList.Message m = e.Source as MessageList.Message;
+                MessageList.Message m = (e.OriginalSource as FrameworkElement).DataContext as MessageList.Message;
                 // App.msid tells the detail view which message to show.
                 App.msid = m.Mess.MessageID;
 
