@@ -44,6 +44,7 @@ namespace SchoolbagControl.Control
         private void SetType(string type)
         {
             curentCount = 0;
+            curentPage = 1;
             if (mainwp.Children.Count > 1 && curentCount == 0)
             {
                 // Everything but the last child is removed, because the last child is the "load
@@ -68,6 +69,7 @@ namespace SchoolbagControl.Control
                 mainwp.Children.RemoveRange(0, mainwp.Children.Count - 1);
             }
             curentCount = 0;
+            curentPage = 1;
         }
         /// <summary>
         /// Maps the application ID to an area code; any unknown ID falls back to "22".
@@ -171,6 +173,11 @@ namespace SchoolbagControl.Control
         private void client_SearchAppCompleted(object sender, SearchAppCompletedEventArgs e)
         {
             this.lb_more.Content = "点击加载更多";
+            if (e.Error != null)
+            {
+                CommonHelp.Log("搜索应用", e.Error);
+                return;
+            }
             // 12 must match the count requested in Search.
             if (e.Result.Length == 12)//判断是否还有更多
             {
