@@ -2,6 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -26,6 +27,10 @@ namespace SchoolbagControl.Control
             get;
             set;
         }
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// Every instance binds to and subscribes to the same shared App lists. None of them
@@ -103,6 +108,9 @@ namespace SchoolbagControl.Control
                     var p = bmp.GetHbitmap();
                     var imageSource = Imaging.CreateBitmapSourceFromHBitmap(p, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                     download.Image = imageSource;
+                    DeleteObject(p);
+                    bmp.Dispose();
+                    icon.Dispose();
                     // The entry is added before the upload starts so the first progress event can
                     // find it.
                     App.Uploads.Add(download);
@@ -121,9 +129,15 @@ namespace SchoolbagControl.Control
 
         private void file_UploadCompleted(object sender, UploadFile.UploadCompletedEventArgs e)
         {
-            // A failed upload returns here, so its entry is not removed from the list.
+            // A failed upload has its entry removed without raising UploadComplete.
             if (e.Error != null)
             {
+                MainPage.CurrentPage.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    var t = App.Uploads.FirstOrDefault(m => m.Filename == Path.GetFileName(e.FileName));
+                    if (t != null)
+                        App.Uploads.Remove(t);
+                }));
                 return;
             }
             // Completion may arrive off the UI thread. The bound list is changed only through the
@@ -183,9 +197,9 @@ namespace SchoolbagControl.Control
             {
                 try
                 {
-                    // Duplicate check on the file name part of filename, under the same lock as
+                    // Duplicate check on the name the entry is stored under, under the same lock as
                     // the Add.
-                    var up = App.Downloads.FirstOrDefault(m => m.Filename == Path.GetFileName(filename));
+                    var up = App.Downloads.FirstOrDefault(m => m.Filename == (string.IsNullOrEmpty(newFileName) ? Path.GetFileName(filename) : newFileName));
                     if (up != null)
                         return;
                     var download = new UpDownManage.DownloadManage();
@@ -206,6 +220,9 @@ namespace SchoolbagControl.Control
                     var p = bmp.GetHbitmap();
                     var imageSource = Imaging.CreateBitmapSourceFromHBitmap(p, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                     download.Image = imageSource;
+                    DeleteObject(p);
+                    bmp.Dispose();
+                    icon.Dispose();
                     App.Downloads.Add(download);
                     var file = new DownloadFile();
                     file.DownloadCompleted += down_DownloadCompleted;
@@ -286,9 +303,9 @@ namespace SchoolbagControl.Control
                 var t = App.Downloads.FirstOrDefault(m => m.Filename == Path.GetFileName(down.FileName));
                 if (t != null)
                 {
-                    // Removes the entry before raising DownloadComplete, with a null Error.
+                    // Removes the entry before raising DownloadComplete with the download's error.
                     App.Downloads.Remove(t);
-                    Current.OnDownloadComplete(new UpDownManageArgs(null));
+                    Current.OnDownloadComplete(new UpDownManageArgs(down.Error));
                 }
             }
             catch (Exception ex)
