@@ -100,6 +100,10 @@ namespace SchoolbagControl.Control
         private void WinBox_MouseLeave(object sender, MouseEventArgs e)
         {
             IsEnableClose = true;
+            if (timer != null)
+            {
+                timer.Start();
+            }
         }
 
         private void WinBox_MouseEnter(object sender, MouseEventArgs e)
@@ -108,8 +112,8 @@ namespace SchoolbagControl.Control
             if (timer != null)
             {
                 // While the pointer is over the popup it is faded back in, and the timer is
-                // started again so the popup fades out once more later.
-                timer.Start();
+                // stopped until the pointer leaves, so the popup fades out once more later.
+                timer.Stop();
             }
             if (WinLocation == 2)
             {
@@ -173,6 +177,7 @@ namespace SchoolbagControl.Control
             // IsYes is set before closing so the caller can read it after Show or ShowDialog
             // returns.
             IsYes = true;
+            IsEnableClose = true;
             if (this.WinLocation == 2)
             {
                 CloseWin();
@@ -190,6 +195,7 @@ namespace SchoolbagControl.Control
         private void Mouse_Cancle(object sender, MouseButtonEventArgs e)
         {
             IsYes = false;
+            IsEnableClose = true;
             if (this.WinLocation == 2)
             {
                 CloseWin();
@@ -204,7 +210,7 @@ namespace SchoolbagControl.Control
         /// </summary>
         private void CloseWin()
         {
-            // The window is closed only when the fade ends, and only if the mouse is not over it
+            // The window is closed only when the fade ends, and only if IsEnableClose is set
             // at that moment.
             Storyboard HideStory = (Storyboard)this.Resources["HideWinBox"];
             HideStory.Completed += new EventHandler(HideWinBox_Completed);
@@ -237,6 +243,7 @@ namespace SchoolbagControl.Control
             {
                 // Enter counts as Ok, even in the corner popup where the Ok button is hidden.
                 IsYes = true;
+                IsEnableClose = true;
                 if (this.WinLocation == 2)
                 {
                     CloseWin();
