@@ -144,6 +144,7 @@ namespace SchoolbagControl
 
                         Dispatcher.Invoke(new Action(() =>
                         {
+                            Loading.Hide();
                             MsgBox msg = new MsgBox(this.parent, MsgBoxType.SucceedWithoutIcon);
                             msg.Show("系统已将用户名发送到您的手机，请使用用户名登录。", "提示");
                             parent.GotoLoginPage(null, null);
