@@ -218,7 +218,7 @@ namespace SchoolbagControl
                 }
                 else
                 {
-                    TextMsgBox.Text = "消息(" + 10 + ")";
+                    TextMsgBox.Text = "消息(" + DataCacheHelper.UnrendMess + ")";
                     sendUnrenderSb.Begin();
                 }
                 iscomplete = false;
@@ -246,6 +246,11 @@ namespace SchoolbagControl
 
         private void rd_GetShareCompleted(object sender, GetShareCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                iscomplete = true;
+                return;
+            }
             videoList.AddRange(e.Result);
             iscomplete = true;
         }
