@@ -82,8 +82,12 @@ namespace SchoolbagControl.Model.Impl
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                if (null != _completedEvent)
+                {
+                    _completedEvent(this, new CompleteEventArgs(null, ex));
+                }
             }
         }
         void dic_GetNewBBordCompleted(object sender, SchoolbagControl.SBService.GetNewBBordCompletedEventArgs e)
@@ -153,6 +157,8 @@ namespace SchoolbagControl.Model.Impl
         }
         //记录下载第几页的黑板消息
         static int page = 1;
+        //记录“更多”已加载到第几页
+        static int morePage = 1;
         /// <summary>
         /// 获取更多的黑板消息
         /// </summary>
@@ -160,8 +166,10 @@ namespace SchoolbagControl.Model.Impl
         /// <param name="Rows"></param>
         public void GetMoreBBord(string BID, int Rows)
         {
-            page++;//=page+1
+            morePage++;//=morePage+1
+            page = morePage;
             this.GetNewBBord(BID, Rows);
+            page = 1;
         }
         void dic_GetMoreBBordCompleted(object sender, SchoolbagControl.SBService.GetMoreBBordCompletedEventArgs e)
         {
