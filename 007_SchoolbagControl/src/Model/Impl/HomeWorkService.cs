@@ -10,7 +10,7 @@ namespace SchoolbagControl.Model.Impl
     /// <summary>
     /// Wraps the ResourceDic web-service client. Each call subscribes its completion handler just
     /// before the async call, and the handler removes itself when it fires, so one subscription is
-    /// used up per completed call.
+    /// used up per completed call. GetHomeWork keeps a single subscription while calls are pending.
     /// </summary>
     public class HomeWorkService : IHomeWork
     {
@@ -21,6 +21,7 @@ namespace SchoolbagControl.Model.Impl
         private EventHandler<CompleteEventArgs> _GetCompletedEvent;
         private EventHandler<CompleteEventArgs> _DelCompletedEvent;
         private EventHandler<CompleteEventArgs> _SendCompletedEvent;
+        private int _getPending;
         //获取作业
         public event EventHandler<CompleteEventArgs> GetCompletedEvent
         {
@@ -64,7 +65,8 @@ namespace SchoolbagControl.Model.Impl
         /// </summary>
         public void GetHomeWork(string homeworkID)
         {
-            dic.GetHomeWorkCompleted += new GetHomeWorkCompletedEventHandler(dic_GetHomeWorkCompleted);
+            if (_getPending++ == 0)
+                dic.GetHomeWorkCompleted += new GetHomeWorkCompletedEventHandler(dic_GetHomeWorkCompleted);
             dic.GetHomeWorkAsync(DataCacheHelper.UserInfo.ID, homeworkID, DataCacheHelper.Rows);
         }
 
@@ -72,13 +74,14 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
-                // Unsubscribe first, so the next GetHomeWork call does not leave a second copy of
-                // this handler attached.
-                dic.GetHomeWorkCompleted -= new GetHomeWorkCompletedEventHandler(dic_GetHomeWorkCompleted);
+                // Unsubscribe once no call is pending, so the next GetHomeWork call does not leave a
+                // second copy of this handler attached.
+                if (--_getPending == 0)
+                    dic.GetHomeWorkCompleted -= new GetHomeWorkCompletedEventHandler(dic_GetHomeWorkCompleted);
                 if (_GetCompletedEvent == null) return;
-                // Reading e.Result throws when the call failed or was cancelled. The catch then
-                // logs it, and the event is not raised.
-                _GetCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                // Reading e.Result throws when the call failed or was cancelled, so it is only
+                // read after a successful call; otherwise the event carries the error.
+                _GetCompletedEvent(this, new CompleteEventArgs(e.Error == null && !e.Cancelled ? e.Result : null, e.Error));
             }
             catch (Exception ex)
             {
@@ -98,7 +101,7 @@ namespace SchoolbagControl.Model.Impl
             {
                 dic.DelHomeWorkCompleted -= new DelHomeWorkCompletedEventHandler(rd_DelHomeWorkCompleted);
                 if (_DelCompletedEvent == null) return;
-                _DelCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                _DelCompletedEvent(this, new CompleteEventArgs(e.Error == null && !e.Cancelled ? e.Result : null, e.Error));
             }
             catch (Exception ex)
             {
@@ -125,7 +128,7 @@ namespace SchoolbagControl.Model.Impl
             {
                 dic.SendHomeWorkCompleted -= new SendHomeWorkCompletedEventHandler(ssb_SendHomeWorkCompleted);
                 if (_SendCompletedEvent == null) return;
-                _SendCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                _SendCompletedEvent(this, new CompleteEventArgs(e.Error == null && !e.Cancelled ? e.Result : null, e.Error));
             }
 
             catch (Exception ex)
