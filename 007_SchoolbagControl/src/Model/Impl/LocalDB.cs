@@ -302,7 +302,7 @@ namespace SchoolbagControl.Model.Impl
                 }
                 cmd.CommandType = CommandType.Text;
                 cmd.CommandText = sql;
-                DbDataReader dr = SQLiteHelper.ExecuteReader(ConnStr, cmd);
+                using (DbDataReader dr = SQLiteHelper.ExecuteReader(ConnStr, cmd))
                 while (dr.Read())
                 {
                     // Each property is set straight from the column of the same name, with no
