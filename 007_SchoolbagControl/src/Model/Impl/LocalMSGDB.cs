@@ -283,7 +283,7 @@ namespace SchoolbagControl.Model.Impl
                 }
                 cmd.CommandType = System.Data.CommandType.Text;
                 cmd.CommandText = sql;
-                IDataReader rd = SQLiteHelper.ExecuteReader(ConnStr, cmd);
+                using (IDataReader rd = SQLiteHelper.ExecuteReader(ConnStr, cmd))
                 while (rd.Read())
                 {
                     // T needs a public parameterless constructor. Each property needs a column of
