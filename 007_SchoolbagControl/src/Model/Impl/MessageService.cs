@@ -72,7 +72,7 @@ namespace SchoolbagControl.Model.Impl
 
         /// <summary>
         /// Every public method below replaces this instance. A completion handler detaches from
-        /// whatever instance the field holds when that handler runs.
+        /// the instance that raised it.
         /// </summary>
         ResourceDic dic = new ResourceDic();
         public void GetMessages(string messID, int rows)
@@ -100,13 +100,13 @@ namespace SchoolbagControl.Model.Impl
             try
             {
                 // Detach first so that this proxy no longer holds a reference to the handler.
-                dic.GetMoreMessCompleted -= new GetMoreMessCompletedEventHandler(dic_GetMoreMessCompleted);
+                ((ResourceDic)sender).GetMoreMessCompleted -= new GetMoreMessCompletedEventHandler(dic_GetMoreMessCompleted);
 
                 if (_GetMessagesCompletedEvent != null)
                 {
-                    // Reading e.Result throws when e.Error is set. A failed call therefore ends in
-                    // the catch below, and subscribers are not notified.
-                    _GetMessagesCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                    // Reading e.Result throws when e.Error is set, so a failed call passes no
+                    // result and only the error.
+                    _GetMessagesCompletedEvent(this, new CompleteEventArgs(e.Error == null ? e.Result : null, e.Error));
                 }
             }
             catch (Exception ex)
@@ -134,11 +134,11 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
-                dic.ReadMessageCompleted -= new ReadMessageCompletedEventHandler(dic_ReadMessageCompleted);
+                ((ResourceDic)sender).ReadMessageCompleted -= new ReadMessageCompletedEventHandler(dic_ReadMessageCompleted);
 
                 if (_ReadMessageCompletedEvent != null)
                 {
-                    _ReadMessageCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                    _ReadMessageCompletedEvent(this, new CompleteEventArgs(e.Error == null ? e.Result : null, e.Error));
                 }
             }
             catch (Exception ex)
@@ -163,11 +163,11 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
-                dic.DelMessageCompleted -= new DelMessageCompletedEventHandler(rd_DelMessageCompleted);
+                ((ResourceDic)sender).DelMessageCompleted -= new DelMessageCompletedEventHandler(rd_DelMessageCompleted);
 
                 if (_DeleteMsgCompletedEvent != null)
                 {
-                    _DeleteMsgCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                    _DeleteMsgCompletedEvent(this, new CompleteEventArgs(e.Error == null ? e.Result : null, e.Error));
                 }
             }
             catch (Exception ex)
@@ -188,11 +188,11 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
-                dic.SendMessageCompleted -= new SendMessageCompletedEventHandler(dic_SendMessageCompleted);
+                ((ResourceDic)sender).SendMessageCompleted -= new SendMessageCompletedEventHandler(dic_SendMessageCompleted);
 
                 if (_SendMsgCompletedEvent != null)
                 {
-                    _SendMsgCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                    _SendMsgCompletedEvent(this, new CompleteEventArgs(e.Error == null ? e.Result : null, e.Error));
                 }
             }
             catch (Exception ex)
@@ -227,11 +227,11 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
-                dic.GetUnreadMessCountCompleted -= new GetUnreadMessCountCompletedEventHandler(dic_GetUnreadMessCountCompleted);
+                ((ResourceDic)sender).GetUnreadMessCountCompleted -= new GetUnreadMessCountCompletedEventHandler(dic_GetUnreadMessCountCompleted);
 
                 if (_GetNewMessagesCompletedEvent != null)
                 {
-                    _GetNewMessagesCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                    _GetNewMessagesCompletedEvent(this, new CompleteEventArgs(e.Error == null ? e.Result : null, e.Error));
                 }
             }
             catch (Exception ex)
@@ -263,11 +263,11 @@ namespace SchoolbagControl.Model.Impl
         {
             try
             {
-                dic.GetMoreUnReadMessCompleted -= new GetMoreUnReadMessCompletedEventHandler(dic_GetMoreUnReadMessCompleted);
+                ((ResourceDic)sender).GetMoreUnReadMessCompleted -= new GetMoreUnReadMessCompletedEventHandler(dic_GetMoreUnReadMessCompleted);
 
                 if (_GetOnlyUnreadMsgCompletedEvent != null)
                 {
-                    _GetOnlyUnreadMsgCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                    _GetOnlyUnreadMsgCompletedEvent(this, new CompleteEventArgs(e.Error == null ? e.Result : null, e.Error));
                 }
             }
             catch (Exception ex)
