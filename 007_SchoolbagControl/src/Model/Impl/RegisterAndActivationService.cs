@@ -278,7 +278,7 @@ namespace SchoolbagControl.Model.Impl
                 string validateStr = javaScriptSerializer.Serialize(request);
                 string param = "serviceId=accountActivation_step1&param=" + validateStr;
                 string content = WPFSparkClient.HttpUtils.SendPostRequest(ConfigHelper.ServiceURI, param);
-                CommonHelp.Log("验证输入：" + param);
+                CommonHelp.Log("验证输入：serviceId=accountActivation_step1");
                 CommonHelp.Log("验证结果：" + content);
                 ResponseValitateUserInfo responsePostData = javaScriptSerializer.Deserialize<ResponseValitateUserInfo>(content);
                 Dictionary<string, object> dca = responsePostData.body.content as Dictionary<string, object>;
@@ -344,7 +344,8 @@ namespace SchoolbagControl.Model.Impl
                     }
                 }
 
-                uv.randomId = null; 
+                object rid;
+                uv.randomId = dca.TryGetValue("randomId", out rid) && rid != null ? rid.ToString() : null;
 
                 uv.UserClasses = new List<Classes>();
                 foreach (Object o in classMapList)
