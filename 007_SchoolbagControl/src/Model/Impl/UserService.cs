@@ -140,14 +140,14 @@ namespace SchoolbagControl.Model.Impl
                     new Organization()
                     {
                        OrganType = OrganType.District,
-                       ID=(data["district_Org_id"].ToString()==null||data["district_Org_id"].ToString()=="")?null: data["district_Org_id"].ToString(),
+                       ID=(data["district_Org_id"]==null||data["district_Org_id"].ToString()=="")?null: data["district_Org_id"].ToString(),
                        Name=(data["district_Org_name"] == null||data["district_Org_name"].ToString()=="")?null:data["district_Org_name"].ToString(),
                        Spaces=new List<Space>()
                     },
                     new Organization()
                     {
                        OrganType = OrganType.School,
-                       ID=(data["School_Org_id"].ToString()==null||data["School_Org_id"].ToString()=="")?null:data["School_Org_id"].ToString(),
+                       ID=(data["School_Org_id"]==null||data["School_Org_id"].ToString()=="")?null:data["School_Org_id"].ToString(),
                        Name=(data["School_org_name"] == null||data["School_org_name"].ToString()=="" )?null:data["School_org_name"].ToString(),
                        Spaces=new List<Space>()
                     }
@@ -160,7 +160,7 @@ namespace SchoolbagControl.Model.Impl
                     SchoolOrganization=organs[3],
                     Organization=organs
                 };
-                GlobalDataCache.UserPhoto = data["photo"].ToString();
+                GlobalDataCache.UserPhoto = data["photo"] == null ? null : data["photo"].ToString();
                 GlobalDataCache.SchoolOrganization=organs[3].ID;
                 GlobalDataCache.DistrictOrganization = organs[2].ID;
                 GlobalDataCache.CityOrganization=organs[1].ID;
