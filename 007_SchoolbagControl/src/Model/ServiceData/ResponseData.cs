@@ -356,7 +356,7 @@ namespace SchoolbagControl.Model.Impl
         {
 
             // The receiver string is built first and then reduced to plain IDs by GetRecivers.
-            var result = GetRecevice();
+            var result = GetRecevice() ?? string.Empty;
             Messages resultMsg = new Messages();
 
             Message message = new Message();
