@@ -4,6 +4,7 @@ namespace SchoolbagControl.View
     using System.Collections.Specialized;
     using System.ComponentModel;
     using System.Linq;
+    using System.Runtime.InteropServices;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
@@ -128,6 +129,9 @@ namespace SchoolbagControl.View
         }
 
         private bool bl = false;
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// Handles the MouseLeftButtonDown event of the Path control.
@@ -336,6 +340,9 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
+                    DeleteObject(ptr);
+                    b.Dispose();
+                    icon.Dispose();
 
                     // The entry is added before the transfer starts so that the first progress
                     // event can find it.
@@ -397,6 +404,9 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
+                    DeleteObject(ptr);
+                    b.Dispose();
+                    icon.Dispose();
 
                     DataCacheHelper.Uploads.Add(download);
 
@@ -421,14 +431,11 @@ namespace SchoolbagControl.View
         /// <param name="e">The <see cref="DownAndUpload.UploadFile.UploadCompletedEventArgs"/> instance containing the event data.</param>
         private void file_UploadCompleted(object sender, DownAndUpload.UploadFile.UploadCompletedEventArgs e)
         {
-            // Only an upload with no error removes its entry and raises UploadComplete. A failed
-            // upload stays listed at its last progress value.
-            if (e.Error == null)
-            {
-                // Completion can arrive off the UI thread. The change to the bound collection is
-                // therefore queued on the main page's dispatcher.
-                DataCacheHelper.CurrentMainPage2.Dispatcher.BeginInvoke(new Action<DownAndUpload.UploadFile.UploadCompletedEventArgs>(RemoveData), e);
-            }
+            // Every finished upload, with or without an error, removes its entry and raises
+            // UploadComplete carrying that error.
+            // Completion can arrive off the UI thread. The change to the bound collection is
+            // therefore queued on the main page's dispatcher.
+            DataCacheHelper.CurrentMainPage2.Dispatcher.BeginInvoke(new Action<DownAndUpload.UploadFile.UploadCompletedEventArgs>(RemoveData), e);
         }
 
         /// <summary>
@@ -468,9 +475,8 @@ namespace SchoolbagControl.View
                 if (download != null)
                 {
                     DataCacheHelper.Uploads.Remove(download);
-                    // The error argument is always null here, because only error-free uploads
-                    // reach RemoveData.
-                    Current.OnUploadComplete(new UpDownManageArgs(null, arge.FileName));
+                    // The error argument carries the upload's error, or null on success.
+                    Current.OnUploadComplete(new UpDownManageArgs(arge.Error, arge.FileName));
                 }
             }
             catch (Exception)
@@ -503,9 +509,8 @@ namespace SchoolbagControl.View
             {
                 lock (DataCacheHelper.Downloads)
                 {
-                    // No download starts when an entry's Filename already equals the file name
-                    // part of filename.
-                    DownloadManage obj = DataCacheHelper.Downloads.FirstOrDefault(m => m.Filename == System.IO.Path.GetFileName(filename));
+                    // No download starts when an entry is already stored under the same name.
+                    DownloadManage obj = DataCacheHelper.Downloads.FirstOrDefault(m => m.Filename == (string.IsNullOrEmpty(newFileName) ? System.IO.Path.GetFileName(filename) : newFileName));
                     if (obj != null)
                     {
                         return;
@@ -537,6 +542,9 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
+                    DeleteObject(ptr);
+                    b.Dispose();
+                    icon.Dispose();
 
                     DataCacheHelper.Downloads.Add(download);
 
@@ -595,6 +603,9 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
+                    DeleteObject(ptr);
+                    b.Dispose();
+                    icon.Dispose();
                     DataCacheHelper.Downloads.Add(download);
 
                     DownAndUpload.DownloadFile file = new DownAndUpload.DownloadFile();
@@ -666,6 +677,9 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
+                    DeleteObject(ptr);
+                    b.Dispose();
+                    icon.Dispose();
                     DataCacheHelper.Downloads.Add(download);
 
                     DownAndUpload.DownloadFile file = new DownAndUpload.DownloadFile();
@@ -716,7 +730,7 @@ namespace SchoolbagControl.View
         {
             DownAndUpload.DownloadFile.MyWebClient client = sender as DownAndUpload.DownloadFile.MyWebClient;
             // The client's FileName, the error and Param are passed on. RemoveData removes the
-            // entry whether or not e.Error is set, and always reports a null error to
+            // entry whether or not e.Error is set, and reports that error to
             // DownloadComplete.
             DataCacheHelper.CurrentMainPage2.Dispatcher.BeginInvoke(new Action<DownAndUpload.DownloadFile.DownloadCompletedEventArgs>(RemoveData),
                     new DownAndUpload.DownloadFile.DownloadCompletedEventArgs(client.FileName, e.Error, client.Param));
@@ -832,8 +846,8 @@ namespace SchoolbagControl.View
                 {
                     DataCacheHelper.Downloads.Remove(download);
                     // The completion is raised on the last constructed view, carrying the reported
-                    // file name and a null error.
-                    Current.OnDownloadComplete(new UpDownManageArgs(null, down.FileName));
+                    // file name and the reported error.
+                    Current.OnDownloadComplete(new UpDownManageArgs(down.Error, down.FileName));
                 }
             }
             catch (Exception ex)
