@@ -898,7 +898,7 @@ namespace SchoolbagControl.View
             {
                 if (p_IM == null || p_IM.HasExited)
                 {
-                    string path = @"D:\PRIDAREX\2014-ZALDAVEX-calrira\02_源代码\IM\GG2014\bin\Debug\GG2014.exe";
+                    string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GG2014.exe");
                     p_IM = new Process();
                     FileInfo f = new FileInfo(path);
                     p_IM.StartInfo.WorkingDirectory = f.Directory.FullName;
