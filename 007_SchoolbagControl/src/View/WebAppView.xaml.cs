@@ -64,10 +64,11 @@ namespace SchoolbagControl.View
             switch (msg)
             {
                 case WM_NCHITTEST:
-                    // lParam packs screen coordinates, with X in the low 16 bits and Y in the high
-                    // 16 bits, so they compare directly with Left and Top.
-                    mousePoint.X = lParam.ToInt32() & 0xFFFF;
-                    mousePoint.Y = lParam.ToInt32() >> 16;
+                    // lParam packs signed screen coordinates in device pixels, with X in the low 16 bits and Y in the high
+                    // 16 bits, so they are converted to device-independent units before comparing with Left and Top.
+                    mousePoint.X = (short)(lParam.ToInt32() & 0xFFFF);
+                    mousePoint.Y = (short)((lParam.ToInt32() >> 16) & 0xFFFF);
+                    mousePoint = HwndSource.FromHwnd(hwnd).CompositionTarget.TransformFromDevice.Transform(mousePoint);
 
                     // Corners are tested before edges so that a point near two edges resizes
                     // diagonally. For example, 5 px right of Left and 8 px below Top is within
