@@ -176,8 +176,7 @@ namespace SchoolbagControl.ViewModel
                 TextSeacherVis = Visibility.Collapsed;
                 HbordeVisibility = Visibility.Collapsed;
                 HStackVisibility = Visibility.Collapsed;
-                // SeachList is switched before the storyboard starts, as in NewApps, so the insert
-                // index in BindStore refers to the recommended list.
+                // SeachList is switched before the storyboard starts, as in NewApps.
                 SearchListViewModel.SeachList = AppStoreViewState.GoodAppList;
                 GoodStoryboard = (System.Windows.Media.Animation.Storyboard)AppStoreViewState.Resources["Show2"];
                 GoodStoryboard.Completed += GoodStoryboard_Completed;
@@ -390,6 +389,7 @@ namespace SchoolbagControl.ViewModel
                 // without sending a request.
                 if (string.IsNullOrEmpty(AppStoreViewState.txtkeyword.Text.Trim()))
                 {
+                    SeacherVersion++;
                     AppStoreViewState.te.Text = "0";
                     SeacherPageIndex = 1;
                     AppStoreViewState.AppSeacherList.mainwp.Children.RemoveRange(0, AppStoreViewState.AppSeacherList.mainwp.Children.Count - 1);//清除所有搜索元素
@@ -402,7 +402,8 @@ namespace SchoolbagControl.ViewModel
                 GetSeacherKeyAppDelegate get = new GetSeacherKeyAppDelegate(GetMoreDataByKeyWord);
                 // Async delegate invocation runs the search on a thread-pool thread. IsMore false
                 // resets the search counter to page 1.
-                get.BeginInvoke(AppStoreViewModel.AppStoreType.SeacherApp, false, key, KeyWordCompleted, null);
+                SeacherVersion++;
+                get.BeginInvoke(AppStoreViewModel.AppStoreType.SeacherApp, false, key, KeyWordCompleted, SeacherVersion);
             });
             #endregion
         }
@@ -420,11 +421,18 @@ namespace SchoolbagControl.ViewModel
                 System.Runtime.Remoting.Messaging.AsyncResult asyncret = (System.Runtime.Remoting.Messaging.AsyncResult)async;
                 GetSeacherKeyAppDelegate get = (GetSeacherKeyAppDelegate)asyncret.AsyncDelegate;
                 AppsearchEntity result = get.EndInvoke(async);
-                DataCacheHelper.CurrentMainPage2.Dispatcher.BeginInvoke(
-                    new Action<AppStoreViewModel.AppStoreType, AppsearchEntity>(BindStore), AppStoreViewModel.AppStoreType.SeacherApp, result);
+                int version = (int)async.AsyncState;
+                DataCacheHelper.CurrentMainPage2.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (version == SeacherVersion)
+                    {
+                        BindStore(AppStoreViewModel.AppStoreType.SeacherApp, result);
+                    }
+                }));
 
             }
         }
+        private static int SeacherVersion = 0;
         #endregion
         #endregion
         #region 构造函数
@@ -606,9 +614,8 @@ namespace SchoolbagControl.ViewModel
                                     view.DataContext = model;
                                     model.SetApp(item);
                                     // Inserted before the last child, so the anchor stays last.
-                                    // The index comes from SeachList, which the click handlers set
-                                    // to the active list.
-                                    AppStoreViewState.NewAppList.mainwp.Children.Insert(SearchListViewModel.SeachList.mainwp.Children.Count - 1, view);
+                                    // The index comes from this list's own child count.
+                                    AppStoreViewState.NewAppList.mainwp.Children.Insert(AppStoreViewState.NewAppList.mainwp.Children.Count - 1, view);
                                 }
                                 AppStoreViewState.NewAppList.NoData.Visibility = Visibility.Collapsed;
                                 AppStoreViewState.NewAppList.MarkBord.Visibility = Visibility.Collapsed;
@@ -675,8 +682,8 @@ namespace SchoolbagControl.ViewModel
                                     view.DataContext = model;
                                     model.SetApp(item);
                                     // As in the latest list, the insert index is taken from
-                                    // SeachList's child count.
-                                    AppStoreViewState.GoodAppList.mainwp.Children.Insert(SearchListViewModel.SeachList.mainwp.Children.Count - 1, view);
+                                    // this list's own child count.
+                                    AppStoreViewState.GoodAppList.mainwp.Children.Insert(AppStoreViewState.GoodAppList.mainwp.Children.Count - 1, view);
                                 }
                                 AppStoreViewState.GoodAppList.MarkBord.Visibility = Visibility.Collapsed;
                                 AppStoreViewState.GoodAppList.Sview.Visibility = Visibility.Visible;
@@ -736,8 +743,8 @@ namespace SchoolbagControl.ViewModel
                                 view.DataContext = model;
                                 model.SetApp(item);
                                 // As in the latest list, the insert index is taken from
-                                // SeachList's child count.
-                                AppStoreViewState.AppSeacherList.mainwp.Children.Insert(SearchListViewModel.SeachList.mainwp.Children.Count - 1, view);
+                                // this list's own child count.
+                                AppStoreViewState.AppSeacherList.mainwp.Children.Insert(AppStoreViewState.AppSeacherList.mainwp.Children.Count - 1, view);
                             }
                             AppStoreViewState.AppSeacherList.MarkBord.Visibility = Visibility.Collapsed;
                             AppStoreViewState.AppSeacherList.Sview.Visibility = Visibility.Visible;
