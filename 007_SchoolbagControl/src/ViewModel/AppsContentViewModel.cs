@@ -327,7 +327,7 @@ namespace SchoolbagControl.ViewModel
             // The reload below is queued even when no space matches.
             foreach (Space space in DataCacheHelper.AllSpaces.Values)
             {
-                if (space.ID == app.ID)
+                if (space.ID == app.SpaceID)
                 {
                     space.Apps.Add(app);
                     break;
