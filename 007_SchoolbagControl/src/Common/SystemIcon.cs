@@ -55,7 +55,7 @@ namespace SchoolbagControl.Common
             SHFILEINFO info = new SHFILEINFO();
             uint flags = SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | (isLarge ? SHGFI_LARGEICON : SHGFI_SMALLICON);
             SHGetFileInfo(path, attributes, ref info, (uint)Marshal.SizeOf(info), flags);
-            if (info.hIcon == IntPtr.Zero) return SystemIcons.WinLogo;
+            if (info.hIcon == IntPtr.Zero) return (Icon)SystemIcons.WinLogo.Clone();
             Icon icon = (Icon)Icon.FromHandle(info.hIcon).Clone();
             DestroyIcon(info.hIcon);
             return icon;

@@ -11,6 +11,7 @@ using System.IO;
 using System;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 using SchoolbagControl.View;
 using SchoolbagControl.Control;
 using SchoolbagControl.Model;
@@ -423,6 +424,7 @@ namespace SchoolbagControl.ViewModel
             ink.DefaultDrawingAttributes = Attr;
             ink.PreviewMouseUp += new System.Windows.Input.MouseButtonEventHandler(ink_PreviewMouseUp);
             ink.PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(BdCanvas_PreviewMouseDown);
+            ink.PreviewMouseMove += new System.Windows.Input.MouseEventHandler(BdCanvas_PreviewMouseMove);
             _Blackboard.NavigationPanel.Children.Add(ink);
             // MaxPageIndex always equals the page count.
             MaxPageIndex = _Blackboard.NavigationPanel.Children.Count;
@@ -1599,6 +1601,12 @@ namespace SchoolbagControl.ViewModel
                 // Any press on a page marks it changed, even without a stroke, so the next page
                 // turn writes an image.
                 currentState = true;
+                if (CurrentOperate == EnumOperate.IsFree)
+                {
+                    mouseLeftDownPoint = e.GetPosition(sender as InkCanvas);
+                    st = null;
+                    CurrentOperate = EnumOperate.IsDrawing;
+                }
 
             }
             catch (Exception)
@@ -2159,12 +2167,14 @@ namespace SchoolbagControl.ViewModel
 
         public void BackBoradInit()
         {
+            rs.GetShareBlackboardCompleted -= new SchoolbagControl.SBService.GetShareBlackboardCompletedEventHandler(rs_GetShareBlackboardCompleted);
             rs.GetShareBlackboardCompleted += new SchoolbagControl.SBService.GetShareBlackboardCompletedEventHandler(rs_GetShareBlackboardCompleted);
             // The result arrives in rs_GetShareBlackboardCompleted.
             rs.GetShareBlackboardAsync(DataCacheHelper.UserInfo.UserTicket);
         }
         void rs_GetShareBlackboardCompleted(object sender, SchoolbagControl.SBService.GetShareBlackboardCompletedEventArgs e)
         {
+            rs.GetShareBlackboardCompleted -= new SchoolbagControl.SBService.GetShareBlackboardCompletedEventHandler(rs_GetShareBlackboardCompleted);
             try
             {
                 // A failed request is ignored, and the list is not rebuilt.
@@ -2240,6 +2250,9 @@ namespace SchoolbagControl.ViewModel
             }
         }
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         void mange_DownloadComplete(object sender, View.UpDownManageView.UpDownManageArgs e)
         {
             if (e.Error != null)
@@ -2291,6 +2304,12 @@ namespace SchoolbagControl.ViewModel
              hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty,
              System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                 img.Source = wpfBitmap;
+                DeleteObject(hBitmap);
+                bitmap.Dispose();
+                if (icon != DirIcon)
+                {
+                    icon.Dispose();
+                }
                 TextBlock txtblock = new TextBlock();
                 txtblock.MaxWidth = 70;
                 txtblock.TextTrimming = TextTrimming.WordEllipsis;
