@@ -344,7 +344,7 @@ namespace SchoolbagControl.ViewModel
             try
             {
                 // IsEnabledCanvas is the busy flag. It is cleared here and set back when the flow
-                // ends, fails or the download finishes, so a repeated click starts no second run.
+                // ends, fails or the download fails, so a repeated click starts no second run.
                 if (!IsEnabledCanvas)
                 {
                     return;
@@ -456,6 +456,18 @@ namespace SchoolbagControl.ViewModel
                         File.Delete(param.FileName);
                         return;
                     }
+                    try
+                    {
+                        if (this.Flag == '1')
+                        {
+                            var bu = new BlackboardImpBeta();
+                            bu.ReadMessage(this.IdentityField, 2);
+                            this.Flag = '2';
+                        }
+                    }
+                    catch
+                    {
+                    }
                     //图文资源是否存在
                     if (!Directory.Exists(LocalPath))
                     {
@@ -495,8 +507,7 @@ namespace SchoolbagControl.ViewModel
         /// <param name="e"></param>
         void mange_DownloadComplete(object sender, UpDownManageView.UpDownManageArgs e)
         {
-            // Re-enabled on both outcomes of the download.
-            IsEnabledCanvas = true;
+            // Re-enabled here only on a failed download; on success GetZip re-enables it.
             if (e.Error == null)
             {
                 var aim = LocalBoardPath + ".zip";//压缩包路径
@@ -512,6 +523,7 @@ namespace SchoolbagControl.ViewModel
             else
             {
                 //下载失败...
+                IsEnabledCanvas = true;
                 this.Title = "下载失败...";
                 DataCacheHelper.CurrentMainPage2.Dispatcher.BeginInvoke(new Action(() =>
                 {
