@@ -210,7 +210,7 @@ namespace SchoolbagControl.ViewModel
         /// </summary>
         static List<AppResourceInfo> resul = null;//首次未与宫格发生关系
         /// <summary>
-        /// The latest load-more page, set on the UI thread by Res_CompletedEvent and read by
+        /// The latest load-more page, set by Res_CompletedEvent and read by
         /// BindRes.
         /// </summary>
         static List<AppResourceInfo> result = null; //加载更多
@@ -428,8 +428,10 @@ namespace SchoolbagControl.ViewModel
                 // Detaching first keeps this handler from also running on the next first-load
                 // completion raised by the shared Res.
                 Res.CompletedEvent -= Res_CompletedEvent;
+                // Stored before GetResMore returns, so BindRes reads this page.
+                result = e.Error == null ? e.Result as List<AppResourceInfo> : null;
 
-                    // The completion may arrive off the UI thread, so the tile and result are
+                    // The completion may arrive off the UI thread, so the tile is
                     // updated through the view's dispatcher.
                     _BookShelfView.Dispatcher.BeginInvoke(new Action(() =>
                                                       {
@@ -440,7 +442,6 @@ namespace SchoolbagControl.ViewModel
                                                           {
                                                               return;
                                                           }
-                                                          result = e.Result as List<AppResourceInfo>;
                                                       }));
             }
             catch (Exception ex)
@@ -475,7 +476,7 @@ namespace SchoolbagControl.ViewModel
                 // When the clicked tile is in the first row, the row at index 1 is the empty
                 // spacer row that NewOrgBind/NewBind add when there is only one row. It is removed
                 // so that new rows follow the first row directly.
-                if (sp == firstSp)
+                if (sp == firstSp && parentSp.Children.Count > 1)
                 {
                     parentSp.Children.RemoveAt(1);
                 }
@@ -869,7 +870,7 @@ namespace SchoolbagControl.ViewModel
                     int endindex = perpagenum * (index + 1);
                     for (int i = 0; i < MaxIndex; i++)
                     {
-                        if (i >= startIndex && i < endindex)
+                        if (i + 1 >= startIndex && i + 1 < endindex)
                         {
                             // The "get newest" tile goes in before the first item, so it takes the
                             // first slot of the first row.
@@ -961,7 +962,7 @@ namespace SchoolbagControl.ViewModel
         }
         /// <summary>
         /// Holds the selected IDs from Delete until Delet_CompletedEvent, which splits it to know
-        /// which tiles to remove. It is reset to null on cancel and after a successful delete.
+        /// which tiles to remove. It is reset to null on cancel and once the delete completes.
         /// </summary>
         private static string IDs = null;
         /// <summary>
@@ -971,6 +972,7 @@ namespace SchoolbagControl.ViewModel
         {
             List<UserControl> List = null;
             DataCacheHelper.DirFilesData.TryGetValue(DataCacheHelper.AppID, out List);
+            IDs = null;
             for (int i = 0; i < List.Count(); i++)
             {
                 if ((List[i].DataContext as BoardUserViewModel).IsChecked)
@@ -1039,6 +1041,7 @@ namespace SchoolbagControl.ViewModel
             else
             {
                 //删除失败！
+                IDs = null;
                 WinBox b = new WinBox("删除失败！", "提示", 1, 1, "确 定", "取 消", 61, 61);
                 b.ShowDialog();
             }
@@ -1078,6 +1081,7 @@ namespace SchoolbagControl.ViewModel
         }
         static Msg_ReusltBBord resultfirst;
         static UserControl newestButton;
+        static bool bbMoreLoading;
         /// <summary>
         /// On error or an empty page, the shelf is cleared only when nothing is cached, so tiles
         /// already shown stay visible.
@@ -1145,6 +1149,10 @@ namespace SchoolbagControl.ViewModel
         {
             try
             {
+                if (bbMoreLoading)
+                {
+                    return;
+                }
                 // The load-more cursor is the ShareID of the last cached tile.
                 string lastid = (DataCacheHelper.DirFilesData[DataCacheHelper.AppID].LastOrDefault().DataContext as BoardUserViewModel).ShareID;
                 gg = sender as UserControl;
@@ -1154,11 +1162,13 @@ namespace SchoolbagControl.ViewModel
                 sp = ((sender as UserControl).Parent as StackPanel);
                 parentSp = (sp.Parent as StackPanel);
                 firstSp = parentSp.Children[0] as StackPanel;
+                bbMoreLoading = true;
                 bb.CompletedEvent += bb_MoreCompletedEvent;
                 bb.GetMoreBBord(lastid, DataCacheHelper.BlackNum);
             }
             catch (Exception ex)
             {
+                bbMoreLoading = false;
                 CommonHelp.Log("黑板架加载更多", ex);
 
             }
@@ -1172,6 +1182,7 @@ namespace SchoolbagControl.ViewModel
             try
             {
                 bb.CompletedEvent -= bb_MoreCompletedEvent;
+                bbMoreLoading = false;
 
                 (gg.DataContext as CommUserViewModel).ImgVisbi = Visibility.Visible;
                 (gg.DataContext as CommUserViewModel).RuningVisbi = Visibility.Hidden;
@@ -1195,7 +1206,7 @@ namespace SchoolbagControl.ViewModel
                 #region 移除没有加载更多时就存在的那个父容器的"加载更多"
                 // Removes the spacer row added by NewBind for a single-row shelf, for the same
                 // reason as in BindRes.
-                if (sp == firstSp)
+                if (sp == firstSp && parentSp.Children.Count > 1)
                 {
                     parentSp.Children.RemoveAt(1);
                 }
@@ -1441,7 +1452,7 @@ namespace SchoolbagControl.ViewModel
                     int endindex = perpagenum * (index + 1);
                     for (int i = 0; i < MaxIndex; i++)
                     {
-                        if (i >= startIndex && i < endindex)
+                        if (i + 1 >= startIndex && i + 1 < endindex)
                         {
                             if (i == 0)
                             {
