@@ -153,7 +153,7 @@ namespace SchoolbagControl.ViewModel
         {
             try
             {
-                IsEnabledCanvas = true;
+                IsEnabledCanvas = false;
                 ToolTipVisibility = Visibility.Visible;
                 Tip = "下载中...";
                 ProValue = e.DownloadPercent;
