@@ -124,13 +124,13 @@ namespace SchoolbagControl.ViewModel
         {
             try
             {
-                // Disp runs before the choice is saved, so cancelling its warning keeps the old
+                // When quitting, Disp runs before the choice is saved, so cancelling its warning keeps the old
                 // setting and leaves the prompt open.
                 if (IsRemember == true)
                 {
                     try
                     {                        
-                        if (!Disp())
+                        if (IsMinimize != true && !Disp())
                         {
                             return;
                         }
