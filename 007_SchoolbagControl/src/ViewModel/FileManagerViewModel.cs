@@ -11,6 +11,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -46,6 +47,9 @@ namespace SchoolbagControl.ViewModel
         /// </summary>
         List<FileItem> LastUpdateList = new List<FileItem>();
         static int Index = 0;
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         private static ImageBrush BImg { get; set; }
 
@@ -474,6 +478,7 @@ namespace SchoolbagControl.ViewModel
                 bor.Margin = new Thickness(2);
 
                 var dirs = Directory.GetDirectories(DirectoryPath[count]);//文件夹
+                filedirectoryList = new List<FileItem>();
                 BindDirectoryRar(dirs, wp);
 
                 bor.Child = wp;
@@ -543,6 +548,7 @@ namespace SchoolbagControl.ViewModel
             try
             {
                 Index = 0;
+                filedirectoryList = new List<FileItem>();
                 string[] files = Directory.GetFiles(path);//文件
                 string[] dirs = Directory.GetDirectories(path);//文件夹
 
@@ -880,6 +886,9 @@ namespace SchoolbagControl.ViewModel
                     bitmap = ico.ToBitmap();//Icon转换为Bitmap
                     IntPtr hbitmap = bitmap.GetHbitmap();
                     imgSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hbitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(200, 200));
+                    DeleteObject(hbitmap);
+                    bitmap.Dispose();
+                    ico.Dispose();
                 }
 
                 img.Source = imgSource;
@@ -1746,7 +1755,8 @@ namespace SchoolbagControl.ViewModel
 
                 // Leadin runs on its own thread, so LeadingIn returns before the file dialog
                 // closes.
-                Thread thread = new Thread(Leadin);
+                Thread thread = new Thread(() => { try { Leadin(); } catch (Exception ex) { CommonHelp.Log("导入", ex); } });
+                thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
              
             }
