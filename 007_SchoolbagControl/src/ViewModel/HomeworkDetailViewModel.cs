@@ -295,12 +295,13 @@ namespace SchoolbagControl.ViewModel
         {
             try
             {
-                if (e.Error != null)
-                {
-                    return;
-                }
                 ProVisibility = Visibility.Collapsed;
                 TextBlockVisibility = Visibility.Visible;
+                if (e.Error != null)
+                {
+                    CommonHelp.Log("异步下载作业附件", e.Error);
+                    return;
+                }
                 ProcessStartInfo psi = new ProcessStartInfo();
                 psi.FileName = filepath + "\\" + newFileName;
                 Process.Start(psi);//默认方式打开文件
