@@ -184,8 +184,9 @@ namespace SchoolbagControl.ViewModel
             {
                 HomeWorks = new ObservableCollection<HomeWork>();
             }
-            // Subscribes once per request. The callback removes the subscription, so handlers do
-            // not accumulate over repeated loads.
+            // Subscribes once per request. Any earlier subscription is removed first and the
+            // callback removes it too, so handlers do not accumulate over repeated loads.
+            homeWork.GetCompletedEvent -= new EventHandler<CompleteEventArgs>(homeWork_CompletedEvent);
             homeWork.GetCompletedEvent += new EventHandler<CompleteEventArgs>(homeWork_CompletedEvent);
             homeWork.GetHomeWork(WorkID);
 
