@@ -513,8 +513,8 @@ namespace SchoolbagControl.ViewModel
                 {
                     foreach (Message m in Mess)
                     {
-                        // toBeDel grows here before confirmation. It is reset only in the success
-                        // callback.
+                        // toBeDel grows here before confirmation. It is reset on cancel and in the
+                        // success callback.
                         if (m.IsCheck) { ids += string.Format("{0},", m.Mess.MessageID); toBeDel.Add(m); }
                     }
                 }
@@ -538,7 +538,7 @@ namespace SchoolbagControl.ViewModel
                 {
                     WinBox winbox = new WinBox("确认删除这些数据？", "提示", 3, 1, "确 定", "取 消", 61, 61);
                     winbox.ShowDialog();
-                    if (!winbox.IsYes) { return; }
+                    if (!winbox.IsYes) { toBeDel = new List<Message>(); return; }
                 }
                 ids = ids.Remove(ids.LastIndexOf(","), 1);
                 MsgRequest_DelMessages mrbs = new MsgRequest_DelMessages();
@@ -684,6 +684,8 @@ namespace SchoolbagControl.ViewModel
                 // A null msgID makes both loaders create fresh collections before their requests
                 // go out.
                 msgID = null;
+                UnreadMsgPage = 1;
+                AllMsgPage = 1;
                 InitMsg();
                 GetUnreadMsg();
                 // Valid only because GetUnreadMsg has already replaced UnreadMess synchronously,
