@@ -199,7 +199,7 @@ namespace SchoolbagControl.ViewModel
                         BtnLable = "打开分享";
                     }
 
-                    url = string.IsNullOrEmpty(msg.Param) ? null : msg.Param.Split('~')[1];
+                    url = string.IsNullOrEmpty(msg.Param) || msg.Param.Split('~').Length < 2 ? null : msg.Param.Split('~')[1];
                 }
                 else
                 {
