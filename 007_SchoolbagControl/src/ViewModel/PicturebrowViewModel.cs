@@ -20,7 +20,7 @@ namespace SchoolbagControl.ViewModel
         /// <summary>
         /// 当前展示的ID
         /// </summary>
-        private static int num = 0;
+        private int num = 0;
         /// <summary>
         /// 传过来的路径
         /// </summary>
@@ -42,6 +42,10 @@ namespace SchoolbagControl.ViewModel
         /// 最大页
         /// </summary>
         private int MaxPageIndex { get; set; }
+        /// <summary>
+        /// 缩略图每页的宽
+        /// </summary>
+        private double PageWidth;
 
         private TranslateTransform NavigationPanelTranslateTransform;
 
@@ -174,6 +178,7 @@ namespace SchoolbagControl.ViewModel
                 int imgwidth = 100;
                 //计算一共有多少分（每一份有多少张小图）
                 int num = (int)_Picturebrow.ActualWidth / (imgwidth + 10);
+                PageWidth = _Picturebrow.ActualWidth;
 
                 //总数除以每份个数，计算总页数
                 //(文件个数除以每页显示个数)如果没有余数则直接除，如果有余数则+1
@@ -195,7 +200,7 @@ namespace SchoolbagControl.ViewModel
                     sp.VerticalAlignment = VerticalAlignment.Center;                       // Sp居中显示
                     sp.Name = "warpPanel" + i.ToString();
                     // Each page is exactly one window wide, so one page step in PageMove is
-                    // ActualWidth.
+                    // PageWidth.
                     sp.Width = _Picturebrow.ActualWidth;                                   //设置容器的宽
                     // 样式初始化
 
@@ -286,7 +291,7 @@ namespace SchoolbagControl.ViewModel
         private void image_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Image img = sender as Image;
-            // Stores the clicked thumbnail's index in the shared num, which GetImgUrl uses to pick
+            // Stores the clicked thumbnail's index in num, which GetImgUrl uses to pick
             // the file.
             num = Convert.ToInt32(img.Tag);
             GetImgUrl();
@@ -332,6 +337,7 @@ namespace SchoolbagControl.ViewModel
             try
             {
                 string[] str = Directory.GetFiles(dicpath, "*.png");
+                str = BlackboardViewModel.OrderByNum(str);
                 CommonHelp.Log("获取文件个数：" + str.Length);
                 length = str.Length;
                 // Throws if num is past the last file, for example when the folder is empty. The
@@ -446,23 +452,23 @@ namespace SchoolbagControl.ViewModel
             lock (objLock)
             {
                 #region 方法体
-                // X is a whole multiple of ActualWidth only when the strip is at rest, so clicks
+                // X is a whole multiple of PageWidth only when the strip is at rest, so clicks
                 // during the 300 ms animation are dropped. A positive X shift moves the strip
                 // right, bringing the earlier page into view.
                 double X = NavigationPanelTranslateTransform.X;
                 //获取滚动条当前的位置
-                if (X % _Picturebrow.ActualWidth != 0)
+                if (X % PageWidth != 0)
                     return; double toX = 0; if (i == 1)
                 {
                     //假设移动距离为图片占整个容器的宽+间隔
                     //做加法，让图片往左边滚动
                     //page为点击的页数-当前页数
-                    toX = X + _Picturebrow.ActualWidth * Math.Abs(page - CurrentPageIndex);
+                    toX = X + PageWidth * Math.Abs(page - CurrentPageIndex);
                 }
                 else if (i == 2)
                 {
                     //做减法，让图片往右边滚动
-                    toX = X - _Picturebrow.ActualWidth * Math.Abs(page - CurrentPageIndex);
+                    toX = X - PageWidth * Math.Abs(page - CurrentPageIndex);
                 }
                 // 移动的时长为300毫秒
                 var offsetAnimation = new DoubleAnimation(X, toX, TimeSpan.FromMilliseconds(300));
