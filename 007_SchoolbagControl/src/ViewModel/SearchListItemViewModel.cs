@@ -328,7 +328,8 @@ namespace SchoolbagControl.ViewModel
           try
           {
               IUser _user=new UserService();
-              // On failure m_AppInfo keeps whatever value it had before.
+              // Cleared first, so on failure m_AppInfo stays null.
+              m_AppInfo = null;
               m_AppInfo = _user.Product_getProductInfo(AppInfo); 
           }
           catch (Exception ex)
@@ -343,6 +344,13 @@ namespace SchoolbagControl.ViewModel
           try
           {
               AppInfoDetailViewModel _App = DataCacheHelper.CurrentMainPage2.AppD.DataContext as AppInfoDetailViewModel;
+              if (m_AppInfo == null)
+              {
+                  // The fetch failed: the slid-in panel goes back and the user is told.
+                  ((Storyboard)DataCacheHelper.CurrentMainPage2.Resources["HideAppD"]).Begin();
+                  new SchoolbagControl.Control.WinBox("获取数据失败", "提示", 1, 2, "确 定", "取 消", 61, 61).ShowDialog();
+                  return;
+              }
               // Rewrites ImgURI into a full store URL before the detail view binds it.
               m_AppInfo.ImgURI = CommonHelp.GetAppStroeImageURL(m_AppInfo.ImgURI);
               _App.App = m_AppInfo;
