@@ -273,12 +273,11 @@ namespace SchoolbagControl.ViewModel
                         return;
                     }
                 }
-                // The day is checked against today only when start and end fall in the same month.
-                // For example, with start on the 3rd, end on the 20th and today the 10th, the
-                // start is rejected.
-                if (_StartTime.Year == EndTime.Year)
+                // The day is checked against today when the start falls in the current month.
+                // For example, with start on the 3rd and today the 10th, the start is rejected.
+                if (_StartTime.Year == DateTime.Now.Year)
                 {
-                    if (_StartTime.Month == EndTime.Month)
+                    if (_StartTime.Month == DateTime.Now.Month)
                     {
                         if (_StartTime.Day < DateTime.Now.Day)
                         {
@@ -336,18 +335,19 @@ namespace SchoolbagControl.ViewModel
                     // The handler is subscribed before the upload starts. With an attachment, the
                     // homework is sent only from manager_UploadComplete.
                     manager.UploadComplete += new EventHandler<UpDownManageView.UpDownManageArgs>(manager_UploadComplete);
-                    // The remote path is "homework/" plus the original file name and extension,
-                    // not the GUID.
-                    manager.FileUpload_Beta(_FileName, "homework" + @"/" + _FileName + Path.GetExtension(filepath), filepath);
+                    // The remote path is "homework/", the file ID as a folder, then the original file
+                    // name and extension, so files of the same name don't overwrite each other.
+                    manager.FileUpload_Beta(_FileName, "homework" + @"/" + _FileID + @"/" + _FileName + Path.GetExtension(filepath), filepath);
                     // FileName becomes the full URL (the erssurl setting plus the same relative
                     // path). That URL is what SendHwk receives as the file name.
-                    FileName = ConfigurationManager.AppSettings["erssurl"] + @"homework/" + _FileName + Path.GetExtension(filepath);
+                    FileName = ConfigurationManager.AppSettings["erssurl"] + @"homework/" + _FileID + @"/" + _FileName + Path.GetExtension(filepath);
                 }
                 else
                 {
                     // Without an attachment, the homework is sent at once with null file ID and
                     // name, and then the form is reset.
                     string recevice = GetRecevice();
+                    homeWork.SendCompletedEvent -= new EventHandler<CompleteEventArgs>(homeWork_SendCompletedEvent);
                     homeWork.SendCompletedEvent += new EventHandler<CompleteEventArgs>(homeWork_SendCompletedEvent);
                     homeWork.SendHwk(recevice, WTitle.Trim(), WContent.Trim(), null, null, StartTime.ToString(), EndTime.ToString());
                     DataCacheHelper.SelectUsers.Clear();
@@ -391,6 +391,7 @@ namespace SchoolbagControl.ViewModel
                 try
                 {
                     string recevice = GetRecevice();
+                    homeWork.SendCompletedEvent -= new EventHandler<CompleteEventArgs>(homeWork_SendCompletedEvent);
                     homeWork.SendCompletedEvent += new EventHandler<CompleteEventArgs>(homeWork_SendCompletedEvent);
                     homeWork.SendHwk(recevice, WTitle.Trim(), WContent.Trim(), FileID.Trim(), FileName.Trim(), StartTime.ToString(), EndTime.ToString());
                     this.Receive = null;
