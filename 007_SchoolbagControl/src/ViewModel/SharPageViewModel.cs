@@ -188,9 +188,10 @@ namespace SchoolbagControl.ViewModel
                 DataCacheHelper.SelectUsers = (DataCacheHelper.SelectUsers.Distinct<UserEntity>(comp)).ToList();
                 #endregion
                 // In selection-only mode, the result is left in DataCacheHelper.SelectUsers and
-                // nothing is sent. DialogResult is not set, so ShowDialog returns false.
+                // nothing is sent. DialogResult is set, so ShowDialog returns true.
                 if (isOnlySelectPerson)
                 {
+                    _SharPageView.DialogResult = true;
                     _SharPageView.Close();
                     return;
                 }
@@ -266,6 +267,7 @@ namespace SchoolbagControl.ViewModel
                 var win = new WinBox("分享成功", "提示", 1, 3, "确 定", "取 消", 61, 61);
                 win.Show();
 
+                this.ShareState = true;
                 this.Close();
 
             }
@@ -298,13 +300,12 @@ namespace SchoolbagControl.ViewModel
 
         /// <summary>
         /// DialogResult can only be set on a window opened with ShowDialog; otherwise WPF throws
-        /// InvalidOperationException. ShareState becomes true on every path through here, including
-        /// CloseCommand.
+        /// InvalidOperationException. DialogResult follows ShareState, which stays false when
+        /// CloseCommand cancels.
         /// </summary>
         private void Close()
         {
-            _SharPageView.DialogResult = true;
-            this.ShareState = true;
+            _SharPageView.DialogResult = this.ShareState;
             _SharPageView.Close();
         }
     }
