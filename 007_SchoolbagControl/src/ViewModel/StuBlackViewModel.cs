@@ -446,8 +446,16 @@ namespace SchoolbagControl.ViewModel
             }
             catch (Exception ex)
             {
-                // Failures are only logged; the student sees no message.
+                // Failures are logged, the hidden panels come back and the student is told.
                 SchoolbagControl.Common.CommonHelp.Log("保存黑板", ex);
+                _StuBlackboard.gd.Visibility = Visibility.Visible;
+                if (Tag == "1")
+                {
+                    _StuBlackboard.tools.Visibility = Visibility.Visible;
+                    Tag = "-1";
+                }
+                WinBox failBox = new WinBox("保存失败", "提示", 1, 1);
+                failBox.ShowDialog();
             }
 
 
@@ -586,6 +594,7 @@ namespace SchoolbagControl.ViewModel
 
             // The panel toggles on later clicks on Tools, through this handler, not when the
             // command itself runs.
+            _StuBlackboard.Tools.MouseLeftButtonDown -= new MouseButtonEventHandler(Tools_MouseLeftButtonDown);
             _StuBlackboard.Tools.MouseLeftButtonDown += new MouseButtonEventHandler(Tools_MouseLeftButtonDown);
 
         }
@@ -638,6 +647,7 @@ namespace SchoolbagControl.ViewModel
         private void MouseMove()
         {
             // Shape previews come from the canvas PreviewMouseMove handler attached here.
+            _StuBlackboard.BdCanvas1.PreviewMouseMove -= new MouseEventHandler(BdCanvas_PreviewMouseMove);
             _StuBlackboard.BdCanvas1.PreviewMouseMove += new MouseEventHandler(BdCanvas_PreviewMouseMove);
         }
         void BdCanvas_PreviewMouseMove(object sender, MouseEventArgs e)
