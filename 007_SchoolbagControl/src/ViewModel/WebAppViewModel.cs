@@ -127,6 +127,7 @@ namespace SchoolbagControl.ViewModel
                 var curForm = _Web.g_EWB_List.FindName("wfh_WEB_" + CurEWBIndex) as WindowsFormsHost;
                 if (curForm != null)
                 {
+                    _Web.CurEWB = curForm.Child as ExtendedWebBrowser;
                     curForm.Visibility = Visibility.Visible;
                 }
 
@@ -248,6 +249,7 @@ namespace SchoolbagControl.ViewModel
             try
             {
                 var exWeb = (ExtendedWebBrowser)sender;
+                exWeb.BeforeNavigate -= Wb_BeforeNavigate;
                 exWeb.BeforeNavigate += Wb_BeforeNavigate;
                 exWeb.Document.Window.Error += new HtmlElementErrorEventHandler(Window_Error);
 
@@ -308,11 +310,12 @@ namespace SchoolbagControl.ViewModel
                 // 检测URL是否可以访问成功
                 var request = (HttpWebRequest)WebRequest.Create(url);
 
-                var response = (HttpWebResponse)request.GetResponse();
-
-                if (response.StatusCode == HttpStatusCode.OK)
+                using (var response = (HttpWebResponse)request.GetResponse())
                 {
-                    return true;
+                    if (response.StatusCode == HttpStatusCode.OK)
+                    {
+                        return true;
+                    }
                 }
             }
             catch (WebException)
@@ -329,12 +332,19 @@ namespace SchoolbagControl.ViewModel
         /// <param name="async"></param>
         private void CheckResult(IAsyncResult async)
         {
-            if (async.IsCompleted)
+            try
             {
-                var p = Dns.EndResolve(async);
+                if (async.IsCompleted)
+                {
+                    var p = Dns.EndResolve(async);
 
-                if (p.AddressList.Count() > 0)
-                    WriteHosts(p.AddressList[0].ToString(), p.HostName);
+                    if (p.AddressList.Count() > 0)
+                        WriteHosts(p.AddressList[0].ToString(), p.HostName);
+                }
+            }
+            catch (Exception ex)
+            {
+                CommonHelp.Log("域名解析", ex);
             }
         }
 
@@ -368,7 +378,10 @@ namespace SchoolbagControl.ViewModel
                 {
                     var curline = sr.ReadLine();
                     if (curline.IndexOf('#') >= 0)
+                    {
+                        hostCollection.Add(curline);
                         continue;
+                    }
                     if (curline.IndexOf(hostName) >= 0)
                     {
                         isExit = true;
@@ -478,7 +491,7 @@ namespace SchoolbagControl.ViewModel
                 if (e.Url == "about:blank") return;
                 if (e.Url.IndexOf("#") > -1) return;    
                 
-                e.Cancel = false;
+                e.Cancel = true;
                 var exWeb = (ExtendedWebBrowser)sender;
                 exWeb.BeforeNavigate -= Wb_BeforeNavigate;
                 exWeb.Navigate(e.Url);
