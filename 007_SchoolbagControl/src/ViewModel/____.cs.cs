@@ -505,7 +505,7 @@ namespace SchoolbagControl.ViewModel
                         Name = app.appname,
                         ImgURI = app.applogo,
                         WebURL = app.downurl,
-                        AppType = app.apptype == "exe" ? 0 : 1, //添加类型，exe应用程序为0，web为1
+                        AppType = app.apptype == "1" ? 1 : 0, //添加类型，exe应用程序为0，web为1
                         UserType = UserType.Common,
                         OpenGroups = false,
                         Sort = getAppSort(app.appid)
@@ -1099,6 +1099,7 @@ namespace SchoolbagControl.ViewModel
                             Width = app.Width,
                             IsUpdate = 0,
                             Version = app.Version,
+                            Sort = app.Sort,
                             AppDownloadState = app.AppDownloadState
                         };
                         LocalDB.Insert<AppInfoLocal>(appLocal);
