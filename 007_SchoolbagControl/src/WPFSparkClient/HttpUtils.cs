@@ -55,9 +55,8 @@ namespace WPFSparkClient
          */
         private static string SendRequest(String url, String para, String method,bool isLogin)
         {
-            // Returns null for an empty URL, the exception message on any failure, and the
-            // response body otherwise. Callers therefore get error text and bodies as the same
-            // string type.
+            // Returns null for an empty URL or on any failure (the exception message is logged),
+            // and the response body otherwise. Callers therefore never get error text as a body.
             string s = "";
             if (url == null || url == "")
             {
@@ -123,7 +122,8 @@ namespace WPFSparkClient
             {
                 // Timeouts and non-success statuses surface here too, because GetResponse throws
                 // WebException for them.
-                return e.Message;
+                CommonHelp.Log("Request failed:" + e.Message);
+                return null;
             }
             return s;
         }
@@ -167,7 +167,7 @@ namespace WPFSparkClient
                 // 
                 using (Stream dataStream = Request.GetRequestStream())
                 {
-                    // A null para makes GetBytes throw, and the catch then returns that message.
+                    // A null para makes GetBytes throw, and the catch then returns null.
                     byte[] buffer = Encoding.GetEncoding("UTF-8").GetBytes(para);
                     dataStream.Write(buffer, 0, buffer.Length);
                 }               
@@ -189,7 +189,8 @@ namespace WPFSparkClient
             }
             catch (Exception e)
             {
-                return e.Message;
+                CommonHelp.Log("Request failed:" + e.Message);
+                return null;
             }
             return s;
         }        
