@@ -95,7 +95,8 @@ namespace BrimeNo
                     if (iq.Type == IqType.set)
                     {
                         SI si = iq.SelectSingleElement(typeof(SI)) as SI;
-                        agsXMPP.protocol.extensions.filetransfer.File file = si.File;
+                        file = si.File;
+                        m_Sid = si.Id;
                         if (file != null)
                         {
                             Console.WriteLine(file.Size.ToString());
@@ -491,7 +492,19 @@ namespace BrimeNo
                                 //根据json格式判断消息类型
                                 string Str = msg.Body;
 
-                                JObject job = (JObject)JsonConvert.DeserializeObject(Str);
+                                JObject job = null;
+                                try
+                                {
+                                    job = JsonConvert.DeserializeObject(Str) as JObject;
+                                }
+                                catch (Exception)
+                                {
+                                }
+                                if (job == null)
+                                {
+                                    OnMessage(sender, msg);
+                                    break;
+                                }
                                 msg.Type = MessageType.chat;
                                 //获取发送类型
                                 string TypeChat = string.Empty;

@@ -201,6 +201,8 @@ namespace agsXMPP.protocol.extensions.si
     {
         public SI() : base("si", "http://jabber.org/protocol/si") { }
 
+        public string Id { get { return GetAttribute("id"); } set { SetAttribute("id", value); } }
+
         public filetransfer.File File
         {
             get { return SelectSingleElement(typeof(filetransfer.File)) as filetransfer.File; }

@@ -98,6 +98,19 @@ namespace SchoolBag.Tests.BrimeNo
         }
 
         [Fact]
+        public void A_plain_text_chat_body_reaches_OnMessage_unchanged()
+        {
+            var b = new User("plainb");
+            ImServers.Account("plaina", "pw-plaina");
+            var sender = new XmppClientConnection { Server = ImServers.Domain, Port = ImServers.Prosody, Username = "plaina", Password = "pw-plaina", Resource = "raw" };
+            sender.OnLogin += s => sender.Send(new Message(new Jid("plainb", ImServers.Domain, "test"), MessageType.chat, "你好 plain text"));
+            sender.Open();
+            Message m = b.Next("message");
+            sender.Close();
+            Assert.Equal("你好 plain text", m.Body);
+        }
+
+        [Fact]
         public void SendImage_SendVoice_SendLocation_raise_the_receivers_image_voice_and_location_events()
         {
             var a = new User("1002", Pw);
