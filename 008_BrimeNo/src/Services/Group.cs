@@ -77,9 +77,9 @@ namespace BrimeNo.Services
             GroupModel m_GroupModel = new GroupModel();
             Error = string.Empty;
             string baseurl = ServerPathEnums.BasePath + new ServerPathEnums().GetPath(ServerPathEnums.ServerPathEnum.CreateGroup);
-            string postData = string.Format("name={0}", name);
-            postData += string.Format("&pic={0}", pic);
-            postData += string.Format("&description={0}", description);
+            string postData = string.Format("name={0}", System.Net.WebUtility.UrlEncode(name));
+            postData += string.Format("&pic={0}", System.Net.WebUtility.UrlEncode(pic));
+            postData += string.Format("&description={0}", System.Net.WebUtility.UrlEncode(description));
             string tempPoststring = "POST";
             string strresult = HtmlCommon.GetHtml(baseurl, Encoding.UTF8, tempPoststring, string.Empty, Encoding.UTF8.GetBytes(postData), null);
             try
@@ -114,7 +114,7 @@ namespace BrimeNo.Services
         {
             Error = string.Empty;
             string baseurl = ServerPathEnums.BasePath + new ServerPathEnums().GetPath(ServerPathEnums.ServerPathEnum.GroupSearch);
-            string postData = string.Format("search={0}", search);
+            string postData = string.Format("search={0}", System.Net.WebUtility.UrlEncode(search));
             string tempPoststring = "POST";
             string strresult = HtmlCommon.GetHtml(baseurl, Encoding.UTF8, tempPoststring, string.Empty, Encoding.UTF8.GetBytes(postData), null);
             try
@@ -603,9 +603,9 @@ namespace BrimeNo.Services
             // All four fields are always sent. An empty argument goes out as an empty value such
             // as "pic=", not as a missing field.
             string postData = string.Format("groupid={0}", groupid);
-            postData += string.Format("&pic={0}", pic);
-            postData += string.Format("&name={0}", name);
-            postData += string.Format("&description={0}", description);
+            postData += string.Format("&pic={0}", System.Net.WebUtility.UrlEncode(pic));
+            postData += string.Format("&name={0}", System.Net.WebUtility.UrlEncode(name));
+            postData += string.Format("&description={0}", System.Net.WebUtility.UrlEncode(description));
             string tempPoststring = "POST";
             string strresult = HtmlCommon.GetHtml(baseurl, Encoding.UTF8, tempPoststring, string.Empty, Encoding.UTF8.GetBytes(postData), null);
             try
