@@ -169,10 +169,12 @@ namespace BrimeNo.Services
                 // which passes this test, so such a body is read whatever its size.
                 if (response.StatusCode == HttpStatusCode.OK && response.ContentLength < 1048576)
                 {
-                    // Only gzip is unwrapped here. Decoding with the given encoding happens after
+                    // Gzip and deflate are unwrapped here. Decoding with the given encoding happens after
                     // decompression.
                     if (response.ContentEncoding != null && response.ContentEncoding.Equals("gzip", StringComparison.InvariantCultureIgnoreCase))
                         read = new StreamReader(new GZipStream(response.GetResponseStream(), CompressionMode.Decompress), encoding);
+                    else if (response.ContentEncoding != null && response.ContentEncoding.Equals("deflate", StringComparison.InvariantCultureIgnoreCase))
+                        read = new StreamReader(new DeflateStream(response.GetResponseStream(), CompressionMode.Decompress), encoding);
                     else
                         read = new StreamReader(response.GetResponseStream(), encoding);
                     var returnHtml = read.ReadToEnd();
