@@ -79,7 +79,7 @@ namespace SchoolbagControl.Common
             EventHandler handler = CanExecuteChanged;
             oldCommand.CanExecuteChanged -= handler;
         }
-        static EventHandler canExecuteChangedHandler;
+        EventHandler canExecuteChangedHandler;
         /// <summary>
         /// Add an event handler to the new command's can execute event
         /// </summary>
