@@ -135,9 +135,8 @@ namespace SchoolbagControl.Control
                             {
                                 btnLable.Content = "打开分享";
                             }
-                            // A Param with no '~' throws here. The button is already visible, and
-                            // the fade-in is skipped.
-                            url = string.IsNullOrEmpty(item.Param) ? null : item.Param.Split('~')[1];
+                            // A Param with no '~' gives no url.
+                            url = string.IsNullOrEmpty(item.Param) || item.Param.Split('~').Length < 2 ? null : item.Param.Split('~')[1];
                         }
                         else
                         {
