@@ -147,7 +147,7 @@ namespace SchoolbagControl.Model.Impl
             Model.MessageData.Message msgss = new Model.MessageData.Message();
             msgss.from = DataCacheHelper.UserInfo.ID;
             msgss.name = DataCacheHelper.UserInfo.Name;
-            msgss.to = GetRecivers(Recevice);
+            msgss.to = GetRecivers(Recevice ?? string.Empty);
             // Local time in a fixed text format; the message carries no time zone.
             msgss.messagesendtime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             // The message type is sent as its number in text form.
