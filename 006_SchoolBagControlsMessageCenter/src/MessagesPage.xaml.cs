@@ -314,18 +314,18 @@ namespace SchoolBag.Controls.MessageCenter
                     StackPanel groupsSp = new StackPanel();
                     dpGroups.MouseLeftButtonDown += new MouseButtonEventHandler(delegate(object sender1, MouseButtonEventArgs e)
                     {
-                        if (groupsSp.Visibility == Visibility.Hidden)
+                        if (groupsSp.Visibility == Visibility.Collapsed)
                         {
                             groupsSp.Visibility = Visibility.Visible;
                             imgGroups.Source = new BitmapImage(new Uri(@"/SchoolBag.Resource;component/Img/MessageCenter/down.png", UriKind.Relative));
                         }
                         else
                         {
-                            groupsSp.Visibility = Visibility.Hidden;
+                            groupsSp.Visibility = Visibility.Collapsed;
                             imgGroups.Source = new BitmapImage(new Uri(@"/SchoolBag.Resource;component/Img/MessageCenter/right.png", UriKind.Relative));
                         }
                     });
-                    groupsSp.Visibility = Visibility.Hidden;
+                    groupsSp.Visibility = Visibility.Collapsed;
                     ArrayList alFriends = (ArrayList)groupsArray["Friends"];
 
                     for (int j = 0; j < alFriends.Count; j++)
