@@ -63,7 +63,7 @@ namespace SchoolbagControl.Model.Impl
                 // With no subscriber, the result is dropped.
                 if (this._GetDataCompletedEvent == null)
                     return;
-                this._GetDataCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                this._GetDataCompletedEvent(this, new CompleteEventArgs(e.Error == null && !e.Cancelled ? e.Result : null, e.Error));
             }
             catch(Exception ex)
             {
@@ -116,7 +116,7 @@ namespace SchoolbagControl.Model.Impl
                 dic.SyncToServiceCompleted -= new SyncToServiceCompletedEventHandler(dic_SyncToServiceCompleted);
                 if (this._SetDataCompletedEvent == null)
                     return;
-                this._SetDataCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                this._SetDataCompletedEvent(this, new CompleteEventArgs(e.Error == null && !e.Cancelled ? e.Result : null, e.Error));
             }
             catch(Exception ex)
             {
