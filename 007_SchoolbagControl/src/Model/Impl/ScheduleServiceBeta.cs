@@ -91,7 +91,7 @@ namespace SchoolbagControl.Model.Impl
             try
             {
                 dic.SyncToServiceCompleted -= new SyncToServiceCompletedEventHandler(dic_SyncToServiceCompleted);
-                if (this.SetDataCompletedEvent != null) this.SetDataCompletedEvent(this, new CompleteEventArgs(e.Result, e.Error));
+                if (this.SetDataCompletedEvent != null) this.SetDataCompletedEvent(this, new CompleteEventArgs(e.Error == null && !e.Cancelled ? e.Result : null, e.Error));
 
             }
             catch (Exception ex)
