@@ -1,5 +1,5 @@
 // Stand-in for Xceed's commercial zip library, which no registry serves: only the two types
-// that 009_XceedGZip names, with only the members it calls.
+// that Xceed.GZip names, with only the members it calls.
 using System;
 
 namespace Xceed.FileSystem
