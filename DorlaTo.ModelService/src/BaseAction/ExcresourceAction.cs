@@ -154,7 +154,7 @@ namespace DorlaTo.ModelService.BaseAction
             mbook.commidity = CreateCommidity(com_name, mbook);
             mbook.commidity_res_treasure.id = mbook.commidity.id;
             mbook.commidity_res_treasure.platform_id = mbook.commidity.platform_id;
-            mbook.commidity.SetDataSave2ShelfStatus(256L);
+            mbook.commidity.SetDataSave2ShelfStatus((long)Data2ShelfStatus.ImportShelf);
 
             return mbook;
         }

@@ -206,8 +206,8 @@ namespace DorlaTo.ModelService.BaseAction
 
             //设置成隐藏
             mbook.shelf_type = 0;
-            // Hidden from the shelf: shelf_type 0 plus the 256 save status.
-            mbook.SetDataSave2ShelfStatus(256L);
+            // Hidden from the shelf: shelf_type 0 plus the ImportShelf save status.
+            mbook.SetDataSave2ShelfStatus((long)Data2ShelfStatus.ImportShelf);
             mbook.com_type_name = SysDicHelper.GetMbookDicName();
             mbook.content_type_name = SysDicHelper.GetMbookDicName();
             mbook.book_in_time = DateTime.Now.ToString("s");   // 入库时间

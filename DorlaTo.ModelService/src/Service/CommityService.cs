@@ -194,7 +194,7 @@ namespace DorlaTo.ModelService.Service
                 throw new Exception(msg);
             }
 
-            bookModel.commidity.SetDataSave2ShelfStatus(0);
+            bookModel.commidity.SetDataSave2ShelfStatus((long)Data2ShelfStatus.Save2Shelf);
 
             var action = ActionFactory.CreateCommidityAction(bookModel.commidity.com_type);
             action.UpdateDB(bookModel);
