@@ -35,6 +35,12 @@ namespace SchoolbagControl.Common
         private static extern bool DestroyIcon(IntPtr hIcon);
 
         /// <summary>
+        /// 释放图标转位图时 GetHbitmap 得到的 GDI 位图句柄
+        /// </summary>
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
+
+        /// <summary>
         /// 文件图标（文件不必存在，按扩展名取）
         /// </summary>
         public static Icon GetIcon(string fileName, bool isLarge)

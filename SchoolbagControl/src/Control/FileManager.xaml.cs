@@ -10,7 +10,6 @@ using System.Windows.Media.Imaging;
 using System.Diagnostics;
 using System.Threading;
 using System.Windows.Interop;
-using System.Runtime.InteropServices;
 using System.Collections;
 using SchoolbagControl.Common;
 
@@ -386,10 +385,6 @@ namespace SchoolbagControl.Control
             }
         }
 
-        [DllImport("gdi32.dll")]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool DeleteObject(IntPtr hObject);
-
         /// <summary>
         /// 绑定程序
         /// </summary>
@@ -447,7 +442,7 @@ namespace SchoolbagControl.Control
                 }
                 finally
                 {
-                    DeleteObject(ptr);
+                    SystemIcon.DeleteObject(ptr);
                     hIcon.Dispose();
                 }
                 image.Source = source;

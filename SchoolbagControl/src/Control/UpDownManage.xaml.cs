@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -27,10 +26,6 @@ namespace SchoolbagControl.Control
             get;
             set;
         }
-
-        [DllImport("gdi32.dll")]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// Every instance binds to and subscribes to the same shared App lists. None of them
@@ -108,7 +103,7 @@ namespace SchoolbagControl.Control
                     var p = bmp.GetHbitmap();
                     var imageSource = Imaging.CreateBitmapSourceFromHBitmap(p, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                     download.Image = imageSource;
-                    DeleteObject(p);
+                    SystemIcon.DeleteObject(p);
                     bmp.Dispose();
                     icon.Dispose();
                     // The entry is added before the upload starts so the first progress event can
@@ -220,7 +215,7 @@ namespace SchoolbagControl.Control
                     var p = bmp.GetHbitmap();
                     var imageSource = Imaging.CreateBitmapSourceFromHBitmap(p, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                     download.Image = imageSource;
-                    DeleteObject(p);
+                    SystemIcon.DeleteObject(p);
                     bmp.Dispose();
                     icon.Dispose();
                     App.Downloads.Add(download);

@@ -4,7 +4,6 @@ namespace SchoolbagControl.View
     using System.Collections.Specialized;
     using System.ComponentModel;
     using System.Linq;
-    using System.Runtime.InteropServices;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
@@ -129,9 +128,6 @@ namespace SchoolbagControl.View
         }
 
         private bool bl = false;
-
-        [DllImport("gdi32.dll")]
-        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// Handles the MouseLeftButtonDown event of the Path control.
@@ -340,7 +336,7 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
-                    DeleteObject(ptr);
+                    SystemIcon.DeleteObject(ptr);
                     b.Dispose();
                     icon.Dispose();
 
@@ -404,7 +400,7 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
-                    DeleteObject(ptr);
+                    SystemIcon.DeleteObject(ptr);
                     b.Dispose();
                     icon.Dispose();
 
@@ -542,7 +538,7 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
-                    DeleteObject(ptr);
+                    SystemIcon.DeleteObject(ptr);
                     b.Dispose();
                     icon.Dispose();
 
@@ -603,7 +599,7 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
-                    DeleteObject(ptr);
+                    SystemIcon.DeleteObject(ptr);
                     b.Dispose();
                     icon.Dispose();
                     DataCacheHelper.Downloads.Add(download);
@@ -677,7 +673,7 @@ namespace SchoolbagControl.View
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     download.Image = bitmapSource;
-                    DeleteObject(ptr);
+                    SystemIcon.DeleteObject(ptr);
                     b.Dispose();
                     icon.Dispose();
                     DataCacheHelper.Downloads.Add(download);

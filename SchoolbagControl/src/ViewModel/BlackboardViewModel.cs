@@ -11,7 +11,6 @@ using System.IO;
 using System;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;
-using System.Runtime.InteropServices;
 using SchoolbagControl.View;
 using SchoolbagControl.Control;
 using SchoolbagControl.Model;
@@ -2250,9 +2249,6 @@ namespace SchoolbagControl.ViewModel
             }
         }
 
-        [DllImport("gdi32.dll")]
-        private static extern bool DeleteObject(IntPtr hObject);
-
         void mange_DownloadComplete(object sender, View.UpDownManageView.UpDownManageArgs e)
         {
             if (e.Error != null)
@@ -2304,7 +2300,7 @@ namespace SchoolbagControl.ViewModel
              hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty,
              System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                 img.Source = wpfBitmap;
-                DeleteObject(hBitmap);
+                SystemIcon.DeleteObject(hBitmap);
                 bitmap.Dispose();
                 if (icon != DirIcon)
                 {

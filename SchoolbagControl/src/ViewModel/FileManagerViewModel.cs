@@ -11,7 +11,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -47,9 +46,6 @@ namespace SchoolbagControl.ViewModel
         /// </summary>
         List<FileItem> LastUpdateList = new List<FileItem>();
         static int Index = 0;
-
-        [DllImport("gdi32.dll")]
-        private static extern bool DeleteObject(IntPtr hObject);
 
         private static ImageBrush BImg { get; set; }
 
@@ -886,7 +882,7 @@ namespace SchoolbagControl.ViewModel
                     bitmap = ico.ToBitmap();//Icon转换为Bitmap
                     IntPtr hbitmap = bitmap.GetHbitmap();
                     imgSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hbitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(200, 200));
-                    DeleteObject(hbitmap);
+                    SystemIcon.DeleteObject(hbitmap);
                     bitmap.Dispose();
                     ico.Dispose();
                 }
