@@ -133,6 +133,37 @@ namespace SchoolBag.Common
             }
         }
 
+        /// <summary>
+        /// Escapes text for a JSON string value: quotes, backslashes and control characters.
+        /// </summary>
+        public static string EscapeJson(string s)
+        {
+            if (s == null) return null;
+            StringBuilder sb = new StringBuilder(s.Length);
+            foreach (char c in s)
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    default:
+                        if (c < ' ')
+                        {
+                            sb.AppendFormat("\\u{0:x4}", (int)c);
+                        }
+                        else
+                        {
+                            sb.Append(c);
+                        }
+                        break;
+                }
+            }
+            return sb.ToString();
+        }
+
         public static string GetStrMD5(string str)
         {
             try

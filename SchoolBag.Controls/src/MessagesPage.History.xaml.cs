@@ -179,7 +179,7 @@ namespace SchoolBag.Controls.MessageCenter
                 switch (type)
                 {
                     case "0":
-                        sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(msg, "MsgKey"), type, DateTime.Now.ToString(), EscapeJson(fromName));
+                        sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(msg, "MsgKey"), type, DateTime.Now.ToString(), Tools.EscapeJson(fromName));
                         break;
                     case "1":
                         string imgName = "img" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(msg);
@@ -194,7 +194,7 @@ namespace SchoolBag.Controls.MessageCenter
                         if (File.Exists(saveImgPath + imgName))
                         {
                             wc.DownloadFile(msg, saveImgPath + imgName);
-                            sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(saveImgPath + imgName, "MsgKey"), type, DateTime.Now.ToString(), EscapeJson(fromName));
+                            sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(saveImgPath + imgName, "MsgKey"), type, DateTime.Now.ToString(), Tools.EscapeJson(fromName));
                             
                         }
                         break;
@@ -211,7 +211,7 @@ namespace SchoolBag.Controls.MessageCenter
                         if (File.Exists(saveVoicePath + voiceName))
                         {
                             wvc.DownloadFile(msg, saveVoicePath + voiceName);
-                            sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(saveVoicePath + voiceName, "MsgKey"), type, DateTime.Now.ToString(), EscapeJson(fromName));
+                            sb.AppendFormat(",{{\"id\":\"{0}\",\"msg\":\"{1}\",\"type\":\"{2}\",\"time\":\"{3}\",\"name\":\"{4}\"}}", fromId, Tools.AESEncrypt(saveVoicePath + voiceName, "MsgKey"), type, DateTime.Now.ToString(), Tools.EscapeJson(fromName));
                         }
                         break;
                     case "3":
@@ -304,11 +304,6 @@ namespace SchoolBag.Controls.MessageCenter
                 return null;
             }
             
-        }
-
-        private static string EscapeJson(string s)
-        {
-            return s == null ? s : s.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
         private static bool IsInsideFolder(string baseFolder, string path)

@@ -67,7 +67,7 @@ namespace SchoolBag.Common.Entity
                 if (value is string || value is int || value is bool)
                 {
                     // Values are escaped for JSON; ints and bools come out quoted as strings.
-                    json.AppendFormat("\"{0}\":\"{1}\",", name, EscapeJson(value.ToString()));
+                    json.AppendFormat("\"{0}\":\"{1}\",", name, Tools.EscapeJson(value.ToString()));
                 }
             }
             json.Append("}");
@@ -81,33 +81,6 @@ namespace SchoolBag.Common.Entity
             // Removes only the last comma in the whole string, so a comma inside the final value
             // is cut instead and the trailing one stays before the brace.
             return jsonString.Remove(lastComma, 1);
-        }
-
-        private static string EscapeJson(string s)
-        {
-            StringBuilder sb = new StringBuilder(s.Length);
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c < ' ')
-                        {
-                            sb.AppendFormat("\\u{0:x4}", (int)c);
-                        }
-                        else
-                        {
-                            sb.Append(c);
-                        }
-                        break;
-                }
-            }
-            return sb.ToString();
         }
     }
 }
