@@ -365,18 +365,5 @@ namespace SchoolbagControl
 
         }
 
-        /// <summary>  
-        /// 判断是否是64位操作系统
-        /// </summary>  
-        /// <returns></returns>  
-        public static bool Is64BitSystem()
-        {
-            bool flag = false;
-            // This reports the bitness of the operating system, which can differ from the bitness
-            // of the running process.
-            flag = Environment.Is64BitOperatingSystem;
-            return flag;
-        }
-
     }
 }
