@@ -438,10 +438,6 @@ namespace SchoolbagControl.ViewModel
                                                           (gg.DataContext as CommUserViewModel).ImgVisbi = Visibility.Visible;
                                                           (gg.DataContext as CommUserViewModel).RuningVisbi = Visibility.Hidden;
                                                           (gg.DataContext as CommUserViewModel).Title = "加载更多";
-                                                          if (e.Error != null)
-                                                          {
-                                                              return;
-                                                          }
                                                       }));
             }
             catch (Exception ex)
