@@ -415,7 +415,7 @@ namespace SchoolbagControl
                     try
                     {
                         string url = RegURL + "register/registerUser";//服务器地址
-                        string jsonStr = string.Format("{{\"PhoneEmail\":\"{0}\",\"Type\":\"{1}\",\"UserName\":\"{2}\",\"PassWord\":\"{3}\"}}", PhoneEmail, Type, UserName, PassWord);
+                        string jsonStr = string.Format("{{\"PhoneEmail\":\"{0}\",\"Type\":\"{1}\",\"UserName\":\"{2}\",\"PassWord\":\"{3}\",\"Code\":\"{4}\"}}", PhoneEmail, Type, UserName, PassWord, Code);
                         string reString = GetResponse(url, jsonStr);
                         Json json = new Json(reString.Replace("null", "\"\""));
                         string Flag = json.GetValue("root/Flag").ToString().Trim();

@@ -120,6 +120,7 @@ namespace SchoolBagServer
             string name = (string)b["UserName"], to = (string)b["PhoneEmail"];
             if (UserByAccount(name) != null) return Flag("1", "该用户名已被占用");
             if (to == null || !checkCodes.ContainsKey(to)) return Flag("1", "请先获取验证码");
+            if (checkCodes[to] != (string)b["Code"]) return Flag("1", "验证码错误");
             checkCodes.Remove(to);
             JObject u = NewUser(name, (string)b["PassWord"]);
             u[(string)b["Type"] == "0" ? "cellphone" : "mail"] = to;
