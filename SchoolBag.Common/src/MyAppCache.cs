@@ -158,7 +158,8 @@ namespace SchoolBag.Common
         /// <param name="action">执行的动作（add,del）</param>
         public static void ChangeMyAppList(Entity.App app, string action)
         {
-            List<Entity.App> myAppList = GetMyAppList();
+            // A list that could not be read starts again empty, so the change is saved over it.
+            List<Entity.App> myAppList = GetMyAppList() ?? (_MyAppList = new List<Entity.App>());
             // Every entry with this appid is removed first, so "add" replaces an existing app
             // instead of duplicating it, and "del" removes all copies.
             if (myAppList.Count(a => a.appid == app.appid) > 0)
@@ -226,7 +227,7 @@ namespace SchoolBag.Common
         {
             // Returns null when the app is not in the list, true when the installed copy is older
             // than the given one, otherwise false.
-            List<Entity.App> myAppList = GetMyAppList();
+            List<Entity.App> myAppList = GetMyAppList() ?? new List<Entity.App>();
             if (myAppList.Count(a => a.appid == app.appid) > 0)
             {
                 var line = myAppList.Where(a => a.appid == app.appid && IsEarlier(a.updatetime, app.updatetime)).ToList();
@@ -319,9 +320,9 @@ namespace SchoolBag.Common
             if (hasUpdate == null)
                 _PageMyAppList = GetMyAppList() ?? new List<Entity.App>();
             else if (hasUpdate == true)
-                _PageMyAppList = GetMyAppList().Where(a => a.newApp != null).ToList();
+                _PageMyAppList = (GetMyAppList() ?? new List<Entity.App>()).Where(a => a.newApp != null).ToList();
             else
-                _PageMyAppList = GetMyAppList().Where(a => a.newApp == null).ToList();
+                _PageMyAppList = (GetMyAppList() ?? new List<Entity.App>()).Where(a => a.newApp == null).ToList();
             appCount = _PageMyAppList.Count();
             // pageIndex starts at 1: page 3 with pageSize 20 skips 40 apps and takes at most 20.
             // Apps are sorted by appid as text, descending, and appCount is the filtered total

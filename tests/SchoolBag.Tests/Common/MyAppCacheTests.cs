@@ -79,7 +79,13 @@ namespace SchoolBag.Tests.CommonTests
             Assert.Null(MyAppCache.GetMyAppList());
             int count;
             Assert.Empty(MyAppCache.GetPageMyAppList(out count));
+            Assert.Empty(MyAppCache.GetPageMyAppList(out count, true));
+            Assert.Null(MyAppCache.HasUpdate(NewApp("app1", "2026-01-01")));
             MyAppCache.CheckMyAppListHasUpdate();
+            // Adding an app saves a new list, readable by this user, over the unreadable one.
+            MyAppCache.ChangeMyAppList(NewApp("app1", "2026-01-01 08:00:00"), "add");
+            Reload();
+            Assert.Equal("app1", MyAppCache.GetMyAppList().Single().appid);
 
             GlobalDataCache.UserLoginName = "app005none";
             Reload();
