@@ -545,9 +545,9 @@ namespace SchoolBag.Controls.MessageCenter
             if (inputMsgButton.ShowDialog() == true)
             {
                 string newRemarkName = inputMsgButton.NameText;
-                // The new remark applies to the group in _toUserId with mode "1". The selected
-                // member's record is read above but not passed.
-                Json json = IMNotices.ChangeGroupRemark(_toUserId, "", "1", newRemarkName);
+                // The new remark applies to the selected member of the group in _toUserId, with
+                // mode "1".
+                Json json = IMNotices.ChangeGroupRemark(_toUserId, userMsg["UserID"].ToString().Trim(), "1", newRemarkName);
                 if (json.GetValue("Flag").ToString() == "0")
                 {
                     new MsgBox(INotifyProperty.Owner, MsgBoxType.Success).Show("修改成功。", "提示");
