@@ -233,22 +233,24 @@ namespace SchoolbagControl.Control
 
             FunctionBtn fb = new FunctionBtn();
             fb.FunctionID = appid;
+            AppsContent ass = null;
             if (DataCacheHelper.AppID[0] == '1')
             {
-                AppsContent ass = mp.AppsContent21;
+                ass = mp.AppsContent21;
             }
             else if (DataCacheHelper.AppID[0] == '2')
             {
-                AppsContent ass = mp.AppsContent21;
+                ass = mp.AppsContent21;
             }
             else if (DataCacheHelper.AppID[0] == '3')
             {
-                AppsContent ass = mp.AppsContent21;
+                ass = mp.AppsContent21;
             }
             else if (DataCacheHelper.AppID[0] == '4')
             {
-                AppsContent ass = mp.AppsContent21;
+                ass = mp.AppsContent21;
             }
+            ass.InstallApp(appid);
             InstalledRecapp.AppList1.Children.Add(fb);
             Storyboard sb = (Storyboard)fb.Resources["ShowICO"];
             sb.Begin();

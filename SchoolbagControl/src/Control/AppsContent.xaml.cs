@@ -652,7 +652,8 @@ namespace SchoolbagControl.Control
             // Inserting before the last tile keeps the "1000" tile at the end. An empty list makes
             // the index -1, which throws.
             InstallFunctioned.Insert(InstallFunctioned.Count - 1, btn);
-            MainPage.CurrentPage.Dispatcher.BeginInvoke(new Action(this.InitApps), null);
+            // The rebuild takes its tiles from the spaces, so the app joins the current space.
+            InstallApp(new AppProduct { ID = appID, SpaceID = DataCacheHelper.SpaceID });
         }
         #endregion
 
