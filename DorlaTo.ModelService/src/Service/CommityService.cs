@@ -308,9 +308,8 @@ namespace DorlaTo.ModelService.Service
         }
 
         /// <summary>
-        /// After export, the page and code counts are written and the save-to-shelf sign is set,
-        /// which also raises AddCommityHandler. The export result is returned as is, even when it
-        /// is false.
+        /// After export, the page and code counts are written. Only a successful export sets the
+        /// save-to-shelf sign, which also raises AddCommityHandler. The export result is returned.
         /// </summary>
         public bool Save(BookModel model, string converFullFileName, string entityFileName, string destFileName, Object saveProgress)
         {
@@ -322,7 +321,8 @@ namespace DorlaTo.ModelService.Service
             var action = ActionFactory.CreateCommidityAction(model.commidity.com_type);
             //页码计数  码值计数
             action.UpdateDB(model);
-            SetSave2ShelfSignAndNotify(model.commidity.id);
+            if (result)
+                SetSave2ShelfSignAndNotify(model.commidity.id);
             return result;
         }
 
