@@ -54,7 +54,8 @@ namespace SchoolbagControl.Model.Impl
                         List<SchoolbagControl.SBService.Blackboard> bBlackList = new List<SchoolbagControl.SBService.Blackboard>();
                         for (int i = 0; i < resultMsg.messages.Count; i++)
                         {
-                            if (MsgIds.ContainsKey(resultMsg.messages[i].messageid) == false)
+                            // A message without an attached board has nothing to show and is skipped.
+                            if (MsgIds.ContainsKey(resultMsg.messages[i].messageid) == false && resultMsg.messages[i].msgcontent.attachfiles.Count > 0)
                             {
                                 SchoolbagControl.SBService.Blackboard ItemBoard = new SchoolbagControl.SBService.Blackboard();
                                 ItemBoard.IdentityField = resultMsg.messages[i].messageid;
@@ -114,11 +115,11 @@ namespace SchoolbagControl.Model.Impl
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             Messages resultMsg = serializer.Deserialize<Messages>(getMsgListJsonUrl);
             SchoolbagControl.SBService.Msg_ReusltMoreMessage bResult = new SchoolbagControl.SBService.Msg_ReusltMoreMessage();
-            #region 转换成旧格式
-            bResult.Message = GetMessage(resultMsg);
-            #endregion
             if (resultMsg.result.ToLower() == "success")
             {
+                #region 转换成旧格式
+                bResult.Message = GetMessage(resultMsg);
+                #endregion
                 if (null != _ReadMessageCompletedEvent)
                 {
                     _ReadMessageCompletedEvent(this, new CompleteEventArgs(bResult, null));

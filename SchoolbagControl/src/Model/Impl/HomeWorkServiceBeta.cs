@@ -212,12 +212,11 @@ namespace SchoolbagControl.Model.Impl
             Model.MessageData.Messages result = js.Deserialize<Model.MessageData.Messages>(ret);
 
             Msg_ReusltMoreMessage msg = new Msg_ReusltMoreMessage();
-            // Conversion runs before the success check. A reply with a null messages list throws
-            // here instead of raising the failure event.
-            msg.Message = GetMessage(result);
 
             if (result.result.ToLower() == "success")
             {
+                // Only a successful reply is converted; a failure may carry no messages list.
+                msg.Message = GetMessage(result);
                 if (_ReadMessageCompletedEvent != null)
                 {
                     _ReadMessageCompletedEvent(this, new CompleteEventArgs(msg, null));

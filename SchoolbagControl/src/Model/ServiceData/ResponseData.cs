@@ -272,13 +272,11 @@ namespace SchoolbagControl.Model.Impl
             Messages resultMsg = jss.Deserialize<Messages>(result);
 
             Msg_ReusltMoreMessage res = new Msg_ReusltMoreMessage();
-            // GetMessage runs before the result check, so the response must carry a messages list
-            // even when it reports failure.
-            res.Message = GetMessage(resultMsg);
             // The result is compared case-insensitively. On any other value subscribers get a null
-            // result and an Exception built from errormsg.
+            // result and an Exception built from errormsg; only a success is converted.
             if (resultMsg.result.ToLower() == "success")
             {
+                res.Message = GetMessage(resultMsg);
                 if (_GetMessagesCompletedEvent != null)
                 {
                     _GetMessagesCompletedEvent(this, new CompleteEventArgs(res, null));
@@ -301,9 +299,9 @@ namespace SchoolbagControl.Model.Impl
             Messages resultMsg = jss.Deserialize<Messages>(result);
 
             Msg_ReusltMoreMessage res = new Msg_ReusltMoreMessage();
-            res.Message = GetMessage(resultMsg);
             if (resultMsg.result.ToLower() == "success")
             {
+                res.Message = GetMessage(resultMsg);
                 if (_ReadMessageCompletedEvent != null)
                 {
                     _ReadMessageCompletedEvent(this, new CompleteEventArgs(res, null));
@@ -416,9 +414,9 @@ namespace SchoolbagControl.Model.Impl
             System.Web.Script.Serialization.JavaScriptSerializer jss = new System.Web.Script.Serialization.JavaScriptSerializer();
             Messages resultMesssages = jss.Deserialize<Messages>(result);
             Msg_ReusltUnReadMessage res = new Msg_ReusltUnReadMessage();
-            res.Message = GetMessage(resultMesssages);
             if (resultMesssages.result.ToLower() == "success")
             {
+                res.Message = GetMessage(resultMesssages);
                 if (_GetOnlyUnreadMsgCompletedEvent != null)
                 {
                     _GetOnlyUnreadMsgCompletedEvent(this, new CompleteEventArgs(res, null));
@@ -524,9 +522,9 @@ namespace SchoolbagControl.Model.Impl
             System.Web.Script.Serialization.JavaScriptSerializer jss = new System.Web.Script.Serialization.JavaScriptSerializer();
             Messages resultMesssages = jss.Deserialize<Messages>(result);
             Msg_ReusltUnReadMessage res = new Msg_ReusltUnReadMessage();
-            res.Message = GetMessage(resultMesssages);
             if (resultMesssages.result.ToLower() == "success")
             {
+                res.Message = GetMessage(resultMesssages);
                 if (_GetNewMessagesCompletedEvent != null)
                 {
                     _GetNewMessagesCompletedEvent(this, new CompleteEventArgs(res, null));
