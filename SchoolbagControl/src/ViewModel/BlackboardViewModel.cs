@@ -363,6 +363,18 @@ namespace SchoolbagControl.ViewModel
                     ink.UseCustomCursor = true;
                 }
                 _Blackboard.MouseWheel += LayoutRoot_MouseWheel;
+                // A resize gives every page the new board size and puts the current page back in
+                // view, so X is again a multiple of the board width and page turns go on.
+                _Blackboard.SizeChanged += (s, e) =>
+                {
+                    foreach (InkCanvas ink in _Blackboard.NavigationPanel.Children)
+                    {
+                        ink.Width = _Blackboard.ActualWidth;
+                        ink.Height = _Blackboard.ActualHeight;
+                    }
+                    NavigationPanelTranslateTransform.BeginAnimation(TranslateTransform.XProperty, null);
+                    NavigationPanelTranslateTransform.X = -(CurrentPageIndex - 1) * _Blackboard.ActualWidth;
+                };
 
                 // Students get no share button and no shared-board list.
                 if (DataCacheHelper.UserInfo.UserType == UserType.Student)
@@ -411,8 +423,7 @@ namespace SchoolbagControl.ViewModel
             ink.Background = new SolidColorBrush(Colors.Transparent);
             ink.VerticalAlignment = System.Windows.VerticalAlignment.Top;
             ink.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-            // A page takes the board size at the moment it is created. Pages made before a resize
-            // keep their old size.
+            // A page takes the board size when it is created, and again on each resize.
             ink.Width = _Blackboard.ActualWidth;
             ink.UseCustomCursor = true;
             ink.Height = _Blackboard.ActualHeight;
