@@ -317,12 +317,13 @@ namespace SchoolBag.Common
         public static List<Entity.App> GetPageMyAppList(out int appCount, bool? hasUpdate = null, int pageIndex = 1, int pageSize = 20)
         {
             _PageMyAppList = new List<Entity.App>();
+            List<Entity.App> myAppList = GetMyAppList() ?? new List<Entity.App>();
             if (hasUpdate == null)
-                _PageMyAppList = GetMyAppList() ?? new List<Entity.App>();
+                _PageMyAppList = myAppList;
             else if (hasUpdate == true)
-                _PageMyAppList = (GetMyAppList() ?? new List<Entity.App>()).Where(a => a.newApp != null).ToList();
+                _PageMyAppList = myAppList.Where(a => a.newApp != null).ToList();
             else
-                _PageMyAppList = (GetMyAppList() ?? new List<Entity.App>()).Where(a => a.newApp == null).ToList();
+                _PageMyAppList = myAppList.Where(a => a.newApp == null).ToList();
             appCount = _PageMyAppList.Count();
             // pageIndex starts at 1: page 3 with pageSize 20 skips 40 apps and takes at most 20.
             // Apps are sorted by appid as text, descending, and appCount is the filtered total

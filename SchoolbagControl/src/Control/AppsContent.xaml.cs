@@ -258,7 +258,7 @@ namespace SchoolbagControl.Control
                             }                        
                     }
                     // The "1000" tile is built fresh each time, never cached, and always ends the
-                    // list. InstallApp(string) relies on it being last.
+                    // list.
                     if (currentSpace == null || currentSpace.SpaceType == SpaceType.Nomal)
                     {
                         btu = new FunctionBtn();
@@ -647,12 +647,7 @@ namespace SchoolbagControl.Control
         #region 终端安装该功能
         public void InstallApp(string appID)
         {
-            FunctionBtn btn = new FunctionBtn();
-            btn.FunctionID = appID;
-            // Inserting before the last tile keeps the "1000" tile at the end. An empty list makes
-            // the index -1, which throws.
-            InstallFunctioned.Insert(InstallFunctioned.Count - 1, btn);
-            // The rebuild takes its tiles from the spaces, so the app joins the current space.
+            // The tiles are rebuilt from the spaces, so the app joins the current space.
             InstallApp(new AppProduct { ID = appID, SpaceID = DataCacheHelper.SpaceID });
         }
         #endregion
